@@ -1,0 +1,13 @@
+using UnityEngine;
+using ZalviMex;
+
+using Cyrivan.Utilitys;
+
+
+
+public class unitEvent
+{
+    public unitEvent()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using ZalviMex;
+
+
+public class unitEventReward
+{
+    public unitEventReward()
+    {
+    }
+}

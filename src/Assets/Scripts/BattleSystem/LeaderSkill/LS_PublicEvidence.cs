@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ZalviMex
+{
+    public class LS_PublicEvidence : BaseLeaderSkill
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class PageButtonUI : MonoBehaviour
+{
+    public PageButtonUI()
+    {
+    }
+
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace UGui
+{
+	public class EquipEvolutionsMaterialUI : MonoBehaviour
+	{
+
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class JsonObjectExtensions : MonoBehaviour {
+
+	void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,16 @@
+using FullInspector;
+using UnityEngine;
+
+namespace UGui
+{
+    public class AlbumWikiPage : MonoBehaviour
+    {
+        void OnDestroy()
+        {
+        }
+
+        public void Refresh()
+        {
+        }
+    }
+}

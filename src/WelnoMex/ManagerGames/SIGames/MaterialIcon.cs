@@ -1,0 +1,10 @@
+public class MaterialIcon : UnityEngine.MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+}
