@@ -1,0 +1,50 @@
+// Stand-in for Unity's UnityEngine.Events: UnityAction and UnityEvent.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+	public abstract class UnityEventBase
+	{
+		internal readonly List<Delegate> m_Calls = new List<Delegate>();
+		public void RemoveAllListeners() { m_Calls.Clear(); }
+		public int GetPersistentEventCount() { return 0; }
+		internal void Raise(params object[] args)
+		{
+			foreach (Delegate call in m_Calls.ToArray())
+			{
+				try { call.DynamicInvoke(args); }
+				catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+			}
+		}
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		public void AddListener(UnityAction call) { m_Calls.Add(call); }
+		public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
+		public void Invoke() { Raise(); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
+		public void Invoke(T0 arg0) { Raise(arg0); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T0, T1> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1> call) { m_Calls.Add(call); }
+		public void RemoveListener(UnityAction<T0, T1> call) { m_Calls.Remove(call); }
+		public void Invoke(T0 arg0, T1 arg1) { Raise(arg0, arg1); }
+	}
+}

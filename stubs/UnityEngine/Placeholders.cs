@@ -1,0 +1,111 @@
+// Stands in for the editor: prefabs, scene objects and art that the repository does not hold. A missing prefab at .../Name is a
+// GameObject whose root holds the game's MonoBehaviour named Name; a placeholder answers GetComponent<T>() by adding T, and a
+// component added to it gets a placeholder in each serialized Object field that is still null. Missing art is a blank object.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public static class Placeholders
+	{
+		static Dictionary<string, Type> s_Behaviours;
+
+		/// <summary>The game's MonoBehaviour with that name, case aside.</summary>
+		public static Type FindBehaviour(string name)
+		{
+			if (s_Behaviours == null)
+			{
+				s_Behaviours = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+				foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name == "Assembly-CSharp"))
+					foreach (Type t in a.GetTypes().Where(t => typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters))
+						if (!s_Behaviours.ContainsKey(t.Name))
+							s_Behaviours[t.Name] = t;
+			}
+			return s_Behaviours.TryGetValue(name, out Type type) ? type : null;
+		}
+
+		/// <summary>A new placeholder GameObject in the active scene (what a scene would hold).</summary>
+		public static GameObject Create(string name, Transform parent = null)
+		{
+			var go = new GameObject(name) { m_Placeholder = true };
+			if (parent != null)
+				go.transform.SetParent(parent, false);
+			return go;
+		}
+
+		internal static Object Asset(string path, Type type)
+		{
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				var go = new GameObject(name, true) { m_Placeholder = true };
+				Type behaviour = FindBehaviour(name);
+				if (behaviour != null)
+					go.AddComponent(behaviour);
+				if (type == typeof(Object) || type == typeof(GameObject))
+					return go;
+				return go.GetComponent(type);
+			}
+			if (type.IsAbstract)
+				return null;
+			var asset = (Object)Activator.CreateInstance(type, true);
+			asset.name = name;
+			return asset;
+		}
+
+		/// <summary>Gives each serialized Object field of a component added to a placeholder a placeholder, never repeating a type on the way up.</summary>
+		internal static void Fill(Component component)
+		{
+			for (Type type = component.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+			{
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)))
+						continue;
+					Type ft = f.FieldType;
+					if (!typeof(Object).IsAssignableFrom(ft) || f.GetValue(component) as Object != null)
+						continue;
+					object value = Make(component, f.Name, ft);
+					if (value != null)
+						f.SetValue(component, value);
+				}
+			}
+		}
+
+		static object Make(Component owner, string fieldName, Type type)
+		{
+			if (type == typeof(GameObject))
+				return Create(fieldName, owner.transform, owner.gameObject.m_Scene).gameObject;
+			if (typeof(Component).IsAssignableFrom(type))
+			{
+				if (type.IsAbstract || type.ContainsGenericParameters || OnTheWayUp(owner.transform, type))
+					return null;
+				GameObject child = Create(fieldName, owner.transform, owner.gameObject.m_Scene);
+				return type == typeof(Transform) ? child.transform : child.AddComponent(type);
+			}
+			if (type.IsAbstract || type == typeof(Object))
+				return null;
+			var asset = (Object)Activator.CreateInstance(type, true);
+			asset.name = fieldName;
+			return asset;
+		}
+
+		static GameObject Create(string name, Transform parent, int scene)
+		{
+			var go = new GameObject(name, true) { m_Placeholder = true, m_Scene = scene };
+			go.transform.m_Parent = parent;
+			parent.m_Children.Add(go.transform);
+			return go;
+		}
+
+		static bool OnTheWayUp(Transform t, Type type)
+		{
+			for (; t != null; t = t.m_Parent)
+				if (t.gameObject.m_Components.Any(c => c.GetType() == type))
+					return true;
+			return false;
+		}
+	}
+}

@@ -1,0 +1,122 @@
+// Stand-in for Unity's SceneManager: the build list, LoadScene and LoadSceneAsync (done at the frame's end), sceneLoaded.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.SceneManagement
+{
+	public enum LoadSceneMode { Single, Additive }
+
+	public struct Scene
+	{
+		readonly int m_Handle;
+		internal Scene(int handle) { m_Handle = handle; }
+		public int handle { get { return m_Handle; } }
+		public string name { get { return SceneManager.NameOf(m_Handle); } }
+		public int buildIndex { get { return SceneManager.IndexOf(m_Handle); } }
+		public bool isLoaded { get { return SceneManager.IsLoaded(m_Handle); } }
+		public bool IsValid() { return m_Handle > 0; }
+		public int rootCount { get { return Engine.Roots(m_Handle).Count(); } }
+		public GameObject[] GetRootGameObjects() { return Engine.Roots(m_Handle).ToArray(); }
+		public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
+		public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
+		public override bool Equals(object other) { return other is Scene s && s.m_Handle == m_Handle; }
+		public override int GetHashCode() { return m_Handle; }
+	}
+
+	public static class SceneManager
+	{
+		/// <summary>The build list, in the order that ManagerMain and NewBattleCache rely on.</summary>
+		public static readonly string[] BuildList = { "tsSignIn", "tsMainGame", "tsMainEvent", "tsMainBattle", "EmptyScene" };
+
+		static readonly Dictionary<int, int> s_Loaded = new Dictionary<int, int> { { 1, -1 } };
+		static int s_NextHandle = 2;
+		static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> s_Requests = new List<(int, LoadSceneMode, AsyncOperation)>();
+
+		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+		public static event UnityAction<Scene> sceneUnloaded;
+		public static event UnityAction<Scene, Scene> activeSceneChanged;
+
+		public static int sceneCount { get { return s_Loaded.Count; } }
+		public static int sceneCountInBuildSettings { get { return BuildList.Length; } }
+
+		internal static string NameOf(int handle) { return handle == Engine.DontDestroyScene ? "DontDestroyOnLoad" : s_Loaded.TryGetValue(handle, out int i) && i >= 0 ? BuildList[i] : string.Empty; }
+		internal static int IndexOf(int handle) { return s_Loaded.TryGetValue(handle, out int i) ? i : -1; }
+		internal static bool IsLoaded(int handle) { return s_Loaded.ContainsKey(handle); }
+
+		public static Scene GetActiveScene() { return new Scene(Engine.ActiveSceneHandle); }
+		public static bool SetActiveScene(Scene scene)
+		{
+			if (!s_Loaded.ContainsKey(scene.handle))
+				return false;
+			Engine.ActiveSceneHandle = scene.handle;
+			return true;
+		}
+		public static Scene GetSceneByName(string name) { return new Scene(s_Loaded.FirstOrDefault(p => p.Value >= 0 && BuildList[p.Value] == name).Key); }
+		public static Scene GetSceneAt(int index) { return new Scene(s_Loaded.Keys.ElementAt(index)); }
+
+		static int BuildIndex(string sceneName)
+		{
+			int index = Array.IndexOf(BuildList, sceneName);
+			if (index < 0)
+				throw new ArgumentException("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+			return index;
+		}
+		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { LoadScene(BuildIndex(sceneName), mode); }
+		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { s_Requests.Add((sceneBuildIndex, mode, null)); }
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return LoadSceneAsync(BuildIndex(sceneName), mode); }
+		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
+		{
+			var op = new AsyncOperation { progress = 0.9f };
+			s_Requests.Add((sceneBuildIndex, mode, op));
+			return op;
+		}
+
+		internal static void LoadPending()
+		{
+			foreach (var request in s_Requests.ToArray())
+			{
+				if (request.op != null && !request.op.allowSceneActivation)
+					continue;
+				s_Requests.Remove(request);
+				Load(request.index, request.mode);
+				request.op?.Complete();
+			}
+		}
+
+		static void Load(int index, LoadSceneMode mode)
+		{
+			Scene old = GetActiveScene();
+			if (mode == LoadSceneMode.Single)
+			{
+				foreach (GameObject root in Engine.AllRoots())
+					if (root.m_DontDestroy && root.m_Scene != Engine.DontDestroyScene)
+						root.SetScene(Engine.DontDestroyScene);
+				foreach (int handle in s_Loaded.Keys.ToArray())
+				{
+					foreach (GameObject root in Engine.Roots(handle))
+						Engine.DestroyNow(root);
+					s_Loaded.Remove(handle);
+					sceneUnloaded?.Invoke(new Scene(handle));
+				}
+			}
+			int newHandle = s_NextHandle++;
+			s_Loaded[newHandle] = index;
+			Engine.ActiveSceneHandle = newHandle;
+			Time.LevelLoaded();
+			var scene = new Scene(newHandle);
+			activeSceneChanged?.Invoke(old, scene);
+			sceneLoaded?.Invoke(scene, mode);
+		}
+
+		internal static void Reset()
+		{
+			s_Loaded.Clear();
+			s_Loaded[1] = -1;
+			s_NextHandle = 2;
+			s_Requests.Clear();
+			Engine.ActiveSceneHandle = 1;
+		}
+	}
+}
