@@ -1,6 +1,7 @@
-// Stand-in for Unity's Application, Screen and SystemInfo; the start sets persistentDataPath.
+// Stand-in for Unity's Application, Screen, SystemInfo and Caching; the start sets persistentDataPath.
 using System;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -67,5 +68,21 @@ namespace UnityEngine
 		public static string deviceModel { get { return "PC"; } }
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 		public static string deviceUniqueIdentifier { get { return "0"; } }
+	}
+
+	/// <summary>The asset bundle cache: a folder under the cache path.</summary>
+	public static class Caching
+	{
+		static string Folder { get { return Path.Combine(Application.temporaryCachePath, "Bundles"); } }
+		public static long spaceOccupied
+		{
+			get { return Directory.Exists(Folder) ? new DirectoryInfo(Folder).EnumerateFiles("*", SearchOption.AllDirectories).Sum(f => f.Length) : 0L; }
+		}
+		public static bool CleanCache()
+		{
+			if (Directory.Exists(Folder))
+				Directory.Delete(Folder, true);
+			return true;
+		}
 	}
 }

@@ -11,6 +11,9 @@ namespace UnityEngine
 	{
 		public Texture2D() { }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		/// <summary>Nothing is drawn, so what the screen gives is blank.</summary>
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
+		public void Apply() { }
 	}
 
 	public class Sprite : Object
@@ -26,18 +29,27 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Material() { }
-		public Material(Material source) { name = source?.name; }
+		public Material(Material source)
+		{
+			name = source.name;
+			shader = source.shader;
+			color = source.color;
+			mainTexture = source.mainTexture;
+			renderQueue = source.renderQueue;
+			m_Values = new System.Collections.Generic.Dictionary<string, object>(source.m_Values);
+		}
 		public Material(Shader shader) { this.shader = shader; }
 		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
 		public int renderQueue { get; set; }
-		readonly System.Collections.Generic.Dictionary<string, object> m_Values = new System.Collections.Generic.Dictionary<string, object>();
+		System.Collections.Generic.Dictionary<string, object> m_Values = new System.Collections.Generic.Dictionary<string, object>();
 		public void SetFloat(string name, float value) { m_Values[name] = value; }
 		public float GetFloat(string name) { return m_Values.TryGetValue(name, out object v) ? (float)v : 0f; }
 		public void SetColor(string name, Color value) { m_Values[name] = value; }
 		public Color GetColor(string name) { return m_Values.TryGetValue(name, out object v) ? (Color)v : Color.white; }
 		public void SetTexture(string name, Texture value) { m_Values[name] = value; }
+		public void SetTextureOffset(string name, Vector2 value) { m_Values[name + "_Offset"] = value; }
 		public bool HasProperty(string name) { return true; }
 	}
 

@@ -28,7 +28,7 @@ namespace UnityEngine
 		static readonly List<Object> s_DestroyQueue = new List<Object>();
 		static readonly List<Timer> s_Timers = new List<Timer>();
 		static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-		static readonly List<Task> s_Pending = new List<Task>();
+		static readonly List<(Task task, Action then)> s_Pending = new List<(Task, Action)>();
 		static readonly List<Action> s_FrameEnd = new List<Action>();
 		static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
 		internal static int ActiveSceneHandle = 1;
@@ -109,22 +109,34 @@ namespace UnityEngine
 				RunFrame();
 		}
 
-		/// <summary>Work outside the frames (an HTTP request); the next frame waits for it, so a run repeats exactly.</summary>
-		internal static void AddPending(Task task)
+		/// <summary>Work outside the frames (an HTTP request); the next frame starts by waiting for it and then runs its continuation
+		/// on the main thread, so a run repeats exactly.</summary>
+		internal static void AddPending(Task task, Action then = null)
 		{
 			lock (s_Pending)
-				s_Pending.Add(task);
+				s_Pending.Add((task, then));
 		}
 		static void WaitPending()
 		{
-			Task[] tasks;
+			(Task task, Action then)[] pending;
 			lock (s_Pending)
 			{
-				tasks = s_Pending.ToArray();
+				pending = s_Pending.ToArray();
 				s_Pending.Clear();
 			}
-			if (tasks.Length > 0)
-				Task.WaitAll(tasks.Select(t => t.ContinueWith(_ => { })).ToArray(), TimeSpan.FromSeconds(60));
+			if (pending.Length == 0)
+				return;
+			Task.WaitAll(pending.Select(p => p.task.ContinueWith(_ => { })).ToArray(), TimeSpan.FromSeconds(60));
+			foreach (var p in pending)
+			{
+				if (!p.task.IsCompleted)
+					AddPending(p.task, p.then);
+				else if (p.then != null)
+				{
+					try { p.then(); }
+					catch (Exception e) { Debug.LogException(e); }
+				}
+			}
 		}
 		internal static void AtFrameEnd(Action action) { s_FrameEnd.Add(action); }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction and UnityEvent.
+// Stand-in for Unity's UnityEngine.Events: UnityAction and UnityEvent (no listeners wired in the editor).
 using System;
 using System.Collections.Generic;
 
@@ -9,11 +9,15 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
+	public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
+
 	public abstract class UnityEventBase
 	{
 		internal readonly List<Delegate> m_Calls = new List<Delegate>();
 		public void RemoveAllListeners() { m_Calls.Clear(); }
+		/// <summary>Listeners wired in the editor: there are none here.</summary>
 		public int GetPersistentEventCount() { return 0; }
+		public void SetPersistentListenerState(int index, UnityEventCallState state) { }
 		internal void Raise(params object[] args)
 		{
 			foreach (Delegate call in m_Calls.ToArray())

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.UI controls: Selectable, Button, Toggle, ToggleGroup, InputField. They keep their state and
-// raise their events as Unity does.
+// Stand-in for Unity's UnityEngine.UI controls: Selectable (ColorBlock, SpriteState), Button, Toggle, ToggleGroup, InputField.
+// They keep their state and raise their events as Unity does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,9 +8,25 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+	public struct ColorBlock
+	{
+		public Color normalColor { get; set; }
+		public Color disabledColor { get; set; }
+		public static ColorBlock defaultColorBlock { get { return new ColorBlock { normalColor = Color.white, disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) }; } }
+	}
+
+	public struct SpriteState
+	{
+		public Sprite highlightedSprite { get; set; }
+		public Sprite pressedSprite { get; set; }
+		public Sprite disabledSprite { get; set; }
+	}
+
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable { get; set; } = true;
+		public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+		public SpriteState spriteState { get; set; }
 		public Graphic targetGraphic { get; set; }
 		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 		public virtual bool IsInteractable() { return interactable && isActiveAndEnabled; }

@@ -1,0 +1,178 @@
+// Stand-in for Unity's UnityEngine.Networking.UnityWebRequest and its upload and download handlers: real HTTP through
+// System.Net.Http. The request runs outside the frames; the next frame waits for it and completes it on the main thread.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+	public class UnityWebRequest : IDisposable
+	{
+		public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+
+		public const string kHttpVerbGET = "GET";
+		public const string kHttpVerbPOST = "POST";
+		public const string kHttpVerbPUT = "PUT";
+		public const string kHttpVerbDELETE = "DELETE";
+
+		static readonly HttpClient s_Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
+		readonly Dictionary<string, string> m_RequestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		Dictionary<string, string> m_ResponseHeaders;
+		UnityWebRequestAsyncOperation m_Operation;
+		CancellationTokenSource m_Cancel;
+
+		public UnityWebRequest() : this(null, kHttpVerbGET) { }
+		public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
+		public UnityWebRequest(string url, string method) : this(url, method, null, null) { }
+		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
+		{
+			this.url = url;
+			this.method = method;
+			this.downloadHandler = downloadHandler;
+			this.uploadHandler = uploadHandler;
+		}
+
+		public string url { get; set; }
+		public string method { get; set; }
+		/// <summary>Seconds; 0 waits for ever.</summary>
+		public int timeout { get; set; }
+		public UploadHandler uploadHandler { get; set; }
+		public DownloadHandler downloadHandler { get; set; }
+		public bool disposeDownloadHandlerOnDispose { get; set; } = true;
+		public bool disposeUploadHandlerOnDispose { get; set; } = true;
+		public bool isDone { get { return result != Result.InProgress; } }
+		public Result result { get; private set; }
+		public bool isNetworkError { get { return result == Result.ConnectionError; } }
+		public bool isHttpError { get { return result == Result.ProtocolError; } }
+		public string error { get; private set; }
+		public long responseCode { get; private set; }
+		public float uploadProgress { get { return isDone ? 1f : 0f; } }
+		public float downloadProgress { get { return isDone ? 1f : 0f; } }
+
+		public void SetRequestHeader(string name, string value) { m_RequestHeaders[name] = value; }
+		public string GetRequestHeader(string name) { return m_RequestHeaders.TryGetValue(name, out string v) ? v : null; }
+		public string GetResponseHeader(string name) { return m_ResponseHeaders != null && m_ResponseHeaders.TryGetValue(name, out string v) ? v : null; }
+		public Dictionary<string, string> GetResponseHeaders() { return m_ResponseHeaders; }
+
+		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
+		public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
+		/// <summary>As in Unity, the string is sent URL-encoded as form data.</summary>
+		public static UnityWebRequest Post(string uri, string postData)
+		{
+			var upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? string.Empty))) { contentType = "application/x-www-form-urlencoded" };
+			return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
+		}
+		public static UnityWebRequest Put(string uri, string bodyData) { return Put(uri, Encoding.UTF8.GetBytes(bodyData ?? string.Empty)); }
+		public static UnityWebRequest Put(string uri, byte[] bodyData) { return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData)); }
+
+		/// <summary>Starts the request; the operation completes on a later frame.</summary>
+		public UnityWebRequestAsyncOperation SendWebRequest()
+		{
+			if (m_Operation != null)
+				throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be reused");
+			m_Operation = new UnityWebRequestAsyncOperation(this);
+			result = Result.InProgress;
+			m_Cancel = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
+			Task<Action> task = Run(m_Cancel.Token);
+			Engine.AddPending(task, () => task.Result());
+			return m_Operation;
+		}
+		public AsyncOperation Send() { return SendWebRequest(); }
+		public void Abort() { m_Cancel?.Cancel(); }
+
+		/// <summary>Does the HTTP exchange off the main thread; returns what sets the outcome, for the main thread to run.</summary>
+		async Task<Action> Run(CancellationToken token)
+		{
+			try
+			{
+				var message = new HttpRequestMessage(new HttpMethod(method), url);
+				if (uploadHandler != null)
+					message.Content = new ByteArrayContent(uploadHandler.data ?? new byte[0]);
+				if (uploadHandler?.contentType != null && !m_RequestHeaders.ContainsKey("Content-Type"))
+					message.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
+				foreach (var header in m_RequestHeaders)
+					if (!message.Headers.TryAddWithoutValidation(header.Key, header.Value))
+						message.Content?.Headers.TryAddWithoutValidation(header.Key, header.Value);
+				using (HttpResponseMessage response = await s_Client.SendAsync(message, token).ConfigureAwait(false))
+				{
+					byte[] body = await response.Content.ReadAsByteArrayAsync(token).ConfigureAwait(false);
+					var headers = response.Headers.Concat(response.Content.Headers)
+						.GroupBy(h => h.Key, StringComparer.OrdinalIgnoreCase)
+						.ToDictionary(g => g.Key, g => string.Join(", ", g.SelectMany(h => h.Value)), StringComparer.OrdinalIgnoreCase);
+					int code = (int)response.StatusCode;
+					string reason = response.ReasonPhrase;
+					return () =>
+					{
+						responseCode = code;
+						m_ResponseHeaders = headers;
+						downloadHandler?.Receive(body);
+						bool ok = code < 400;
+						End(ok ? Result.Success : Result.ProtocolError, ok ? null : "HTTP/1.1 " + code + " " + reason);
+					};
+				}
+			}
+			catch (OperationCanceledException)
+			{
+				return () => End(Result.ConnectionError, m_Cancel.IsCancellationRequested && timeout > 0 ? "Request timeout" : "Request aborted");
+			}
+			catch (Exception e)
+			{
+				string message = (e.InnerException ?? e).Message;
+				return () => End(Result.ConnectionError, string.IsNullOrEmpty(message) ? "Cannot connect to destination host" : message);
+			}
+		}
+		void End(Result outcome, string message)
+		{
+			result = outcome;
+			error = message;
+			m_Operation.Complete();
+		}
+
+		public void Dispose()
+		{
+			m_Cancel?.Dispose();
+			if (disposeDownloadHandlerOnDispose)
+				downloadHandler?.Dispose();
+			if (disposeUploadHandlerOnDispose)
+				uploadHandler?.Dispose();
+		}
+	}
+
+	public class UnityWebRequestAsyncOperation : AsyncOperation
+	{
+		internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
+		public UnityWebRequest webRequest { get; }
+	}
+
+	public abstract class UploadHandler : IDisposable
+	{
+		public byte[] data { get; protected set; }
+		public string contentType { get; set; }
+		public void Dispose() { }
+	}
+
+	public sealed class UploadHandlerRaw : UploadHandler
+	{
+		public UploadHandlerRaw(byte[] data) { this.data = data; }
+	}
+
+	public abstract class DownloadHandler : IDisposable
+	{
+		byte[] m_Data;
+		public bool isDone { get; private set; }
+		public byte[] data { get { return m_Data; } }
+		public string text { get { return m_Data == null ? null : Encoding.UTF8.GetString(m_Data); } }
+		internal void Receive(byte[] body)
+		{
+			m_Data = body;
+			isDone = true;
+		}
+		public void Dispose() { }
+	}
+
+	public sealed class DownloadHandlerBuffer : DownloadHandler { }
+}
