@@ -55,7 +55,8 @@ namespace UnityEngine
 			return asset;
 		}
 
-		/// <summary>Gives each serialized Object field of a component added to a placeholder a placeholder, never repeating a type on the way up.</summary>
+		/// <summary>Gives each serialized field of a component added to a placeholder what the editor would: a placeholder for an Object
+		/// (never repeating a type on the way up), Unity's default for the rest.</summary>
 		internal static void Fill(Component component)
 		{
 			for (Type type = component.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
@@ -65,13 +66,28 @@ namespace UnityEngine
 					if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)))
 						continue;
 					Type ft = f.FieldType;
-					if (!typeof(Object).IsAssignableFrom(ft) || f.GetValue(component) as Object != null)
+					if (f.GetValue(component) is object held && !(held is Object o && o == null))
 						continue;
-					object value = Make(component, f.Name, ft);
+					object value = typeof(Object).IsAssignableFrom(ft) ? Make(component, f.Name, ft) : Serialized(ft);
 					if (value != null)
 						f.SetValue(component, value);
 				}
 			}
+		}
+
+		/// <summary>What Unity's serializer gives a field it holds: an empty string, array or list, a new serializable object.</summary>
+		static object Serialized(Type type)
+		{
+			if (type == typeof(string))
+				return string.Empty;
+			if (type.IsArray)
+				return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+				return Activator.CreateInstance(type);
+			bool serializable = type.IsDefined(typeof(SerializableAttribute), false) || type.Namespace == "UnityEngine";
+			if (!type.IsClass || type.IsAbstract || !serializable || typeof(Delegate).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
+				return null;
+			return Activator.CreateInstance(type);
 		}
 
 		static object Make(Component owner, string fieldName, Type type)
