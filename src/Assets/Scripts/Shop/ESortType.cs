@@ -243,3 +243,27 @@ public class SortHelper
         return result;
     }
 }
+
+/// <summary>
+/// The lists that SortHelper sorts; each keeps its sort kind and direction in PlayerPrefs under its name.
+/// </summary>
+public enum ESortType
+{
+    SortCharacter,
+    SortEquip,
+    SortUpgradeEquips,
+    SortItem,
+    SortMaterial,
+    SortShopItem,
+    SortMix,
+    SortFriend,
+    SortCharcterFragment,
+    SortGuildMember,
+    SortTicket,
+}
+
+public enum ESortDirection
+{
+    Asc,
+    Desc,
+}

@@ -58,7 +58,7 @@ public class ManagerInfo
 
 	public static string[] _dataLang = new string[2] { "Zhtw", "Ja" };
 
-	public static E_Language NowLanguage = E_Language.Zhtw;
+	public static ELanguage NowLanguage = ELanguage.Zhtw;
 
 	public static string[] _tempZhNum = new string[10] { "一", "二", "三", "四", "五", "六", "七", "八", "九", "十" };
 

@@ -115,7 +115,7 @@ namespace UGui
             _closeCallback = inCloseCallback;
             Reward = null;
 
-            Util.UIHelper.SetActive(IconList, CosplayData != null);
+            UIHelper.SetActive(IconList, CosplayData != null);
             if (IconList != null && CosplayData != null)
             {
                 IconList.SetFocusTemp(inCosplayId);

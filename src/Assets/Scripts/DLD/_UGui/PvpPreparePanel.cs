@@ -162,7 +162,7 @@ namespace UGui {
 
         public void OnPanelClose()
         {
-            Obrivel.UIAudioHelper.Play(eAudioType.Cancel);
+            UIAudioHelper.Play(eAudioType.Cancel);
             ManagerTempInfo.Temp.NewBattleCache.IsLastGamePvp = false;
             ClosePanel();
         }
@@ -174,7 +174,7 @@ namespace UGui {
 
         public void OnEditorTeamClicked()
         {
-            Obrivel.UIAudioHelper.Play(eAudioType.Enter);
+            UIAudioHelper.Play(eAudioType.Enter);
             CharacterInfoPanel panel = CanvasControl.Instance.ShowPanel<CharacterInfoPanel>("UGuiPrefabs/CharacterInfoPanel");
             if (panel != null)
             {
@@ -185,7 +185,7 @@ namespace UGui {
 
         public void OnEditorTeamClicked(int inIdx)
         {
-            Obrivel.UIAudioHelper.Play(eAudioType.Enter);
+            UIAudioHelper.Play(eAudioType.Enter);
             CharacterInfoPanel panel = CanvasControl.Instance.ShowPanel<CharacterInfoPanel>("UGuiPrefabs/CharacterInfoPanel");
             if (panel != null)
             {
@@ -228,7 +228,7 @@ namespace UGui {
 
         public void OnRefreshOpponentClicked()
         {
-            Obrivel.UIAudioHelper.Play(eAudioType.Enter);
+            UIAudioHelper.Play(eAudioType.Enter);
             System.DateTime date = PvpInfo.OpponentListCd;
             if (Util.DateTimeHelper.DateTimeNow >= date)
             {
@@ -249,7 +249,7 @@ namespace UGui {
 
         public void OnRankRewardClicked()
         {
-            Obrivel.UIAudioHelper.Play(eAudioType.Enter);
+            UIAudioHelper.Play(eAudioType.Enter);
             AnnounceTableData data = new AnnounceTableData();
             data.AnnouncData = RewardLink;
             data.AnnounceTitle = RewardTitle;
@@ -267,7 +267,7 @@ namespace UGui {
 
         public void OnRankBoardClicked()
         {
-            Obrivel.UIAudioHelper.Play(eAudioType.Enter);
+            UIAudioHelper.Play(eAudioType.Enter);
             PvpRankboardPanel panel = CanvasControl.Instance.ShowPanel<PvpRankboardPanel>(PvpRankboardPanel.Name);
             if (panel != null)
             {

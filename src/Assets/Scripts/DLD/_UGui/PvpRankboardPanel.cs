@@ -59,7 +59,7 @@ namespace UGui {
 
         public override void OnBackButtonClicked()
         {
-            Obrivel.UIAudioHelper.Play(eAudioType.Cancel);
+            UIAudioHelper.Play(eAudioType.Cancel);
             base.OnBackButtonClicked();
         }
 

@@ -14,7 +14,7 @@ namespace UGui
         public Image RewardIconImage;
         public StarUI RewardIconStarUi;
         public Text RewardNameText;
-        public UGui.EnumIcon RewardAttrIcon;
+        public EnumIcon RewardAttrIcon;
         public Text RewardInfoText;
         public Image RewardCommonIconImage;
         public DOTweenAnimation tweencontrol;
@@ -83,13 +83,13 @@ namespace UGui
                     UGui.UIHelper.SetActive(RewardInfoText, false);
                     UGui.UIHelper.SetActive(RewardDataInfoText, true);
                     UGui.UIHelper.SetActive(QuestCompleteInfo, false);
-                    UGui.UIHelper.SetText(RewardDataInfoText, "<color=#ff0000><b>" + missionData.Name + "</b> </color>" + UGui.LocalizeManager.Instance.GetMessage("QuestResultPanel_UpdateMissionInfo") + _info);
+                    UGui.UIHelper.SetText(RewardDataInfoText, "<color=#ff0000><b>" + missionData.Name + "</b> </color>" + LocalizeManager.Instance.GetMessage("QuestResultPanel_UpdateMissionInfo") + _info);
                 }
                 else
                 {
                     UGui.UIHelper.SetActive(RewardDataInfoText, false);
                     UGui.UIHelper.SetActive(QuestCompleteInfo, true);
-                    UGui.UIHelper.SetText(QuestCompleteInfo, "<color=#ff0000><b>" + missionData.Name + "</b> </color>" + UGui.LocalizeManager.Instance.GetMessage("QuestResultPanel_UpdateMissionInfo"));
+                    UGui.UIHelper.SetText(QuestCompleteInfo, "<color=#ff0000><b>" + missionData.Name + "</b> </color>" + LocalizeManager.Instance.GetMessage("QuestResultPanel_UpdateMissionInfo"));
                 }
             }
             else if (eventData.LockEventStatus.Equals("2"))
@@ -97,20 +97,20 @@ namespace UGui
                 UGui.UIHelper.SetActive(QuestCompleteInfo, false);
                 UGui.UIHelper.SetActive(RewardDataInfoText, true);
                 UGui.UIHelper.SetActive(MissionCompeleteImage, true);
-                UGui.UIHelper.SetText(RewardDataInfoText, "<color=#ff0000><b>" + missionData.Name + "</b> </color>" + UGui.LocalizeManager.Instance.GetMessage("QuestResultPanel_LockQuestComplete"));
+                UGui.UIHelper.SetText(RewardDataInfoText, "<color=#ff0000><b>" + missionData.Name + "</b> </color>" + LocalizeManager.Instance.GetMessage("QuestResultPanel_LockQuestComplete"));
             }
             else if(resulttype == 1)
             {
                 UGui.UIHelper.SetActive(QuestCompleteInfo, true);
                 UGui.UIHelper.SetActive(MissionCompeleteImage, true);
-                UGui.UIHelper.SetText(QuestCompleteInfo, "<color=#ff0000><b>" + missionData.Name + "</b> </color>" + UGui.LocalizeManager.Instance.GetMessage("QuestResultPanel_QuestCompleteInfo"));
+                UGui.UIHelper.SetText(QuestCompleteInfo, "<color=#ff0000><b>" + missionData.Name + "</b> </color>" + LocalizeManager.Instance.GetMessage("QuestResultPanel_QuestCompleteInfo"));
             }
             else
             {
                 UGui.UIHelper.SetActive(QuestCompleteInfo, false);
                 UGui.UIHelper.SetActive(RewardDataInfoText, true);
                 UGui.UIHelper.SetActive(MissionCompeleteImage, true);
-                UGui.UIHelper.SetText(RewardDataInfoText, "<color=#ff0000><b>" + missionData.Name + "</b> </color>" + UGui.LocalizeManager.Instance.GetMessage("QuestResultPanel_QuestCompleteInfo"));
+                UGui.UIHelper.SetText(RewardDataInfoText, "<color=#ff0000><b>" + missionData.Name + "</b> </color>" + LocalizeManager.Instance.GetMessage("QuestResultPanel_QuestCompleteInfo"));
             }
             tweencontrol.DORestart(false);
         }

@@ -76,7 +76,7 @@ namespace UGui
                 Panel.DelMailID = MailData.MailID;
                 return;
             }
-            UIAudioHelper.Play(ZalviMex.Define.eAudioType.Enter);
+            UIAudioHelper.Play(eAudioType.Enter);
             if (ManagerInfo.CheckBackpackFull)
             {
                 MessageBox.ShowMessage(LocalizeManager.Instance.GetMessage("MessageBox_Title_Notice"), LocalizeManager.Instance.GetMessage("Connect_BagFull"));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UGui;
 using ZalviMex.NetworkData;
 
 public class BackpackTicketPage : UGui.BaseBackpackPage

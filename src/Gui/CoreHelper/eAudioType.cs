@@ -1,0 +1,35 @@
+namespace UGui
+{
+    public enum eAudioType
+    {
+        Enter,
+        Cancel,
+        Select,
+        Drag,
+        ChangeScene,
+        Talk,
+        Light,
+        Reward,
+        RewardCharacter,
+        RewardCharacterFlash,
+        Lottery,
+        Chest,
+        Mission,
+        MissionFinish,
+        Fight,
+        Equip,
+        EquipUp,
+        LevelUp,
+        MixStart,
+        MixEnd,
+        ToyFly,
+        ToyPlace,
+        ToyRemove,
+        ToyStart,
+        ToyGoldUp,
+        Cat,
+        Dog,
+        CatchCat,
+        CatchDog,
+    }
+}

@@ -1,0 +1,4 @@
+public interface ILocalizeListener
+{
+    void OnLanguageChanged();
+}
