@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input and Touch: there is no touch screen or mouse here, so no touch and no button is ever down.
+// Stand-in for Unity's Input and Touch: there is no touch screen or mouse here, so no touch, button or key is ever down.
 namespace UnityEngine
 {
 	public struct Touch
@@ -6,8 +6,11 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 	}
 
+	public enum KeyCode { None = 0, Escape = 27 }
+
 	public static class Input
 	{
+		public static bool GetKeyDown(KeyCode key) { return false; }
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static int touchCount { get { return 0; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
