@@ -161,6 +161,8 @@ public class ManagerInfo
 	{
 	}
 
+	public static void BuhoLog(object _title, object _msg, LogType _type = LogType.Normal) { ValvatecLog(_title, _msg, _type); }
+
 	public static JSONObject CallbackCheck(string _title, JSONObject _callback, Action inCallback = null)
 	{
 		JSONObject result = new JSONObject();

@@ -1,0 +1,42 @@
+/// <summary>
+/// 遊戲資料檔(Resources/data/下的檔名)
+/// </summary>
+public enum E_Datas
+{
+    Tips,
+    Characters,
+    Equips,
+    Items,
+    Materials,
+    ShopItems,
+    Skills,
+    Events,
+    Classes,
+    Conversation,
+    Missions,
+    Mix,
+    Achievement,
+    Skilltree,
+    EnemyAI,
+    Parameter,
+    Shop,
+    Dailys,
+    Message,
+    SkillSetting,
+    Lottery,
+    LeaderSkill,
+    ChocoRemind,
+    AlbumTeam,
+    EventReward,
+    Decoration,
+    Map,
+    Ticket,
+    Despatch,
+    Activity,
+    RaidEvent,
+    RaidBoss,
+    GuildItem,
+    NewBattle,
+    NewStarReward,
+    Cosplay
+}
