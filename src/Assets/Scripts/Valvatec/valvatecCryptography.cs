@@ -5,6 +5,12 @@ using System.Runtime.Serialization.Formatters.Binary;
 
 public static class valvatecCryptography
 {
+    // .NET 5以後BinaryFormatter預設停用，在此開啟
+    static valvatecCryptography()
+    {
+        AppContext.SetSwitch("System.Runtime.Serialization.EnableUnsafeBinaryFormatterSerialization", true);
+    }
+
     public static string ObjectToBinary(object inObject)
     {
         using (MemoryStream stream = new MemoryStream())

@@ -1,0 +1,5 @@
+// ManagerMain.ServerIpList的索引
+public enum E_ServerIdx
+{
+    Default
+}
