@@ -276,7 +276,7 @@ public class unitCharacter
                 _skill = ManagerData.GameData.GetSkill(Info.TalentID[i]);
                 _skill.LevelParam = new SkillLevelParam()
                 {
-                    MaxLevel = ZalviMex.TrainingData.MaxMaxLevel,
+                    MaxLevel = TrainingData.MaxMaxLevel,
                     UnlockLevel = Info.TalentLevel[i],
                     Level = Training.GetSkillLevel(i)
                 };
