@@ -68,3 +68,12 @@ namespace UnityEngine
 		public Vector3 max { get { return center + extents; } }
 	}
 }
+
+namespace UnityEngine
+{
+	/// <summary>Stand-in for Unity's AssetBundleManifest: there are no asset bundles here.</summary>
+	public class AssetBundleManifest : Object
+	{
+		public string[] GetAllAssetBundles() { return new string[0]; }
+	}
+}

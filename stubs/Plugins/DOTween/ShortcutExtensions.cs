@@ -81,6 +81,7 @@ namespace DG.Tweening
 		public static Tweener DOFade(this Graphic g, float endValue, float duration) { return DOTween.ToAlpha(() => g.color, c => g.color = c, endValue, duration).On(g); }
 		public static Tweener DOColor(this Graphic g, Color endValue, float duration) { return DOTween.To(() => g.color, c => g.color = c, endValue, duration).On(g); }
 		public static Tweener DOFade(this CanvasGroup g, float endValue, float duration) { return DOTween.To(() => g.alpha, a => g.alpha = a, endValue, duration).On(g); }
+		public static Tweener DOFade(this Outline o, float endValue, float duration) { return DOTween.ToAlpha(() => o.effectColor, c => o.effectColor = c, endValue, duration).On(o); }
 		public static Tweener DOFillAmount(this Image image, float endValue, float duration)
 		{
 			return DOTween.To(() => image.fillAmount, f => image.fillAmount = f, Mathf.Clamp01(endValue), duration).On(image);
