@@ -30,7 +30,7 @@ namespace UGui
                 {
                     baseGift gift = inGift[i];
 
-                    if (gift.Chances <= 0 || (ZalviMex.eRewardKind)gift.GiftKind == ZalviMex.eRewardKind.None || gift.GiftCount <= 0)
+                    if (gift.Chances <= 0 || gift.GiftKind == E_OwnerKind.None || gift.GiftCount <= 0)
                     {
                         continue;
                     }

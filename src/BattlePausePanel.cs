@@ -125,7 +125,7 @@ namespace UGui
 		#region Update miss infomation
         void UpdateBattleCondition(List<StarCondition> inStar)
         {
-            if (ConditionUI != null && MyBattleMode.BattleType == ZalviMex.eGameBattleType.Story)
+            if (ConditionUI != null && MyBattleMode.BattleType == ZalviMex.eBattleType.PVE)
             {
                 ConditionUI.Refresh(inStar);
             }
@@ -137,7 +137,7 @@ namespace UGui
 
         void UpdateGift(List<baseGift> giftList)
         {
-            if (GiftUI != null && MyBattleMode.BattleType == ZalviMex.eGameBattleType.Story)
+            if (GiftUI != null && MyBattleMode.BattleType == ZalviMex.eBattleType.PVE)
             {
                 GiftUI.Refresh(giftList);
             }

@@ -33,7 +33,7 @@ namespace Obrivel
         }
         public GameObject Play(GameObject inObject, Vector3 inPos, Vector3 inDir, bool bAutoKill = true, float duration = 0f)
         {
-            GameObject gmoObj = Obrivel.ObjectPoolManager.CreatePooled(inObject, inPos, Quaternion.Euler(inDir));
+            GameObject gmoObj = ObjectPoolManager.CreatePooled(inObject, inPos, Quaternion.Euler(inDir));
             if (gmoObj == null)
             {
                 Debug.LogWarning("VisualEffectSingleton Play() object not found:\n(" + inObject + ")");

@@ -991,10 +991,10 @@ namespace ZalviMex
                 if (!BattleHelper.IsSpeedUp && MyBattleMode.BattleType != eBattleType.PVP) return;
             }
 
-            float xOffset = (inFighter.MySide == eSide.Player) ? -(MessageOffset) : MessageOffset;
+            float xOffset = (inFighter.MySide == E_Side.Player) ? -(MessageOffset) : MessageOffset;
             PlayMessageText(inFighter.NowSkill.Name, FighterCommander.ShowSkillTextDuration / BattleHelper.GetNowSpeed, xOffset);
 
-            int side = (inFighter.MySide == eSide.Player) ? 1 : 0;
+            int side = (inFighter.MySide == E_Side.Player) ? 1 : 0;
             SetMessageIcon(side);
         }
 
@@ -1403,7 +1403,7 @@ namespace ZalviMex
                     }
                     else
                     {
-                        if (skills[i].EffectKindTraget != E_Skill_Target.None)
+                        if (skills[i].EffectKindTraget != E_SkillKind_Target.None)
                         {
                             bool bEffect = BattleHelper.IsItemHaveTarget(skills[i].EffectKindTraget, singleFighter, out eMsgType);
                             if (bEffect)

@@ -77,7 +77,7 @@ namespace ZalviMex
             }
 
             // 敌方角色，根据怒气允许/禁止点击
-            if (MyFighter.MySide == E_FighterSide.Enemy)
+            if (MyFighter.MySide == E_Side.Enemy)
             {
                 // 已允许
                 if (MyCollider.enabled)

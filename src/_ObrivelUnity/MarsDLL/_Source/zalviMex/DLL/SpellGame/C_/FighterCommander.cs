@@ -2010,7 +2010,7 @@ namespace ZalviMex
             if(BuffMap.ContainsKey(refSkill.EffectKindTraget) == true)
             {
                 Buff = BuffMap[refSkill.EffectKindTraget];
-                Buff.AvaliableCount = refSkill.EffectAddType == E_SkillEffect_Add.Overwrite ? refSkill.EffectRound : refSkill.EffectRound + Buff.AvaliableCount;
+                Buff.AvaliableCount = refSkill.EffectAddType == eSkillAddType.Replace ? refSkill.EffectRound : refSkill.EffectRound + Buff.AvaliableCount;
             }
             else
             {
@@ -2089,7 +2089,7 @@ namespace ZalviMex
             if(DeBuffMap.ContainsKey(refSkill.EffectKindTraget) == true)
             {
                 Buff = DeBuffMap[refSkill.EffectKindTraget];
-                Buff.AvaliableCount = refSkill.EffectAddType == E_SkillEffect_Add.Overwrite ? refSkill.EffectRound : refSkill.EffectRound + Buff.AvaliableCount;
+                Buff.AvaliableCount = refSkill.EffectAddType == eSkillAddType.Replace ? refSkill.EffectRound : refSkill.EffectRound + Buff.AvaliableCount;
                 //亂紋的回合次數處理
                 if(refSkill.EffectKindTraget == E_SkillKind_Target.MarkSymbol && Buff.AvaliableCount > BattleHelper.MarkSymbolLimit)
                 {

@@ -1,0 +1,4 @@
+namespace ZalviMex
+{
+    public delegate void DelegateClickItem(int idx, unitItem inItem, baseSkill[] inSkills);
+}
