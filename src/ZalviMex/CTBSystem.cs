@@ -278,7 +278,7 @@ namespace ZalviMex{
 				Util.FrameworkManager.Instance.SendMessage("TutorialEnemyFirstAttack");
 			}
 			// Ret camera
-			BattleCameraHelper.PlayMovement();
+			BattleCameraHelper.PlayMovement(eCameraMovementType.Original);
 			if( EnemyList.Count != 0 && PlayerList.Count != 0 )
 			{
 				MyBattleView.ShowFighterInfoUI(inFighter);

@@ -173,7 +173,7 @@ namespace ZalviMex
 		{
 			ZalviMex.NetworkData.ResponsePvpInfo pvpdata = ManagerSave.Player.PvpInfo;
 
-			if(pvpdata == null || pvpdata.score.streak == 0)
+			if(pvpdata == null || pvpdata.Score.streak == 0)
 				return;
 
 			int streak = pvpdata.Score.streak;

@@ -77,7 +77,7 @@ namespace UGui
 
             Vector3 locatePos = CanvasControl.Instance.CanvasPointToWorld(Camera.main, point);
             inFighter.GetTransform().DOMove(locatePos, inDuration).SetEase(Ease.InOutSine).SetAutoKill();
-            inFighter.PlaySpecifyAnimation(E_Anim.Run);
+            inFighter.PlaySpecifyAnimation(E_Anim.Run, true);
 
             Invoke("OnCompleteRunning", inDuration);
 

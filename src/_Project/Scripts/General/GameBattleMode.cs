@@ -993,7 +993,7 @@ namespace ZalviMex
                         continue;
                 }
 
-                PlayerFighters[ii].PlaySpecifyAnimation(inAnim, true);
+                PlayerFighters[ii].PlaySpecifyAnimation(inAnim, bLoop);
             }
         }
 
@@ -1400,7 +1400,7 @@ namespace ZalviMex
             UseItemToBossList = new List<int>(ManagerTempInfo.Temp.NewBattleCache.ConditionData.UseItemToBossList);
             UseSkillList = new List<int>(ManagerTempInfo.Temp.NewBattleCache.ConditionData.UseSkillList);
             UseSkillToBossList = new List<int>(ManagerTempInfo.Temp.NewBattleCache.ConditionData.UseSkillToBossList);
-            UseItemCount = ManagerTempInfo.Temp.NewBattleCache.ConditionData.UseSkillCount;
+            UseItemCount = ManagerTempInfo.Temp.NewBattleCache.ConditionData.UseItemCount;
             UseSkillCount = ManagerTempInfo.Temp.NewBattleCache.ConditionData.UseSkillCount;
         }
 

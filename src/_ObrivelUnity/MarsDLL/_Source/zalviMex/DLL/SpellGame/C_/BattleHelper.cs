@@ -134,10 +134,8 @@ namespace ZalviMex
             switch (inCondition.CompareOperator)
             {
                 case E_CompareOperator.Equal: return tValue == inCondition.SpecifiedValue;
-                case E_CompareOperator.Greater: return tValue > inCondition.SpecifiedValue;
-                case E_CompareOperator.GreaterEqual: return tValue >= inCondition.SpecifiedValue;
-                case E_CompareOperator.Less: return tValue < inCondition.SpecifiedValue;
-                case E_CompareOperator.LessEqual: return tValue <= inCondition.SpecifiedValue;
+                case E_CompareOperator.GreaterThan: return tValue > inCondition.SpecifiedValue;
+                case E_CompareOperator.LessThan: return tValue < inCondition.SpecifiedValue;
                 default: return tValue > 0;
             }
         }

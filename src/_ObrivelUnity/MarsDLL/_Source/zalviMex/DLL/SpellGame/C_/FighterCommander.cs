@@ -250,7 +250,7 @@ namespace ZalviMex
         #endregion
 
         #region Game Data
-        public LeaderSkillData LeaderData = null;   //Team Leader需要使用的資料
+        public LeaderSkillData LeaderData;   //Team Leader需要使用的資料
         public Dictionary<E_SkillKind_Target,SkillBuff> BuffMap = null;    //角色目前身上Buff
         public Dictionary<E_SkillKind_Target, SkillBuff> DeBuffMap = null;    //角色目前身上DeBuff
         #endregion
@@ -483,7 +483,7 @@ namespace ZalviMex
             {
                 int iBaseValue = IsPlayer ? BaseInfo.BaseDef : BaseInfo.DefforEnemy(BaseInfo.GrowClass);
                 int iTempValue = iBaseValue;
-                if(CosplayBuff != null) iTempValue += BattleHelper.TransferValueAmount(iBaseValue, CosplayBuff.AttackRate, E_Skill_Amount.Percent);
+                if(CosplayBuff != null) iTempValue += BattleHelper.TransferValueAmount(iBaseValue, CosplayBuff.DefenceRate, E_Skill_Amount.Percent);
 
                 //Leader Skill
                 iTempValue += Singleton<LeaderSkillSingleton>.Instance.GetData(eLeaderSkill.AddBaseDefence, this, iBaseValue, IsPlayer);
@@ -1267,7 +1267,7 @@ namespace ZalviMex
                 Vector3 tweenPos = BattleHelper.FindSkillPosition(NowSkill.SkillPos, this, CurrentTarget, BattlePositionData);
 
                 E_Anim moveAnimation = BattleHelper.GetAnimByMovingType(NowSkill.ForwardMovingType);
-                float duration = BattleHelper.GetMovingDuration(NowSkill.BackMovingType, mJumpDuration, 1.5F, 3.0F);
+                float duration = BattleHelper.GetMovingDuration(NowSkill.ForwardMovingType, mJumpDuration, 1.5F, 3.0F);
                 if(tweenPos != GetSkeletonTransform().position) //確認依技能決定的位置和目前battleManager算出的middle node相等與否
                 {
                     MyBehavior.MovingSkeleton(moveAnimation, tweenPos, duration / BattleHelper.GetNowSpeed, true);
