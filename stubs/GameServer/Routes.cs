@@ -11,6 +11,7 @@ namespace GameServer
 	class Routes
 	{
 		const int ToyBuffKind = 1; // E_BuffKind.Toy
+		const int Leader = 0, Member = 3; // eGuildMemberClass
 		static readonly HashSet<string> Open = new HashSet<string> { "Login/Login_Hello", "Login/Login_Create", "Login/Login_Signin", "Revision/Revision_FindFastAcc" };
 
 		readonly object gate = new object();
@@ -407,10 +408,11 @@ namespace GameServer
 				["guild/getMyguild"] = (p, b) => MyGuild(p),
 				["guild/founded"] = (p, b) =>
 				{
-					string id = (guilds.Count + 1).ToString();
-					guilds[id] = Json.Obj(("cute_id", id), ("cute_name", b.Str("cute_name")), ("flag_type", b.Int("flag_type")), ("flag_color", b.Int("flag_color")),
-						("msg", ""), ("members", Json.Obj((p.Id, 1))), ("registers", new JsonArray()));
-					p.Guild = id;
+					int id = guilds.Count + 1;
+					p.Guild = id.ToString();
+					guilds[p.Guild] = Json.Obj(("cute_id", id), ("cute_name", b.Str("cute_name")), ("flag_type", b.Int("flag_type")), ("flag_color", b.Int("flag_color")),
+						("leader_name", p.Name), ("createtime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")), ("announce_message", ""), ("last_edit_announce_time", ""),
+						("members", Json.Obj((p.Id, Leader))), ("registers", new JsonArray()));
 					return MyGuild(p);
 				},
 				["guild/searchGuild"] = (p, b) => Json.Obj(("list", Json.Array(guilds.Values.Where(g => g.Str("cute_name").Contains(b.Str("cute_name"))).Select(View)))),
@@ -418,7 +420,12 @@ namespace GameServer
 				["guild/register"] = (p, b) => { Guild(b.Str("cute_id"))?.Arr("registers").Add(p.Id); return null; },
 				["guild/getGuildMember"] = (p, b) => Json.Obj(("guild", Members(Guild(p.Guild), (JsonObject)Guild(p.Guild)?["members"]))),
 				["guild/getRegisterMember"] = (p, b) => Json.Obj(("guild", Members(Guild(p.Guild), null))),
-				["guild/updAnnounceMsg"] = (p, b) => { Guild(p.Guild)["msg"] = b.Str("msg"); return null; },
+				["guild/updAnnounceMsg"] = (p, b) =>
+				{
+					Guild(p.Guild)["announce_message"] = b.Str("msg");
+					Guild(p.Guild)["last_edit_announce_time"] = Json.Now;
+					return null;
+				},
 				["guild/agreeRegister"] = (p, b) => Admit(p, b.Str("register_player_id"), true),
 				["guild/refuseRegister"] = (p, b) => Admit(p, b.Str("register_player_id"), false),
 				["guild/leave"] = (p, b) => Expel(p.Guild, p.Id),
@@ -426,9 +433,10 @@ namespace GameServer
 				["guild/editMemberLv"] = (p, b) => { Guild(p.Guild)["members"][b.Str("edit_player_id")] = b.Int("new_lv"); return null; },
 				["guild/resignation"] = (p, b) =>
 				{
-					JsonNode members = Guild(p.Guild)["members"];
-					members[b.Str("new_player_id")] = 1;
-					members[p.Id] = 4;
+					JsonObject guild = Guild(p.Guild);
+					guild["members"][b.Str("new_player_id")] = Leader;
+					guild["members"][p.Id] = Member;
+					guild["leader_name"] = ById(b.Str("new_player_id"))?.Name;
 					return null;
 				},
 				["guild/getNews"] = (p, b) => Json.Obj(("news", new JsonArray())),
@@ -580,7 +588,7 @@ namespace GameServer
 		}
 		int Rank(Player p) { return 1 + players.Count(x => x.Pvp.Int("score") > p.Pvp.Int("score")); }
 
-		// Guilds: a guild keeps its members (player id: member level, 1 the leader, 4 a member) and who asked to join.
+		// Guilds: a guild keeps its members (player id: member level as eGuildMemberClass numbers it: Leader 0 ... Member 3) and who asked to join.
 		JsonObject Guild(string id) { return id != null && guilds.TryGetValue(id, out JsonObject g) ? g : null; }
 		static JsonNode View(JsonObject guild)
 		{
@@ -616,7 +624,7 @@ namespace GameServer
 			guild.Arr("registers").Remove(guild.Arr("registers").FirstOrDefault(x => x.Str() == id));
 			if (agree && ById(id) is Player q && q.Guild == null)
 			{
-				guild["members"][id] = 4;
+				guild["members"][id] = Member;
 				q.Guild = p.Guild;
 			}
 			return null;

@@ -1,0 +1,9 @@
+namespace ZalviMex.NetworkData
+{
+    public enum EInteractiveAction
+    {
+        Walk = 1,
+        Feed,
+        Award,
+    }
+}

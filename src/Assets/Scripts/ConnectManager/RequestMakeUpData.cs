@@ -1,0 +1,11 @@
+namespace ZalviMex.NetworkData
+{
+    using System;
+
+    [Serializable]
+    public class RequestMakeUpData
+    {
+        public int character_id;
+        public int cosplay_id;
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZalviMex.NetworkData
+{
+    using System;
+
+    [Serializable]
+    public class RequestSummonCharacter
+    {
+        public int id; // character_id
+    }
+}

@@ -1,0 +1,12 @@
+namespace ZalviMex.NetworkData
+{
+    using System;
+    using System.Collections.Generic;
+
+    [Serializable]
+    public class RequestEquipSell
+    {
+        public int kind;
+        public List<string> list; // equip uuid
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZalviMex.NetworkData
+{
+    using System;
+
+    [Serializable]
+    public class AwardBuffData
+    {
+    }
+}

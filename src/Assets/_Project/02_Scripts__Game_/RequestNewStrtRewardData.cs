@@ -1,0 +1,11 @@
+namespace ZalviMex.NetworkData
+{
+    using System;
+
+    [Serializable]
+    public class RequestNewStrtRewardData
+    {
+        public int id;
+        public int type; // 難度
+    }
+}

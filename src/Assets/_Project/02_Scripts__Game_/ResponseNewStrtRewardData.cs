@@ -1,0 +1,10 @@
+namespace ZalviMex.NetworkData
+{
+    using System;
+
+    [Serializable]
+    public class ResponseNewStrtRewardData
+    {
+        public RewardData reward;
+    }
+}

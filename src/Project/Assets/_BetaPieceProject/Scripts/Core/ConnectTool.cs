@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ConnectTool : MonoBehaviour
+{
+    public void Init()
+    {
+    }
+}
