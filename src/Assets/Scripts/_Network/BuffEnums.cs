@@ -7,4 +7,7 @@ namespace ZalviMex.NetworkData
 
     // player_toy_layout的4個玩具位置之後
     public enum E_ToyPlace { PostMan = 4 }
+
+    // 領取的加成：300 陪玩業績、400 好感度、500 警衛、600 裝潢
+    public enum E_BuffReceive { Play = 300, Friendship = 400, Guard = 500, Decoration = 600 }
 }
