@@ -87,6 +87,7 @@ public class JSONObject
 	}
 
 	public static JSONObject CreateStringObject(string val) { return new JSONObject { type = Type.STRING, str = val }; }
+	static JSONObject Float(float val) { return new JSONObject { type = Type.NUMBER, n = double.Parse(val.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture) }; }
 	static JSONObject Number(long val) { return new JSONObject { type = Type.NUMBER, i = val, n = val, useInt = true }; }
 
 	public bool IsNull { get { return type == Type.NULL; } }
@@ -116,6 +117,8 @@ public class JSONObject
 	}
 	public void Add(string val) { Add(CreateStringObject(val)); }
 	public void Add(int val) { Add(Number(val)); }
+	public void Add(float val) { Add(Float(val)); }
+	public void Add(bool val) { Add(new JSONObject { type = Type.BOOL, b = val }); }
 
 	public void AddField(string name, JSONObject obj)
 	{
@@ -133,7 +136,7 @@ public class JSONObject
 	public void AddField(string name, string val) { AddField(name, CreateStringObject(val)); }
 	public void AddField(string name, int val) { AddField(name, Number(val)); }
 	public void AddField(string name, long val) { AddField(name, Number(val)); }
-	public void AddField(string name, float val) { AddField(name, new JSONObject { type = Type.NUMBER, n = double.Parse(val.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture) }); }
+	public void AddField(string name, float val) { AddField(name, Float(val)); }
 	public void AddField(string name, bool val) { AddField(name, new JSONObject { type = Type.BOOL, b = val }); }
 
 	public void SetField(string name, JSONObject obj)

@@ -49,7 +49,7 @@ public enum E_LaunchDetailType { None }
 
 public enum E_LaunchTargetType { None }
 
-public enum E_CompareOperator { None }
+public enum E_CompareOperator { None, Equal, GreaterThan, LessThan }
 
 public enum E_AISkillLaunchMode { All, RandomOne, SequentialCycle }
 
