@@ -23,7 +23,7 @@ namespace UGui
         {
             StopPlay();
 
-            Icon.UseCase = inData.Kind == E_OwnerKind.CharacterFragment ? GeneralIcon.EUseCase.Fragment : GeneralIcon.EUseCase.Normal;
+            Icon.UseCase = inData.Kind == E_OwnerKind.CharacterFragment ? GeneralIcon.EUseCase.Gacha : GeneralIcon.EUseCase.Normal;
             Icon.Refresh(inData);
 
             UIHelper.SetActive(Icon, false);

@@ -30,7 +30,7 @@ public class CharacterPage : MonoBehaviour
 
     public void Refresh(Canvas inCanvas)
     {
-        CharacterListUi.Refresh();
+        CharacterListUi.Refresh(null);
         CharacterListUi.Resort(inCanvas);
 
         if (FocusCharacter != null)

@@ -327,4 +327,48 @@ namespace Iap
     # region DefaultStore
     public class DefaultIapAgent : BaseIapAgent { public DefaultIapAgent() { Platform = EIapPlatform.None; } }
     # endregion
+
+    # region IapManager
+
+    /// <summary>
+    /// 依平台選 Agent，向 Server 取得儲值商品清單(/iapb/menu)後初始化商店；購買交給 Agent(由 Server 驗證收據才算數)
+    /// </summary>
+    public class IapManager : Util.Framework
+    {
+        public BaseIapAgent IapAgent { get; protected set; }
+
+        public List<ShopProduct> IapProducts { get; protected set; }
+
+        /// <summary> Mol 點數匯率 </summary>
+        public int MolExchangeRate { get; protected set; }
+
+        public void Intialize(System.Action<bool> inCallback)
+        {
+            if (IapAgent == null)
+            {
+                IapAgent = Application.platform == RuntimePlatform.IPhonePlayer ? new AppleIapAgent()
+                    : Application.platform == RuntimePlatform.Android ? new GoogleIapAgent() : (BaseIapAgent)new DefaultIapAgent();
+                IapAgent.Manager = this;
+            }
+
+            ManagerConnect.Iap.RequestIapMenu(IapAgent.Platform, (bool inResult, ResponseIapMenu inResponse) =>
+            {
+                if (!inResult)
+                {
+                    inCallback(false);
+                    return;
+                }
+                IapProducts = inResponse.menu;
+                MolExchangeRate = inResponse.exchange;
+                IapAgent.InitializePurchasing(IapProducts, inCallback);
+            });
+        }
+
+        public void BuyProduct(ShopProduct inProduct, System.Action<bool> inCallback)
+        {
+            IapAgent.BuyProduct(inProduct, inCallback);
+        }
+    }
+
+    # endregion
 }

@@ -142,7 +142,7 @@ namespace UGui
             this.HaveSkin = this.IsDefault || ManagerSave.Player.HaveCosplay(this.Data.ID);
 
             bool isWearing = this.HaveCharacter && this.Character.CosplayId == this.CosplayId;
-            this.ButtonType = this.HaveCharacter ? (this.HaveSkin ? (isWearing ? MakeUpType.Wearing : MakeUpType.HaveCosplay) : MakeUpType.NoCosplay) : MakeUpType.NoCharacter;
+            this.ButtonType = this.HaveCharacter ? (this.HaveSkin ? (isWearing ? MakeUpType.NowHaveCosplay : MakeUpType.HaveCosplay) : MakeUpType.NoCosplay) : MakeUpType.NotHaveCharacter;
 
             UIHelper.SetInteractable(this.MakeupButton, this.ButtonType == MakeUpType.HaveCosplay || this.ButtonType == MakeUpType.NoCosplay);
             UIHelper.SetEnum(this.ButtonText, (int)this.ButtonType);

@@ -777,7 +777,7 @@ public class ManagerSignIn : MonoBehaviour
         else if (_continue == true)
         {
             //重新讀取無顯示圖片
-            ManagerConnect.SyncEnterMap.SyncMapInfo(ManagerTempInfo.Temp.EventCache.SceneryName);
+            ManagerConnect.SyncEnterMap.SyncMapInfo(ManagerTempInfo.Temp.EventCache.SceneryName, null);
 
             //進入Battle
             int _id = ManagerTempInfo.Temp.NewBattleCache.BattleID;

@@ -364,7 +364,7 @@ public class TutorialPanel : BaseUiPanel
         }
         _finishedCallback = null;
 
-        tutMngr.RequestSaveTutorial();
+        tutMngr.RequestSaveTutorial(null);
 
         CanvasControl.Instance.HidePanel<TutorialPanel>();
 

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Enum;
 using UnityEngine.UI;
 using ZalviMex.NetworkData;
 

@@ -90,7 +90,7 @@ namespace UGui
             var talentsInfo = Character.TalentsAllInfo;
             for(int i = 0; i < SkillIcons.Count; i++)
             {
-                SkillIcons[i].Refresh(talentsInfo[i]);
+                SkillIcons[i].Refresh(talentsInfo[i], Character.Talents.Exists(x => x.ID == talentsInfo[i].ID), Character.TalentsLevel[i]);
             }
 
             _allowToggleRefresh = false;

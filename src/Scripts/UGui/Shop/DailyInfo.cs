@@ -86,7 +86,7 @@ namespace UGui
                     Label = string.Empty,
                     Value = 0,
                 };
-                RewardData Awards = player.UpdateReward(jsonAwards, logParam);
+                ZalviMex.NetworkData.RewardData Awards = player.UpdateReward(jsonAwards, logParam);
 
                 if (Awards != null)
                 {

@@ -43,7 +43,7 @@ namespace UGui
                     {
                         continue;
                     }
-                    else if (PreAchievementData.Status < (int)E_AchievementStatus.Complete)
+                    else if (PreAchievementData.Status < (int)E_MissionStatus.Finish)
                     {
                         continue;
                     }

@@ -128,7 +128,7 @@ namespace UGui
 
         public void SetEventButton()
         {
-            ButtonEventList = ButtonEventListRoot.GetComponentsInChildren<Button>(PrefabButtonEvent);
+            ButtonEventList = ButtonEventListRoot.GetComponentsInChildren<Button>(PrefabButtonEvent, 1);
             foreach (var item in ButtonEventList)
             {
                 var renderer = item.GetComponentInChildren<ParticleSystem>().GetComponent<Renderer>();
@@ -345,7 +345,7 @@ namespace UGui
         {
             UIAudioHelper.Play(eAudioType.Enter);
             var friendInfoPanel = CanvasControl.Instance.ShowPanel<FriendInfoPanel>("UGuiPrefabs/FriendInfoPanel");
-            friendInfoPanel.SetDefaultPage(FriendInfoPanel.FriendPageType.List);
+            friendInfoPanel.SetDefaultPage((int)FriendInfoPanel.eFriendInfoPage.MyFriend);
             friendInfoPanel.AddSortOrder(TeamMembers.SortOrderStart + 5);
         }
 

@@ -179,7 +179,7 @@ namespace UGui {
             if (panel != null)
             {
                 panel.Refresh(eEditorTeamMode.PvP);
-                panel.SetDefaultPage(CharacterInfoPanel.eCharacterInfoPage.Team);
+                panel.SetDefaultPage((int)ECharacterInfoPage.TeamUp);
             }
         }
 
@@ -190,7 +190,7 @@ namespace UGui {
             if (panel != null)
             {
                 panel.Refresh(eEditorTeamMode.PvP);
-                panel.SetDefaultPage(CharacterInfoPanel.eCharacterInfoPage.Team);
+                panel.SetDefaultPage((int)ECharacterInfoPage.TeamUp);
             }
             StartCoroutine(LateSetTeamFocus(inIdx));
         }

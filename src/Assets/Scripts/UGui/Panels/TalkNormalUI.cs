@@ -847,7 +847,7 @@ namespace UGui
             }
             else
             {
-                ManagerBundle.GameBundle.GetSpriteAsync(inStr, E_BundleKind.Chapters, BackGroundImage, bDefaultFirst: true);
+                ManagerBundle.GameBundle.GetSpriteAsync(inStr, E_BundleKind.Chapters, BackGroundImage, bDefaultEmpty: true);
                 BackGroundImage.enabled = true;
             }
         }
@@ -1024,7 +1024,7 @@ namespace UGui
             }
             targetSprite.enabled = true;
             // SetSprite
-            ManagerBundle.GameBundle.GetSpriteAsync(inFacial, E_BundleKind.Characters, targetSprite, bDefaultFirst: true);
+            ManagerBundle.GameBundle.GetSpriteAsync(inFacial, E_BundleKind.Characters, targetSprite, bDefaultEmpty: true);
             // picture position
             baseCharacter character = ManagerData.GameData.GetCharacter(tempTalk.CharacterID);
             Transform tempTalkSprite = targetSprite.transform;
@@ -1063,7 +1063,7 @@ namespace UGui
             {
                 faceoffSprite.enabled = true;
                 // set  faceoffSprite
-                ManagerBundle.GameBundle.GetSpriteAsync(inFaceoff, E_BundleKind.Characters, faceoffSprite, bDefaultFirst: true);
+                ManagerBundle.GameBundle.GetSpriteAsync(inFaceoff, E_BundleKind.Characters, faceoffSprite, bDefaultEmpty: true);
                 baseCharacter character = ManagerData.GameData.GetCharacter(tempTalk.CharacterID);
                 if (character.ID != 0)
                 {

@@ -134,7 +134,7 @@ public class PetWanderScript : MonoBehaviour, IDragHandler, IBeginDragHandler, I
             return false;
         }
 
-        if (MainGameBasePanel.Instance.RoomSwitching || MainGameBasePanel.Instance.Room == E_RoomId.Space)
+        if (MainGameBasePanel.Instance.RoomSwitching || MainGameBasePanel.Instance.Room == MainGameBasePanel.EBaseRoom.Left)
         {
             return false;
         }

@@ -63,7 +63,7 @@ namespace UGui
                 }
 
                 baseConversation conver = ManagerData.GameData.GetConversation(evt.ConversationID[0]);
-                if (evt.ConversationID[0] > 0 && conver.TType == eConversationType.TEXT)
+                if (evt.ConversationID[0] > 0 && conver.TType == E_TalkType.MainTalk)
                 {
                     TalkPanel panel = CanvasControl.Instance.ShowPanel<TalkPanel>("UGuiPrefabs/TalkPanel");
                     panel.Play(evt.ConversationID[0], () => { Invoke("PlayEndConversation", 0.2f); });
@@ -83,7 +83,7 @@ namespace UGui
             baseEvent evt = ManagerData.GameData.GetEvent(EventId);
 
             baseConversation conver = ManagerData.GameData.GetConversation(evt.ConversationID[1]);
-            if (evt.ConversationID[1] > 0 && conver.TType == eConversationType.TEXT)
+            if (evt.ConversationID[1] > 0 && conver.TType == E_TalkType.MainTalk)
             {
                 TalkPanel panel = CanvasControl.Instance.ShowPanel<TalkPanel>("UGuiPrefabs/TalkPanel");
                 panel.Play(evt.ConversationID[1], () => { RecoveryReplay(); });

@@ -37,7 +37,7 @@ public class QuestTrackerPage : MonoBehaviour
             FieldNames = new string[] { "Finished", "ID" }
         };
 
-        QuestTrackerPageContainer.gameObject.SortChilds<UGui.GeneralQuestTackerInfo, unitMission>(sortOption);
+        QuestTrackerPageContainer.gameObject.SortChilds<UGui.GeneralQuestTackerInfo, unitMission>(sortOption, ESortDirection.Asc);
     }
 
 }

@@ -294,7 +294,7 @@ namespace UGui
                                     // 經驗獎勵
 
                                     // 检测是否存在伙伴经验加成
-                                    List<int> info = reward.info.Find(x => x[0] == (int) EnumReward.character_exp);
+                                    List<int> info = reward.info.Find(x => x[0] == (int) E_OwnerKind.Exp);
 
                                     if (info != null && inJson.HasField("pets") && inJson["pets"].Count > 0)
                                     {

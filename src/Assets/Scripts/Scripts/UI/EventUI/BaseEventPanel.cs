@@ -12,7 +12,7 @@ namespace UGui
         public ActivityBattlePage ActivityBattlePage;
 
         protected bool GotoEventStage = false;
-        protected baseEvent GotoEvent = null;
+        protected baseEvent GotoEvent;
 
         public BaseEventPanel.EEventPage CurrentPage { get; protected set; }
 

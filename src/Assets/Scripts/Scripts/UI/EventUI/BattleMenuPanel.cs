@@ -13,7 +13,7 @@ namespace UGui
         public MainBattlePage MBPage;
 
         private bool GotoEventStage = false;
-        private baseEvent GotoEvent = null;
+        private baseEvent GotoEvent;
 
         public bool IsExecEvent;
         public BattleMenuPanel.eBattleMenuPage CurrentPage { get; protected set; }

@@ -78,7 +78,7 @@ namespace UGui
             if(resulttype == 2)
             {
                 UGui.UIHelper.SetActive(MissionCompeleteImage, false);
-                if (eventData.Gift.GiftKind == eAwardKind.ITEM)
+                if (eventData.Gift.GiftKind == E_OwnerKind.Item)
                 {
                     UGui.UIHelper.SetActive(RewardInfoText, false);
                     UGui.UIHelper.SetActive(RewardDataInfoText, true);

@@ -151,7 +151,7 @@ namespace UGui
             UIHelper.SetText(TextMaterialExp, RecoverExp.ToString());
             if (inReset)
             {
-                List<ExpInfo> expList = ManagerData.GameData.GetGlowClass(Equip.Info.BaseGrow).MakeExpList();
+                List<int> expList = ManagerData.GameData.GetGlowClass(Equip.Info.BaseGrow).MakeExpList();
                 ExpBar.Init(expList);
                 ExpBar.SetAllExp(Equip.AllExp, false);
             }

@@ -67,7 +67,7 @@ namespace ZalviMex
             UGui.CanvasControl.Instance.HidePanel<GuildWelcomePanel>();
         }
 
-        public static void GALog(string inAction, string inLabel, long inValue = 0)
+        public static void GALog(string inAction, string inLabel = "", long inValue = 0)
         {
             Obrivel.GoogleAnalyticsSingleton.Instance.LogEvent(eTrackerEvent.Guild.ToString(), inAction.ToString(), inLabel, inValue);
         }
