@@ -1,2 +1,0 @@
-// 戰鬥助陣好友的類型
-public enum eFriendType { Player, STRANGER, GODDOG }
