@@ -17,6 +17,8 @@ namespace Player
 		public readonly string Server;
 		public readonly string DataPath;
 		public bool Quit { get; private set; }
+		/// <summary>The host whose scenes are loading: one world runs at a time.</summary>
+		static Host s_Current;
 
 		public Host(string server, string dataPath)
 		{
@@ -29,13 +31,12 @@ namespace Player
 			Engine.Reset();
 			Application.Quitting = false;
 			Application.persistentDataPath = DataPath;
-			SceneManager.sceneLoaded -= OnSceneLoaded;
-			SceneManager.sceneLoaded += OnSceneLoaded;
+			if (s_Current == null)
+				SceneManager.sceneLoaded += (scene, mode) => Scenes.Fill(scene.name, s_Current);
+			s_Current = this;
 			SceneManager.LoadScene(0);
 			Engine.RunFrame();
 		}
-
-		void OnSceneLoaded(Scene scene, LoadSceneMode mode) { Scenes.Fill(scene.name, this); }
 
 		/// <summary>Carries out one command; returns what it prints.</summary>
 		public string Execute(string line)

@@ -61,13 +61,17 @@ namespace DG.Tweening
 		{
 			return t.DOShakePosition(duration, Vector3.one * strength, vibrato, randomness);
 		}
-		public static Tweener DOShakePosition(this Transform t, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f)
+		public static Tweener DOShakePosition(this Transform t, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f, bool snapping = false)
 		{
 			return Vibrate(t, () => t.localPosition, v => t.localPosition = v, duration, Shake(strength, vibrato));
 		}
 		public static Tweener DOShakeScale(this Transform t, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f)
 		{
-			return Vibrate(t, () => t.localScale, v => t.localScale = v, duration, Shake(Vector3.one * strength, vibrato));
+			return t.DOShakeScale(duration, Vector3.one * strength, vibrato, randomness);
+		}
+		public static Tweener DOShakeScale(this Transform t, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f)
+		{
+			return Vibrate(t, () => t.localScale, v => t.localScale = v, duration, Shake(strength, vibrato));
 		}
 		public static Tweener DOPunchPosition(this Transform t, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
 		{

@@ -1,16 +1,20 @@
-// Stand-in for the Facebook SDK (Facebook.Unity): it initialises, and every login is cancelled, so no one is logged in.
+// Stand-in for the Facebook SDK (Facebook.Unity): it initialises, and every login is cancelled, so no one is logged in; a share is cancelled too.
 using System.Collections.Generic;
 
 namespace Facebook.Unity
 {
 	public delegate void InitDelegate();
 	public delegate void HideUnityDelegate(bool isUnityShown);
-	public delegate void FacebookDelegate<T>(T result) where T : ILoginResult;
+	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-	public interface ILoginResult
+	public interface IResult
 	{
 		bool Cancelled { get; }
 	}
+
+	public interface ILoginResult : IResult { }
+
+	public interface IShareResult : IResult { }
 
 	public class AccessToken
 	{
@@ -21,7 +25,7 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		class CancelledLogin : ILoginResult
+		class CancelledResult : ILoginResult, IShareResult
 		{
 			public bool Cancelled { get { return true; } }
 		}
@@ -37,7 +41,11 @@ namespace Facebook.Unity
 		public static void ActivateApp() { }
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
-			callback?.Invoke(new CancelledLogin());
+			callback?.Invoke(new CancelledResult());
+		}
+		public static void ShareLink(System.Uri contentURL = null, string contentTitle = "", string contentDescription = "", System.Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
+		{
+			callback?.Invoke(new CancelledResult());
 		}
 	}
 }

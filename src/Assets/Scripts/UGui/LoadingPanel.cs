@@ -301,7 +301,7 @@ namespace UGui
             UIHelper.SetText(TextLoadCount, string.Empty);
         }
 
-        public void ShowPercent(bool bShow)
+        public void ShowPercent(bool bShow = true)
         {
             UIHelper.SetActive(TextPercent, bShow);
         }
@@ -344,7 +344,7 @@ namespace UGui
             UIHelper.SetText(TextFileSize, string.Format("{0} / {1}", sCurrent, sTotal));
         }
 
-        public void ShowFileSize(bool bShow)
+        public void ShowFileSize(bool bShow = true)
         {
             UIHelper.SetActive(TextFileSize, bShow);
         }

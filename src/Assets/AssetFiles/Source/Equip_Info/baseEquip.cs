@@ -14,6 +14,7 @@ public struct baseEquip
     public string Description => LocalizeDescription.GetMessage();
     public string KeyDescription => string.Format(LocalizeKeyDescription, ID);
 
+    public bool Enable;
     public int ID;
     public string IconID;
     public string PictureID;

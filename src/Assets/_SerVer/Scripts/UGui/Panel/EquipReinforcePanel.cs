@@ -91,7 +91,7 @@ namespace UGui
             SortUi.OnSortCallback = OnButtonSortClicked;
 
             GeneralIconListUi.Refresh(Equips);
-            GeneralIconListUi.Sort(SortUi.CurrentOption, SortUi.SortDir);
+            GeneralIconListUi.Sort<unitEquip>(SortUi.CurrentOption, SortUi.SortDir);
             GeneralIconListUi.ScrollToHead();
 
             RefreshReinforceInfo(true);
@@ -102,7 +102,7 @@ namespace UGui
         protected void OnButtonSortClicked(SortOption inOption, ESortDirection inDir)
         {
             UIAudioHelper.Play(eAudioType.Enter, 0f, 1f);
-            GeneralIconListUi.Sort(SortUi.CurrentOption, SortUi.SortDir);
+            GeneralIconListUi.Sort<unitEquip>(SortUi.CurrentOption, SortUi.SortDir);
         }
 
         protected void RefreshReinforceInfo(bool inReset)

@@ -56,7 +56,7 @@ namespace UGui
             SortUi.gameObject.SetActive(true);
 
             GeneralIconListUi.Refresh(Equips);
-            GeneralIconListUi.Sort(SortUi.CurrentOption, SortUi.SortDir);
+            GeneralIconListUi.Sort<unitEquip>(SortUi.CurrentOption, SortUi.SortDir);
 
             foreach (var item in Icons)
             {
@@ -90,7 +90,7 @@ namespace UGui
         protected void OnSortButtonClicked(SortOption inSortOption, ESortDirection inSortDir)
         {
             UIAudioHelper.Play(eAudioType.Enter, 0f, 1f);
-            GeneralIconListUi.Sort(inSortOption, inSortDir);
+            GeneralIconListUi.Sort<unitEquip>(inSortOption, inSortDir);
         }
 
         #region event Handlers

@@ -157,7 +157,7 @@ namespace UGui
             SortUi.Initial(ESortType.SortItem, -1);
             SortUi.OnSortCallback = OnButtonSortClicked;
 
-			GeneralIconListUi.Sort( SortUi.CurrentOption, SortUi.SortDir );
+			GeneralIconListUi.Sort<unitItem>( SortUi.CurrentOption, SortUi.SortDir );
 			if( FocusMixItem == null )
 			{
 				if( GeneralIconListUi.Icons.Count > 0 )

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine.UI;
 
 namespace UGui
@@ -15,7 +16,7 @@ namespace UGui
 
         private Action _closeCallback;
 
-        public void Refresh(PetInBase inPet, string[] inRewards, Action inCloseCallback)
+        public void Refresh(PetInBase inPet, List<string> inRewards, Action inCloseCallback)
         {
             UIHelper.SetText(TextName, inPet.Character.Name);
             UIHelper.SetText(TextReward, string.Join("\n", inRewards));
