@@ -59,6 +59,15 @@ namespace UnityEngine
 		/// (never repeating a type on the way up), Unity's default for the rest.</summary>
 		internal static void Fill(Component component)
 		{
+			if (component.GetType().Assembly == typeof(Object).Assembly)
+			{
+				// an engine component holds its art in properties: a blank asset where it has none (an AudioSource's clip, ...)
+				foreach (PropertyInfo p in component.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public))
+					if (typeof(Object).IsAssignableFrom(p.PropertyType) && !typeof(Component).IsAssignableFrom(p.PropertyType) && p.PropertyType != typeof(GameObject)
+						&& !p.PropertyType.IsAbstract && p.PropertyType != typeof(Object) && p.CanWrite && p.GetIndexParameters().Length == 0 && p.GetValue(component) as Object == null)
+						p.SetValue(component, Make(component, component.name, p.PropertyType));
+				return;
+			}
 			for (Type type = component.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 			{
 				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

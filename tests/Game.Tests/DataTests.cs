@@ -10,7 +10,7 @@ namespace Game.Tests
 		{
 			Host host = StartTests.Start();
 			ManagerData data = ManagerData.GameData;
-			data.StartCoroutine(data.ReadFile());
+			ManagerBundle.GameBundle.StartCoroutine(ManagerBundle.GameBundle.Initialize());
 			host.Execute("wait 5");
 			Assert.True(ManagerData.IsReady);
 
@@ -39,7 +39,7 @@ namespace Game.Tests
 			Assert.Single(data.GetChocoReminds(E_ChocoRemindKind.NewMail));
 			Assert.Single(data.GetAlbumList());
 			Assert.Equal(2, data.GetEventReward(1).EventID);
-			Assert.Equal(EDecoration.Floor, data.GetDecoration(2).Type);
+			Assert.Equal(EDecoration.Floor, data.GetDecoration(20000).Type);
 			Assert.Equal(3, data.GetMap(1).EventLotteryCountMax);
 			Assert.Equal(1, data.GetTicket(1).LotteryId);
 			Assert.Equal(2, data.GetDespatch(1).PetCount);
@@ -51,14 +51,6 @@ namespace Game.Tests
 			Assert.Equal(3, data.GetNewStarData(1).StarCount);
 			Assert.Equal(11001, data.GetCosplayById(1).CharacterId);
 
-			TutorialTableData.Init();
-			AnnounceTableData.Init();
-			AlbumPetTableData.Init();
-			AlbumEnemyTableData.Init();
-			AlbumStoryTableData.Init();
-			SystemSwitchTableData.Init();
-			EventLockerTableData.Init();
-			GuildItemTableData.Init();
 			foreach (var source in TutorialTableData.MutilDataSource.Values)
 				Assert.Equal(2, source.Datas.Count);
 			Assert.Equal("Announce", AnnounceTableData.GetTableData("1").PanelName);
