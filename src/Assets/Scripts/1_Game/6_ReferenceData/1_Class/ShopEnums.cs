@@ -17,7 +17,7 @@ public enum EShopLimitedType { None, Day }
 
 public enum ETTCrystalType { None }
 
-public enum EIapPlatform { None, Apple, Google, Mol }
+public enum EIapPlatform { None = -1, Apple, Google, Mol }  // Server: 0 APPLE, 1 GOOGLE
 
 public enum E_ShopGoods { None }
 
