@@ -388,9 +388,9 @@ namespace GameServer
 				},
 				// New calls: PvP
 				["pvp/teamup"] = (p, b) => Keep(p, "pvp_teams", b),
-				["pvp/getinfo"] = (p, b) => Json.Obj(("opp_list", new JsonArray()), ("opp_list_cd", Json.Now), ("score", p.Pvp.Copy()), ("ticket", PvpTicket(p)),
+				["pvp/getinfo"] = (p, b) => Json.Obj(("opp_list", Opponents(p)), ("opp_list_cd", Json.Now), ("score", p.Pvp.Copy()), ("ticket", PvpTicket(p)),
 					("close_time", Json.Ms(DateTime.UtcNow.Date.AddDays(7))), ("rank", Rank(p))),
-				["pvp/rebattlelist"] = (p, b) => Json.Obj(("opp_list", new JsonArray()), ("opp_list_cd", Json.Now), ("crystal", p.Info.Int("player_crystal")), ("score", p.Pvp.Copy())),
+				["pvp/rebattlelist"] = (p, b) => Json.Obj(("opp_list", Opponents(p)), ("opp_list_cd", Json.Now), ("crystal", p.Info.Int("player_crystal")), ("score", p.Pvp.Copy())),
 				["pvp/startbattle"] = (p, b) => Json.Obj(("ticket", PvpTicket(p)), ("score", p.Pvp.Copy()), ("rank", Rank(p))),
 				["pvp/reportbattle"] = (p, b) =>
 				{
@@ -409,6 +409,7 @@ namespace GameServer
 				["guild/founded"] = (p, b) =>
 				{
 					int id = guilds.Count + 1;
+					Trade(p, "guild/founded", 1);
 					p.Guild = id.ToString();
 					guilds[p.Guild] = Json.Obj(("cute_id", id), ("cute_name", b.Str("cute_name")), ("flag_type", b.Int("flag_type")), ("flag_color", b.Int("flag_color")),
 						("leader_name", p.Name), ("createtime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")), ("announce_message", ""), ("last_edit_announce_time", ""),
@@ -587,6 +588,18 @@ namespace GameServer
 			return (p.Save.Find("ticket", "ticket_id", id) ?? Json.Obj(("ticket_id", id), ("ticket_count", 0), ("buy_count", 0), ("cd_finish", "0"), ("last_time", "0"))).Copy();
 		}
 		int Rank(Player p) { return 1 + players.Count(x => x.Pvp.Int("score") > p.Pvp.Int("score")); }
+		/// <summary>The other players as PvP opponents (PvpOpponent), each with the PvP team it saved.</summary>
+		JsonArray Opponents(Player p)
+		{
+			return Json.Array(Others(p).Select(q =>
+			{
+				JsonNode team = q.Save["pvp_teams"]?["battle_teams"]?.AsArray().ElementAtOrDefault(q.Save["pvp_teams"].Int("team_index"));
+				var avatars = (team?["members"]?.AsArray() ?? new JsonArray()).Select(m => q.Character(m.Int())).Where(c => c != null).Select(c =>
+					Json.Obj(("ID", c.Int("character_id")), ("Level", c.Int("character_level")), ("EquipID", q.Equip(c.Str("character_equip")).Int("equip_id")),
+						("EquipLevel", q.Equip(c.Str("character_equip")).Int("equip_level")), ("SkillLv", c["character_rank_skill"].Copy()), ("CosplayId", c.Int("cosplay"))));
+				return Json.Obj(("EnemyName", q.Name), ("EnemyId", q.Id), ("EnemyLeaderIdx", team.Int("leader")), ("Rank", Rank(q)), ("AvatarSetting", Json.Array(avatars)));
+			}));
+		}
 
 		// Guilds: a guild keeps its members (player id: member level as eGuildMemberClass numbers it: Leader 0 ... Member 3) and who asked to join.
 		JsonObject Guild(string id) { return id != null && guilds.TryGetValue(id, out JsonObject g) ? g : null; }

@@ -31,6 +31,7 @@ namespace Player
 			Engine.Reset();
 			Application.Quitting = false;
 			Application.persistentDataPath = DataPath;
+			ManagerData.IsReady = false; // a start after another in one process reads the game data again, as going back to sign-in does
 			if (s_Current == null)
 				SceneManager.sceneLoaded += (scene, mode) => Scenes.Fill(scene.name, s_Current);
 			s_Current = this;
@@ -126,14 +127,20 @@ namespace Player
 				return "nothing at " + path;
 			if (method == null)
 				return "send PATH METHOD [ARG]";
-			go.SendMessage(method, arg, SendMessageOptions.RequireReceiver);
+			go.SendMessage(method, (object)Find(arg) ?? arg, SendMessageOptions.RequireReceiver);
 			return null;
 		}
 
 		string Type(string path, string text)
 		{
 			GameObject go = Find(path);
-			InputField field = go == null ? null : go.GetComponents<InputField>().FirstOrDefault() ?? go.GetComponentInChildren<InputField>();
+			InputField field = go?.GetComponents<InputField>().FirstOrDefault();
+			if (field == null && go?.GetComponents<Text>().FirstOrDefault() is Text shown)
+			{
+				shown.text = text; // the Text of a field the prefab would hold: the page reads it
+				return null;
+			}
+			field ??= go?.GetComponentInChildren<InputField>();
 			if (field == null)
 				return "no InputField at " + path;
 			field.EndEdit(text);

@@ -36,9 +36,12 @@ namespace UnityEngine
 		/// <summary>Empties the world: every object is destroyed, time and scenes start again (tests).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in s_Roots.ToArray())
-				DestroyNow(go);
-			s_Roots.Clear();
+			for (GameObject[] roots; (roots = s_Roots.ToArray()).Length > 0;) // what an OnDestroy makes meanwhile goes too
+			{
+				s_Roots.Clear();
+				foreach (GameObject go in roots)
+					DestroyNow(go);
+			}
 			s_DestroyQueue.Clear();
 			s_Timers.Clear();
 			s_Coroutines.Clear();
@@ -335,6 +338,8 @@ namespace UnityEngine
 		{
 			if (value == null || type.IsInstanceOfType(value))
 				return value;
+			if (value is GameObject go && typeof(Component).IsAssignableFrom(type)) // an object argument, as the editor wires one: its component
+				return go.GetComponents(type).FirstOrDefault() ?? throw new InvalidCastException();
 			if (type.IsEnum)
 				return value is string s ? Enum.Parse(type, s) : Enum.ToObject(type, value);
 			return Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);

@@ -129,7 +129,7 @@ public class ConnectFriend : MonoBehaviour {
                     if(friendObj["friend_id"].str.Equals(ManagerMain.GameMain.PlayerID)) {
                         continue;
                     }
-                    if(ManagerSave.Player.GetFriend(friendObj["friend_id"].str) != null && type == FriendInfoPanel.eFriendInfoPage.MyFriend) {
+                    if(dataList.Exists(x => x.PlayerID == friendObj["friend_id"].str) && type == FriendInfoPanel.eFriendInfoPage.MyFriend) {
                         continue;
                     }
 

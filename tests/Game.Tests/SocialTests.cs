@@ -1,0 +1,144 @@
+using System;
+using System.IO;
+using Player;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Friends, a friend's room, the guild and PvP: two players on one server stand-in, their Hosts one after the other.</summary>
+	public class SocialTests : IDisposable
+	{
+		readonly GameServer.Server server = new GameServer.Server();
+		readonly string alice = Folder(), bob = Folder();
+		string bobId;
+
+		public SocialTests()
+		{
+			server.Start(0);
+			SignIn(bob, "Bob");
+			bobId = ManagerMain.GameMain.PlayerID;
+		}
+
+		public void Dispose() { server.Stop(); }
+
+		static string Folder() { return Path.Combine(Path.GetTempPath(), "game-test-" + Path.GetRandomFileName()); }
+
+		/// <summary>Starts the player saved under data (a new one by that name the first time) and brings it to the main room.</summary>
+		Host SignIn(string data, string name = null)
+		{
+			bool first = !Directory.Exists(data);
+			var host = new Host(server.Address, data);
+			host.Start();
+			Run(host, "wait 1", "click GuestTapStartButton", "wait 3");
+			if (first)
+				Run(host, "type InputMessage " + name, "click ButtonOK", "wait 5", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
+					"send TutorialPanel(Clone) OnTutorialButtonClicked");
+			Run(host, "wait 2");
+			return host;
+		}
+
+		static string Run(Host host, params string[] lines)
+		{
+			string output = null;
+			foreach (string line in lines)
+				output = host.Execute(line);
+			return output;
+		}
+
+		/// <summary>Alice finds Bob by his id and invites him; Bob accepts.</summary>
+		Host MakeFriends()
+		{
+			Host host = SignIn(alice, "Alice");
+			Run(host, "send DockPanel OnButtonFriendsClicked", "wait 2", "send FriendInfoPanel(Clone) SetDefaultPage 1", "wait 2",
+				"type TextSearchID " + bobId, "send SearchFriendPage OnInputTextEditOver", "wait 2");
+			Assert.Contains("TextPlayerName \"Bob\"", Run(host, "screen"));
+			Run(host, "send SearchFriendPage/FriendInfoContainer/GeneralFriendPrefab(Clone) OnButtonDetailClick", "wait 2");
+
+			host = SignIn(bob);
+			Run(host, "send DockPanel OnButtonFriendsClicked", "wait 2", "send FriendInfoPanel(Clone) SetDefaultPage 0", "wait 2");
+			Assert.Contains("TextPlayerName \"Alice\"", Run(host, "screen"));
+			Run(host, "send NoticeFriendPage/FriendInfoContainer/GeneralFriendPrefab(Clone) OnButtonDetailClick", "wait 2");
+			Assert.Equal("Alice", ManagerSave.Player.GetPlayerFriends().Find(f => f.PlayerID != null).PlayerName);
+			return SignIn(alice);
+		}
+
+		[Fact]
+		public void AFriendIsInvitedAcceptedGivenAGiftAndDeleted()
+		{
+			Host host = MakeFriends();
+			Run(host, "send DockPanel OnButtonFriendsClicked", "wait 2");
+			Assert.Contains("TextPlayerName \"Bob\"", Run(host, "screen"));
+
+			Run(host, "send MyFriendPage/FriendInfoContainer/GeneralFriendPrefab(Clone) OnButtonDetailClick", "wait 1", "send MyFriendPage OnSelectItem",
+				"wait 1", "click ButtonOK", "wait 2");
+			Assert.Equal(2, ManagerSave.Player.Items.Find(i => i.DataID == 1001).OwnerCount);
+			Assert.Equal(1, ManagerSave.Player.GetFriend(bobId).Supped);
+
+			Run(host, "send MyFriendPage/FriendInfoContainer/GeneralFriendPrefab(Clone) OnButtonDeleteClick", "wait 1", "click ButtonOK", "wait 2");
+			Assert.Equal(0, ManagerSave.Player.PlayerFriendsAmount);
+			host = SignIn(bob);
+			Run(host, "send DockPanel OnButtonFriendsClicked", "wait 2");
+			Assert.Equal(0, ManagerSave.Player.PlayerFriendsAmount);
+		}
+
+		[Fact]
+		public void RefreshingTheFriendListKeepsTheFriendsAlreadyKnown()
+		{
+			Host host = MakeFriends();
+			Run(host, "send DockPanel OnButtonFriendsClicked", "wait 2", "send MyFriendPage SendFriendListRequestToServer", "wait 2");
+			Assert.Equal(1, ManagerSave.Player.PlayerFriendsAmount);
+		}
+
+		[Fact]
+		public void AFriendsRoomIsVisitedAndTheVisitorShowsInTheirRoom()
+		{
+			Host host = MakeFriends();
+			Run(host, "send DockPanel OnButtonFriendsClicked", "wait 2", "send FriendInfoPanel(Clone)/MainBoardUiPrefab OnButtonCloseClicked", "wait 1",
+				"send DockPanel OnButtonGoFriendRoomClicked", "wait 2",
+				"send FriendInteractivePanel(Clone) OnButtonFriendInteractiveClicked FriendInfoContainer/GeneralFriendPrefab(Clone)", "wait 3");
+			Assert.Contains("Bob的家", Run(host, "screen"));
+
+			host = SignIn(bob);
+			Assert.Contains("PetInBase_Friend_11001", Run(host, "wait 2", "screen"));
+		}
+
+		[Fact]
+		public void AGuildIsCreatedJoinedOnRequestListedAndLeft()
+		{
+			Host host = SignIn(alice, "Alice");
+			Run(host, "send DockPanel OnButtonGuildClcked", "wait 3", "send NormalUI OnClickNext", "wait 2", "send GuildWelcomePanel(Clone) SetDefaultPage 0",
+				"send CreatePage OnButtonCreateClicked", "wait 1", "type PlayerEnterText Cats", "send GuildCreatePanel(Clone) OnButtonCreateClicked", "wait 3");
+			Assert.Contains("GuildNameText \"Cats\"", Run(host, "screen"));
+			Assert.Equal(50, ManagerSave.Player.PlayerCrystal);
+
+			host = SignIn(bob);
+			Run(host, "send DockPanel OnButtonGuildClcked", "wait 3", "send NormalUI OnClickNext", "wait 4", "type SearchTargetText Cat",
+				"send SearchPage OnButtonSearchClicked", "wait 2", "send SearchPage OnButtonApplyClicked", "wait 2");
+			Assert.Contains("TextMessage \"GuildPanel_ApplySuccess\"", Run(host, "screen"));
+
+			host = SignIn(alice);
+			Run(host, "send DockPanel OnButtonGuildClcked", "wait 3", "send GuildHomePanel(Clone) SetDefaultPage 0", "wait 2", "send JoinPage OnButtonApplyClicked",
+				"wait 2", "send GuildHomePanel(Clone) SetDefaultPage 1", "wait 2");
+			Assert.Contains("MemberCountText \"2/30\"", Run(host, "screen"));
+			string screen = Run(host, "send MemberPage/SortUi OnSortButtonAscClicked", "screen");
+			Assert.True(screen.IndexOf("NameText \"Bob\"") < screen.IndexOf("NameText \"Alice\""), "members sorted by class, descending");
+
+			host = SignIn(bob);
+			Run(host, "send DockPanel OnButtonGuildClcked", "wait 3", "send GuildHomePanel(Clone) SetDefaultPage 1", "wait 2", "send MemberPage OnButtonExitClicked",
+				"wait 1", "click ButtonOK", "wait 2", "click ButtonOK", "send DockPanel OnButtonGuildClcked", "wait 3");
+			Assert.Contains("GuildWelcomePanel", Run(host, "screen"));
+		}
+
+		[Fact]
+		public void PvpSavesTheTeamAndListsTheOpponentsAndTheRankBoard()
+		{
+			Host host = SignIn(alice, "Alice");
+			Run(host, "send DockPanel OnButtonPvpClicked", "wait 3");
+			Assert.Equal(new[] { 11001, 11002, 11003, 0 }, ManagerSave.Player.PvpTeams.CurrentTeam.members);
+			Assert.Contains("NameText \"Bob\"", Run(host, "send PvpPreparePanel(Clone) OnRefreshOpponentClicked", "wait 2", "screen"));
+			string board = Run(host, "send PvpPreparePanel(Clone) OnRankBoardClicked", "wait 3", "screen");
+			Assert.Contains("Name \"Alice\"", board);
+			Assert.Contains("Name \"Bob\"", board);
+		}
+	}
+}
