@@ -96,7 +96,8 @@ namespace GameServer
 			return record;
 		}
 
-		/// <summary>Adds count (or takes, when negative) to a stacked holding; an emptied one leaves the list.</summary>
+		/// <summary>Adds count (or takes, when negative) to a stacked holding; an emptied one leaves the list, but a ticket's
+		/// stays (the client counts a ticket it has no record of as full).</summary>
 		public JsonObject Stack(Kind kind, int id, int count)
 		{
 			var (list, prefix) = Stacks[kind];
@@ -114,7 +115,7 @@ namespace GameServer
 				}
 			}
 			record[prefix + "_count"] = Math.Max(0, record.Int(prefix + "_count") + count);
-			if (record.Int(prefix + "_count") == 0)
+			if (record.Int(prefix + "_count") == 0 && kind != Kind.Ticket)
 				Save.Arr(list).Remove(record);
 			return record;
 		}

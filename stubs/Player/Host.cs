@@ -126,8 +126,19 @@ namespace Player
 				return "nothing at " + path;
 			if (method == null)
 				return "send PATH METHOD [ARG]";
-			go.SendMessage(method, arg, SendMessageOptions.RequireReceiver);
+			go.SendMessage(method, Argument(go, method, arg), SendMessageOptions.RequireReceiver);
 			return null;
+		}
+
+		/// <summary>An object argument wired in the editor: an active object at the path ARG gives its component of the type
+		/// that METHOD takes; else ARG is passed as text.</summary>
+		static object Argument(GameObject go, string method, string arg)
+		{
+			GameObject target = Find(arg);
+			Type type = target == null ? null : go.GetComponents<MonoBehaviour>().SelectMany(c => c.GetType().GetMethods())
+				.Where(m => m.Name == method && m.GetParameters().Length == 1).Select(m => m.GetParameters()[0].ParameterType)
+				.FirstOrDefault(t => typeof(Component).IsAssignableFrom(t));
+			return type == null ? arg : target.GetComponent(type);
 		}
 
 		string Type(string path, string text)

@@ -13,6 +13,7 @@ namespace Game.Tests
 		{
 			string data = Path.Combine(Path.GetTempPath(), "game-test-" + Path.GetRandomFileName());
 			var host = new Host(server, data);
+			ManagerData.IsReady = false; // statics outlive a test's world: each start reads the game data again
 			host.Start();
 			return host;
 		}

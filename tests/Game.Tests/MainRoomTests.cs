@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The main room's jobs as a player reaches them after the first sign-in, with the server stand-in in-process.</summary>
+	public class MainRoomTests : IDisposable
+	{
+		readonly GameServer.Server server = new GameServer.Server();
+		readonly List<string> errors = new List<string>();
+		readonly Host host;
+
+		public MainRoomTests()
+		{
+			server.Start(0);
+			host = StartTests.Start(server.Address);
+			Application.logMessageReceived += OnLog;
+			Run("wait 1", "click GuestTapStartButton", "wait 3", "type InputMessage Tester", "click ButtonOK", "wait 5",
+				"send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1");
+		}
+
+		public void Dispose()
+		{
+			Application.logMessageReceived -= OnLog;
+			server.Stop();
+		}
+
+		void OnLog(string message, string stack, LogType type)
+		{
+			if (type == LogType.Exception)
+				errors.Add(message);
+		}
+
+		/// <summary>Runs the commands, then checks that nothing threw; returns the screen.</summary>
+		string Run(params string[] commands)
+		{
+			foreach (string command in commands)
+				Assert.Null(host.Execute(command));
+			Assert.True(errors.Count == 0, string.Join("\n", errors));
+			return host.Execute("screen");
+		}
+
+		[Fact]
+		public void GachaDrawGivesAPetAndShowsIt()
+		{
+			string screen = Run("send MainGameBasePanel OnButtonCapsuleToyClicked", "wait 1",
+				"send GashaponPanel(Clone) OnButtonSingleShotClicked Container/GashaponPrefab(Clone)", "wait 1", "click ButtonOK", "wait 3");
+			Assert.Contains("TextName \"" + ManagerData.GameData.GetCharacter(11004).Name + "\"", screen);
+			Assert.Contains("CountCoinUi \"900\"", screen);
+			Assert.NotNull(ManagerSave.Player.FindCharacter(11004));
+		}
+	}
+}
