@@ -401,7 +401,7 @@ namespace GameServer
 				["pvp/top"] = (p, b) => Json.Obj(("pvp_top", Json.Array(players.OrderBy(Rank).Select(q => Json.Obj(("rank", Rank(q)), ("score", q.Pvp.Int("score")),
 					("name", q.Name), ("characters", Json.Ints(q.Leader().Int("character_id"))))))), ("rank", Rank(p)), ("top_size", players.Count)),
 				// New calls: purchases (never credited here)
-				["iapb/menu"] = (p, b) => Json.Obj(("menu", new JsonArray()), ("exchange", 1)),
+				["iapb/menu"] = (p, b) => Json.Obj(("menu", content["iap_menu"].Copy()), ("exchange", 1)),
 				["iapb/orderid"] = (p, b) => Json.Obj(("id", Guid.NewGuid().ToString("N"))),
 				["iapb/verify"] = (p, b) => Error("403"),
 				// New calls: guild

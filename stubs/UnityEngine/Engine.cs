@@ -36,9 +36,9 @@ namespace UnityEngine
 		/// <summary>Empties the world: every object is destroyed, time and scenes start again (tests).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in s_Roots.ToArray())
-				DestroyNow(go);
-			s_Roots.Clear();
+			while (s_Roots.Count > 0) // what an OnDestroy makes (a singleton asked for again) goes too
+				foreach (GameObject go in s_Roots.ToArray())
+					DestroyNow(go);
 			s_DestroyQueue.Clear();
 			s_Timers.Clear();
 			s_Coroutines.Clear();

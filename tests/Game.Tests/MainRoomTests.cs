@@ -52,5 +52,24 @@ namespace Game.Tests
 			Assert.Contains("CountCoinUi \"900\"", screen);
 			Assert.NotNull(ManagerSave.Player.FindCharacter(11004));
 		}
+
+		[Fact]
+		public void ShopSellsTheCoinPackForCrystals()
+		{
+			string screen = Run("send InspectPanel OnButtonCoinClicked", "wait 1", "send ShopPanel(Clone) OnProductIconClicked IconPrefab_0", "wait 1",
+				"send ShopGoodsPanel(Clone) OnButtonBuyClicked", "wait 2");
+			Assert.Contains("TextCount \"x1000\"", screen);
+			Assert.Contains("CountCoinUi \"2000\"", screen);
+			Assert.Contains("CountCrystalUi \"90\"", screen);
+		}
+
+		[Fact]
+		public void AnInAppPurchaseFailsUnpaid()
+		{
+			string screen = Run("send InspectPanel OnButtonCrystalClicked", "wait 1", "send ShopPanel(Clone) OnProductIconClicked IconPrefab_0", "wait 2");
+			Assert.Contains("TextName \"一袋水晶\"", screen);
+			Assert.Contains("CountCrystalUi \"100\"", screen);
+			Assert.Equal(100, ManagerSave.Player.PlayerCrystal);
+		}
 	}
 }

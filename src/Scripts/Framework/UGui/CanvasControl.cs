@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -88,11 +89,21 @@ namespace UGui
             inPanel.gameObject.SetActive(true);
             inPanel.BeforeOpen();
             ResortingPanel();
-            inPanel.AfterOpen();
+            StartCoroutine(AfterOpening(inPanel));
             foreach (BaseUiPanel other in _panels.ToArray())
                 if (other != inPanel)
                     other.AfterOtherPanelShow();
             inPanel.OnTop(isFirstTime);
+        }
+
+        /// <summary>
+        /// AfterOpen comes when the panel's opening animation is over: after its opener has filled it.
+        /// </summary>
+        private IEnumerator AfterOpening(BaseUiPanel inPanel)
+        {
+            yield return null;
+            if (_panels.Contains(inPanel))
+                inPanel.AfterOpen();
         }
 
         internal void Close(BaseUiPanel inPanel, Action inCallback)
