@@ -56,7 +56,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Gives each serialized field of a component added to a placeholder what the editor would: a placeholder for an Object
-		/// (never repeating a type on the way up), Unity's default for the rest.</summary>
+		/// (a type already on the way up is that component, never a repeat), Unity's default for the rest.</summary>
 		internal static void Fill(Component component)
 		{
 			if (component.GetType().Assembly == typeof(Object).Assembly)
@@ -105,8 +105,10 @@ namespace UnityEngine
 				return Create(fieldName, owner.transform, owner.gameObject.m_Scene).gameObject;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
-				if (type.IsAbstract || type.ContainsGenericParameters || OnTheWayUp(owner.transform, type))
+				if (type.IsAbstract || type.ContainsGenericParameters)
 					return null;
+				if (OnTheWayUp(owner.transform, type) is Component up)
+					return up;
 				GameObject child = Create(fieldName, owner.transform, owner.gameObject.m_Scene);
 				return type == typeof(Transform) ? child.transform : child.AddComponent(type);
 			}
@@ -125,12 +127,13 @@ namespace UnityEngine
 			return go;
 		}
 
-		static bool OnTheWayUp(Transform t, Type type)
+		/// <summary>The nearest component of that type on the way up: a part's link to what holds it.</summary>
+		static Component OnTheWayUp(Transform t, Type type)
 		{
 			for (; t != null; t = t.m_Parent)
-				if (t.gameObject.m_Components.Any(c => c.GetType() == type))
-					return true;
-			return false;
+				if (t.gameObject.m_Components.FirstOrDefault(c => c.GetType() == type) is Component c)
+					return c;
+			return null;
 		}
 	}
 }

@@ -71,5 +71,15 @@ namespace Game.Tests
 			Assert.Contains("CountCrystalUi \"100\"", screen);
 			Assert.Equal(100, ManagerSave.Player.PlayerCrystal);
 		}
+
+		[Fact]
+		public void MailboxGivesAMailsGift()
+		{
+			string screen = Run("send DockPanel OnButtonMailboxClicked", "wait 2", "send MailBoxPrefab(Clone) OnButtonGotMailClicked", "wait 3");
+			Assert.Contains("TextCount \"x100\"", screen);
+			Assert.Contains("CountCoinUi \"1100\"", screen);
+			Assert.Contains("TakeAllMailButton [button, off]", screen);
+			Assert.Empty(ManagerSave.Player.Mails);
+		}
 	}
 }
