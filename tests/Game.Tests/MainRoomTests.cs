@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Player;
+using UGui;
 using UnityEngine;
 using Xunit;
 
@@ -80,6 +81,22 @@ namespace Game.Tests
 			Assert.Contains("CountCoinUi \"1100\"", screen);
 			Assert.Contains("TakeAllMailButton [button, off]", screen);
 			Assert.Empty(ManagerSave.Player.Mails);
+		}
+
+		[Fact]
+		public void AchievementGiftAndTheDailyListsGoTo()
+		{
+			string screen = Run("send DockPanel OnButtonAchievemntClicked", "wait 2",
+				"send AchievementInfoPanel(Clone) OnGotAchievementButtonClick AchievementPrefab(Clone)", "wait 3");
+			Assert.Contains("CountCoinUi \"1100\"", screen);
+			Assert.Equal(2, ManagerSave.Flags.GetAchievement(1).Status);
+
+			screen = Run("send RewardPanel(Clone) OnButtonConfirmClicked", "send AchievementInfoPanel(Clone) OnCloseButtonClicked",
+				"send DockPanel OnButtonDailyAchievemntClicked", "wait 2");
+			Assert.Contains("AchievementTitle \"餵食夥伴\"", screen);
+			screen = Run("send DailyInfoPanel(Clone) OnGotoButtonClick DailyPrefab(Clone)", "wait 3");
+			Assert.DoesNotContain("DailyInfoPanel", screen);
+			Assert.Equal(MainGameBasePanel.EBaseRoom.Right, MainGameBasePanel.Instance.Room);
 		}
 	}
 }
