@@ -57,7 +57,7 @@ namespace Game.Tests
 		[Fact]
 		public void ShopSellsTheCoinPackForCrystals()
 		{
-			string screen = Run("send InspectPanel OnButtonCoinClicked", "wait 1", "send ShopPanel(Clone) OnProductIconClicked IconPrefab_0", "wait 1",
+			string screen = Run("send InspectPanel OnButtonCoinClicked", "wait 1", "send ShopPanel(Clone) OnProductIconClicked IconList/Container/IconPrefab_0", "wait 1",
 				"send ShopGoodsPanel(Clone) OnButtonBuyClicked", "wait 2");
 			Assert.Contains("TextCount \"x1000\"", screen);
 			Assert.Contains("CountCoinUi \"2000\"", screen);
@@ -67,7 +67,7 @@ namespace Game.Tests
 		[Fact]
 		public void AnInAppPurchaseFailsUnpaid()
 		{
-			string screen = Run("send InspectPanel OnButtonCrystalClicked", "wait 1", "send ShopPanel(Clone) OnProductIconClicked IconPrefab_0", "wait 2");
+			string screen = Run("send InspectPanel OnButtonCrystalClicked", "wait 1", "send ShopPanel(Clone) OnProductIconClicked IconList/Container/IconPrefab_0", "wait 2");
 			Assert.Contains("TextName \"一袋水晶\"", screen);
 			Assert.Contains("CountCrystalUi \"100\"", screen);
 			Assert.Equal(100, ManagerSave.Player.PlayerCrystal);
@@ -97,6 +97,20 @@ namespace Game.Tests
 			screen = Run("send DailyInfoPanel(Clone) OnGotoButtonClick DailyPrefab(Clone)", "wait 3");
 			Assert.DoesNotContain("DailyInfoPanel", screen);
 			Assert.Equal(MainGameBasePanel.EBaseRoom.Right, MainGameBasePanel.Instance.Room);
+		}
+
+		[Fact]
+		public void CharacterInfoTakesOffAndPutsOnTheEquipAndShowsTheDetail()
+		{
+			const string equip = "send CharacterPage OnButtonEquipmentClicked|wait 1|send EquipmentPanel(Clone) OnIconClicked GeneralIconListUi/Container/IconPrefab_0|send EquipmentPanel(Clone) OnButtonConfirmClicked|wait 2";
+			Run("send InspectPanel OnButtonHeadClicked", "wait 2");
+			Run(equip.Split('|'));
+			Assert.False(ManagerSave.Player.FindCharacter(11001).IsEquiped);
+			Run(equip.Split('|'));
+			Assert.True(ManagerSave.Player.FindCharacter(11001).IsEquiped);
+			string screen = Run("send CharacterPage OnButtonDetailClicked", "wait 2");
+			Assert.Contains("CharacterDetailPanel", screen);
+			Assert.Contains("TextName \"" + ManagerData.GameData.GetCharacter(11001).Name + "\"", screen);
 		}
 	}
 }
