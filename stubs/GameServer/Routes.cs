@@ -348,8 +348,7 @@ namespace GameServer
 				["decoration/setup"] = (p, b) =>
 				{
 					JsonArray applied = p.Info.Arr("applydecorations");
-					if (!applied.Any(x => x.Int() == b.Int("id")))
-						applied.Add(b.Int("id"));
+					applied[content["decoration_types"].Int(b.Str("id"))] = b.Int("id");
 					return Json.Obj(("applydecorations", applied.Copy()));
 				},
 				["gacha"] = (p, b) =>

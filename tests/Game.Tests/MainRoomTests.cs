@@ -112,5 +112,16 @@ namespace Game.Tests
 			Assert.Contains("CharacterDetailPanel", screen);
 			Assert.Contains("TextName \"" + ManagerData.GameData.GetCharacter(11001).Name + "\"", screen);
 		}
+
+		[Fact]
+		public void DecorationIsBoughtAndApplied()
+		{
+			string screen = Run("send DockPanel OnButtonPetRoomClicked", "wait 2", "send DecorationPanel(Clone) OnDecorationItemClicked ItemContainer/ItemPrefab(Clone)",
+				"wait 1", "send DecorationPanel(Clone) OnButtonBuyClicked", "wait 1", "click ButtonOK", "wait 3", "send DecorationPanel(Clone) Close", "wait 1");
+			Assert.Contains("CountCoinUi \"900\"", screen);
+			Assert.Contains(10001, ManagerSave.Player.Decorations);
+			Assert.Equal(10001, ManagerSave.Player.ApplyDecorations[0]);
+			Assert.EndsWith("D10001", MainGameBasePanel.Instance.DecorationManager.ImageDecorations[0].sprite.name);
+		}
 	}
 }
