@@ -377,7 +377,8 @@ namespace GameServer
 					character["character_mood"] = character.Int("character_mood") + b.Int("score");
 					return Json.Obj(("action", action), ("amount", spent["player"][0][1].Copy()), ("time", Json.Now), ("retime", Json.Tomorrow),
 						("character_id", b.Int("character_id")), ("character_mood", character.Int("character_mood")), ("character_lv", character.Int("character_level")),
-						("character_totalexp", character.Int("character_allexp")), ("character_exp", character.Int("character_exp")), ("reward", new JsonObject()));
+						("character_totalexp", character.Int("character_allexp")), ("character_exp", character.Int("character_exp")),
+						("reward", Trade(p, "character/interactive/" + action, 1).Reward));
 				},
 				["character/makeUP"] = (p, b) =>
 				{

@@ -123,5 +123,18 @@ namespace Game.Tests
 			Assert.Equal(10001, ManagerSave.Player.ApplyDecorations[0]);
 			Assert.EndsWith("D10001", MainGameBasePanel.Instance.DecorationManager.ImageDecorations[0].sprite.name);
 		}
+
+		[Fact]
+		public void APetInTheRoomIsFedAndWalked()
+		{
+			string screen = Run("send PetInBase_11001 OnButtonPetClicked", "wait 1", "send PetInteractivePanel(Clone) OnFeedClicked", "wait 3");
+			Assert.Contains("TextFeedCount \"4\"", screen);
+			screen = Run("send PetInteractivePanel(Clone) OnWalkClicked", "wait 3");
+			Assert.Contains("TextWalkCount \"4\"", screen);
+			Assert.Contains("TextName \"" + ManagerData.GameData.GetCharacter(11001).Name + "\"", screen);
+			screen = Run("send WalkShowPanel(Clone) OnButtonCloseClicked", "wait 3");
+			Assert.Contains("TextCount \"x20\"", screen);
+			Assert.Contains("CountCoinUi \"1020\"", screen);
+		}
 	}
 }
