@@ -75,7 +75,12 @@ namespace GameServer
 					return Json.Obj(("newequip", got["equips"][0].Copy()), ("oldinfo", Json.Obj(("equip", b.Str("equipuuid")), ("formula", new JsonArray()))),
 						("coin", p.Info.Int("player_coin")));
 				},
-				["Item/Item_MakerMix"] = (p, b) => Json.Obj(("reward", Trade(p, "Item/Item_MakerMix/" + b.Int("mixid"), Math.Max(1, b.Int("mixcount"))).Reward), ("destroy", new JsonArray())),
+				["Item/Item_MakerMix"] = (p, b) =>
+				{
+					string key = "Item/Item_MakerMix/" + b.Int("mixid");
+					int times = Math.Max(1, b.Int("mixcount"));
+					return Json.Obj(("destroy", Takes(p, key, times)), ("reward", Trade(p, key, times).Reward));
+				},
 				["Item/Item_SupplyReload"] = (p, b) => Json.Obj(("price", 0), ("crystal", p.Info.Int("player_crystal")), ("list", b["list"].Copy()),
 					("player_supply_time", p.Info.Str("player_supply_time")), ("player_supply_count", p.Info.Int("player_supply_count"))),
 				["Item/Item_Mix"] = none, ["Item/Item_GetMix"] = none, ["Item/Item_SellEquip"] = none, ["Item/Item_SellItem"] = none, ["Item/Item_SellMaterial"] = none,
@@ -511,6 +516,12 @@ namespace GameServer
 			if (reward.Arr("info").Count == 0)
 				reward.Remove("info");
 			return (reward, cost);
+		}
+
+		/// <summary>Takes the "take" holdings of trades[key] times over ([kind,id,count] each, stacked kinds); tells what is left of each.</summary>
+		JsonArray Takes(Player p, string key, int times)
+		{
+			return Json.Array((content["trades"]?[key]?["take"]?.AsArray() ?? new JsonArray()).Select(t => p.Take((Kind)t[0].Int(), t[1].Int(), t[2].Int() * times)));
 		}
 
 		static JsonObject Keep(Player p, string key, JsonObject body)

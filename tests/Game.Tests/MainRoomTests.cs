@@ -136,5 +136,32 @@ namespace Game.Tests
 			Assert.Contains("TextCount \"x20\"", screen);
 			Assert.Contains("CountCoinUi \"1020\"", screen);
 		}
+
+		/// <summary>The recipe book's first lesson: the first recipe learned with creative points.</summary>
+		string LearnTheFirstRecipe()
+		{
+			return Run("send MainGameBasePanel OnButtonRecipeClicked", "wait 2", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
+				"send RecipesPanel(Clone) OnButtonRecipeLearnClicked", "wait 1", "click ButtonOK", "wait 5");
+		}
+
+		[Fact]
+		public void ARecipeIsLearned()
+		{
+			string screen = LearnTheFirstRecipe();
+			Assert.Contains("TextCp \"9\"", screen);
+			Assert.True(ManagerSave.Flags.IsMixExist(1));
+		}
+
+		[Fact]
+		public void ALearnedRecipeMakesAnItem()
+		{
+			LearnTheFirstRecipe();
+			string screen = Run("send MainGameBasePanel OnButtonMixClicked", "wait 2", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
+				"send MixItemPanel(Clone) OnButtonMakeItemClick", "wait 1", "click ButtonOK", "wait 3");
+			Assert.Contains("TextName \"" + ManagerData.GameData.GetItem(1001).Name + "\"", screen);
+			Assert.Contains("CountCoinUi \"990\"", screen);
+			Assert.Equal(4, ManagerSave.Player.FindItemCount(1001));
+			Assert.Equal(4, ManagerSave.Player.FindMaterialCount(1001));
+		}
 	}
 }
