@@ -264,8 +264,11 @@ namespace GameServer
 						Add(p, "flags_album", Json.Obj(("kind", b.Int("kind")), ("id", b.Int("id"))));
 					return null;
 				},
-				["Despatch/Despatch_Get"] = (p, b) => Json.Obj(("list", new JsonArray())),
-				["Despatch/Despatch_Setting"] = none, ["Despatch/Despatch_Report"] = none,
+				// a despatch (status 0 free, 1 out) is over as soon as it is set: the stand-in has no mission times
+				["Despatch/Despatch_Get"] = (p, b) => Json.Obj(("list", p.Save.Arr("despatch").Copy())),
+				["Despatch/Despatch_Setting"] = (p, b) => Json.Obj(("despatch", Despatch(p, b.Int("id"), 1, b["pets"].Copy(), Json.Now))),
+				["Despatch/Despatch_Report"] = (p, b) => Json.Obj(("status", 1), ("despatch", Despatch(p, b.Int("id"), 0, new JsonArray(), "0")),
+					("reward", Trade(p, "Despatch/Despatch_Report/" + b.Int("id"), 1).Reward), ("pets", new JsonArray())),
 				["Guild/Guild_Reward"] = (p, b) => Json.Obj(("re_reward_time", Json.Tomorrow)),
 				// New calls: info, toys, tutorial
 				["revision/teaching"] = (p, b) => { p.Info["player_teaching_main"] = b.Int("main"); return Json.Obj(("Result", true)); },
@@ -585,6 +588,15 @@ namespace GameServer
 					q.Friends.Add(p.Id);
 				}
 			return Json.Obj(("list", Json.Array(ids.Select(x => (JsonNode)x))));
+		}
+
+		static JsonNode Despatch(Player p, int id, int status, JsonNode pets, string finish)
+		{
+			JsonObject despatch = p.Save.Find("despatch", "id", id) ?? Add(p, "despatch", Json.Obj(("id", id)));
+			despatch["status"] = status;
+			despatch["pets"] = pets;
+			despatch["finish_time"] = finish;
+			return despatch.Copy();
 		}
 
 		static JsonObject Toy(Player p, int index)

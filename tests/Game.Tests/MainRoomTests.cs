@@ -163,5 +163,19 @@ namespace Game.Tests
 			Assert.Equal(4, ManagerSave.Player.FindItemCount(1001));
 			Assert.Equal(4, ManagerSave.Player.FindMaterialCount(1001));
 		}
+
+		[Fact]
+		public void APetIsDespatchedAndReports()
+		{
+			string screen = Run("send DockPanel OnButtonDespatchClicked", "wait 2", "send DespatchPanel(Clone) OnSelectCharactorClick CharacterListUi/Container/IconPrefab_0",
+				"send DespatchPanel(Clone) OnButtonStartDespatchClicked", "wait 3");
+			Assert.Contains("DespatchShowPanel", screen);
+			Assert.Equal(1, ManagerSave.Player.DespatchInfo[0].Status);
+			screen = Run("send DespatchShowPanel(Clone) OnButtonCloseClicked", "wait 1", "send DespatchPanel(Clone) OnButtonFinishDespatchClicked", "wait 3",
+				"send DespatchShowPanel(Clone) OnButtonCloseClicked", "wait 3");
+			Assert.Contains("TextCount \"x50\"", screen);
+			Assert.Contains("CountCoinUi \"1050\"", screen);
+			Assert.Equal(0, ManagerSave.Player.DespatchInfo[0].Status);
+		}
 	}
 }

@@ -13,7 +13,9 @@ namespace Game.Tests
 		{
 			string data = Path.Combine(Path.GetTempPath(), "game-test-" + Path.GetRandomFileName());
 			var host = new Host(server, data);
-			ManagerData.IsReady = false; // statics outlive a test's world: each start reads the game data again
+			// statics outlive a test's world: each start reads the game data and asks for the despatches again
+			ManagerData.IsReady = false;
+			UGui.DespatchPanel.DespatchRefreshTime = default;
 			host.Start();
 			return host;
 		}
