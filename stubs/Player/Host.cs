@@ -75,7 +75,8 @@ namespace Player
 
 		static string Arg(string[] words, int i) { return i < words.Length ? words[i] : null; }
 
-		/// <summary>The active object at PATH: its name, or the end of its path with '/'.</summary>
+		/// <summary>The active object at PATH: its name, or the end of its path with '/'; NAME#N is the N-th (from 0) of the
+		/// children of one parent so named.</summary>
 		public static GameObject Find(string path)
 		{
 			if (string.IsNullOrEmpty(path))
@@ -87,7 +88,7 @@ namespace Player
 					continue;
 				Transform t = go.transform;
 				int i = parts.Length - 1;
-				while (i >= 0 && t != null && t.name == parts[i])
+				while (i >= 0 && t != null && Is(t, parts[i]))
 				{
 					t = t.parent;
 					i--;
@@ -96,6 +97,15 @@ namespace Player
 					return go;
 			}
 			return null;
+		}
+
+		static bool Is(Transform t, string part)
+		{
+			int hash = part.LastIndexOf('#');
+			if (hash < 0 || !int.TryParse(part.Substring(hash + 1), out int n))
+				return t.name == part;
+			string name = part.Substring(0, hash);
+			return t.name == name && t.parent != null && t.parent.Cast<Transform>().Where(c => c.name == name).ElementAtOrDefault(n) == t;
 		}
 
 		string Click(string path)

@@ -116,7 +116,7 @@ namespace Game.Tests
 		[Fact]
 		public void DecorationIsBoughtAndApplied()
 		{
-			string screen = Run("send DockPanel OnButtonPetRoomClicked", "wait 2", "send DecorationPanel(Clone) OnDecorationItemClicked ItemContainer/ItemPrefab(Clone)",
+			string screen = Run("send DockPanel OnButtonPetRoomClicked", "wait 2", "send DecorationPanel(Clone) OnDecorationItemClicked ItemContainer/ItemPrefab(Clone)#1",
 				"wait 1", "send DecorationPanel(Clone) OnButtonBuyClicked", "wait 1", "click ButtonOK", "wait 3", "send DecorationPanel(Clone) Close", "wait 1");
 			Assert.Contains("CountCoinUi \"900\"", screen);
 			Assert.Contains(10001, ManagerSave.Player.Decorations);
@@ -176,6 +176,23 @@ namespace Game.Tests
 			Assert.Contains("TextCount \"x50\"", screen);
 			Assert.Contains("CountCoinUi \"1050\"", screen);
 			Assert.Equal(0, ManagerSave.Player.DespatchInfo[0].Status);
+		}
+
+		[Fact]
+		public void OptionsTurnMusicAndSoundOffChangeTheLanguageAndSetThePassword()
+		{
+			string screen = Run("send DockPanel OnButtonOptionSettingClicked", "wait 1", "send SystemPanel(Clone) OnSettingButtonClicked", "wait 1",
+				"send OptionPanel(Clone) OnMusicButtonClicked", "send OptionPanel(Clone) OnSoundButtonClicked", "send OptionPanel(Clone) OnLanguageButtonClicked", "wait 1",
+				"send LanguagePanel(Clone) OnButtonLanguageClicked Container/IconPrefab(Clone)#1", "send LanguagePanel(Clone) OnButtonCloseClicked", "wait 1");
+			Assert.Contains("MusicOffStatus", screen);
+			Assert.Contains("SoundOffStatus", screen);
+			Assert.Contains("CurrentLanguageText \"日本語\"", screen);
+			Assert.True(Obrivel.AudioSingleton.Instance.IsBgmMuted && Obrivel.AudioSingleton.Instance.IsAudioMuted);
+
+			screen = Run("send OptionPanel(Clone) OnButtonClosedClicked", "send SystemPanel(Clone) OnSetPasswordButtonClicked true", "wait 1",
+				"type InputMessage abc123", "click ButtonOK", "wait 2");
+			Assert.Contains("TextPlayerID \"" + string.Format(LocalizeManager.Instance.GetMessage("SystemPanel_PlayerID"), ManagerMain.GameMain.PlayerID) + "\"", screen);
+			Assert.Equal("abc123", PlayerPrefs.GetString(SystemPanel.strSetPasswordPref));
 		}
 	}
 }
