@@ -194,5 +194,16 @@ namespace Game.Tests
 			Assert.Contains("TextPlayerID \"" + string.Format(LocalizeManager.Instance.GetMessage("SystemPanel_PlayerID"), ManagerMain.GameMain.PlayerID) + "\"", screen);
 			Assert.Equal("abc123", PlayerPrefs.GetString(SystemPanel.strSetPasswordPref));
 		}
+
+		[Fact]
+		public void TheDailyLoginRewardsShowAWeekAndCloseAskingForPraise()
+		{
+			string screen = Run("send DockPanel OnButtonLoginRewardClicked", "wait 2");
+			Assert.Contains("DailyRewardCountText \"X100\"", screen);
+			Assert.Contains("DailyRewardCountText \"X700\"", screen);
+			screen = Run("send DailyLoginRewardPanel(Clone) OnButtonConfirmedClicked", "wait 2");
+			Assert.DoesNotContain("DailyLoginRewardPanel", screen);
+			Assert.DoesNotContain("PraisePanel", screen);
+		}
 	}
 }
