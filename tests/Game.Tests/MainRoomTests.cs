@@ -205,5 +205,17 @@ namespace Game.Tests
 			Assert.DoesNotContain("DailyLoginRewardPanel", screen);
 			Assert.DoesNotContain("PraisePanel", screen);
 		}
+
+		[Fact]
+		public void TheAnnouncementsShowTheirDetailAndAreKeptRead()
+		{
+			Assert.True(GeneralAnnounceInfo.CheckAnnounceOpen("1"));
+			string screen = Run("send DockPanel OnButtonAnnouncementClicked", "wait 2");
+			Assert.Contains("AnnounceTitleText \"歡迎\"", screen);
+			Assert.Contains("AnnounceDescText \"歡迎來玩！\"", screen);
+			screen = Run("send AnnouncePanel(Clone) OnButtonClosedClicked", "wait 1");
+			Assert.DoesNotContain("AnnouncePanel", screen);
+			Assert.False(GeneralAnnounceInfo.CheckAnnounceOpen("1"));
+		}
 	}
 }
