@@ -75,7 +75,12 @@ namespace GameServer
 					return Json.Obj(("newequip", got["equips"][0].Copy()), ("oldinfo", Json.Obj(("equip", b.Str("equipuuid")), ("formula", new JsonArray()))),
 						("coin", p.Info.Int("player_coin")));
 				},
-				["Item/Item_MakerMix"] = (p, b) => Json.Obj(("reward", Trade(p, "Item/Item_MakerMix/" + b.Int("mixid"), Math.Max(1, b.Int("mixcount"))).Reward), ("destroy", new JsonArray())),
+				["Item/Item_MakerMix"] = (p, b) =>
+				{
+					string key = "Item/Item_MakerMix/" + b.Int("mixid");
+					int times = Math.Max(1, b.Int("mixcount"));
+					return Json.Obj(("destroy", Takes(p, key, times)), ("reward", Trade(p, key, times).Reward));
+				},
 				["Item/Item_SupplyReload"] = (p, b) => Json.Obj(("price", 0), ("crystal", p.Info.Int("player_crystal")), ("list", b["list"].Copy()),
 					("player_supply_time", p.Info.Str("player_supply_time")), ("player_supply_count", p.Info.Int("player_supply_count"))),
 				["Item/Item_Mix"] = none, ["Item/Item_GetMix"] = none, ["Item/Item_SellEquip"] = none, ["Item/Item_SellItem"] = none, ["Item/Item_SellMaterial"] = none,
@@ -259,8 +264,11 @@ namespace GameServer
 						Add(p, "flags_album", Json.Obj(("kind", b.Int("kind")), ("id", b.Int("id"))));
 					return null;
 				},
-				["Despatch/Despatch_Get"] = (p, b) => Json.Obj(("list", new JsonArray())),
-				["Despatch/Despatch_Setting"] = none, ["Despatch/Despatch_Report"] = none,
+				// a despatch (status 0 free, 1 out) is over as soon as it is set: the stand-in has no mission times
+				["Despatch/Despatch_Get"] = (p, b) => Json.Obj(("list", p.Save.Arr("despatch").Copy())),
+				["Despatch/Despatch_Setting"] = (p, b) => Json.Obj(("despatch", Despatch(p, b.Int("id"), 1, b["pets"].Copy(), Json.Now))),
+				["Despatch/Despatch_Report"] = (p, b) => Json.Obj(("status", 1), ("despatch", Despatch(p, b.Int("id"), 0, new JsonArray(), "0")),
+					("reward", Trade(p, "Despatch/Despatch_Report/" + b.Int("id"), 1).Reward), ("pets", new JsonArray())),
 				["Guild/Guild_Reward"] = (p, b) => Json.Obj(("re_reward_time", Json.Tomorrow)),
 				// New calls: info, toys, tutorial
 				["revision/teaching"] = (p, b) => { p.Info["player_teaching_main"] = b.Int("main"); return Json.Obj(("Result", true)); },
@@ -348,8 +356,7 @@ namespace GameServer
 				["decoration/setup"] = (p, b) =>
 				{
 					JsonArray applied = p.Info.Arr("applydecorations");
-					if (!applied.Any(x => x.Int() == b.Int("id")))
-						applied.Add(b.Int("id"));
+					applied[content["decoration_types"].Int(b.Str("id"))] = b.Int("id");
 					return Json.Obj(("applydecorations", applied.Copy()));
 				},
 				["gacha"] = (p, b) =>
@@ -378,7 +385,8 @@ namespace GameServer
 					character["character_mood"] = character.Int("character_mood") + b.Int("score");
 					return Json.Obj(("action", action), ("amount", spent["player"][0][1].Copy()), ("time", Json.Now), ("retime", Json.Tomorrow),
 						("character_id", b.Int("character_id")), ("character_mood", character.Int("character_mood")), ("character_lv", character.Int("character_level")),
-						("character_totalexp", character.Int("character_allexp")), ("character_exp", character.Int("character_exp")), ("reward", new JsonObject()));
+						("character_totalexp", character.Int("character_allexp")), ("character_exp", character.Int("character_exp")),
+						("reward", Trade(p, "character/interactive/" + action, 1).Reward));
 				},
 				["character/makeUP"] = (p, b) =>
 				{
@@ -401,7 +409,7 @@ namespace GameServer
 				["pvp/top"] = (p, b) => Json.Obj(("pvp_top", Json.Array(players.OrderBy(Rank).Select(q => Json.Obj(("rank", Rank(q)), ("score", q.Pvp.Int("score")),
 					("name", q.Name), ("characters", Json.Ints(q.Leader().Int("character_id"))))))), ("rank", Rank(p)), ("top_size", players.Count)),
 				// New calls: purchases (never credited here)
-				["iapb/menu"] = (p, b) => Json.Obj(("menu", new JsonArray()), ("exchange", 1)),
+				["iapb/menu"] = (p, b) => Json.Obj(("menu", content["iap_menu"].Copy()), ("exchange", 1)),
 				["iapb/orderid"] = (p, b) => Json.Obj(("id", Guid.NewGuid().ToString("N"))),
 				["iapb/verify"] = (p, b) => Error("403"),
 				// New calls: guild
@@ -514,6 +522,12 @@ namespace GameServer
 			return (reward, cost);
 		}
 
+		/// <summary>Takes the "take" holdings of trades[key] times over ([kind,id,count] each, stacked kinds); tells what is left of each.</summary>
+		JsonArray Takes(Player p, string key, int times)
+		{
+			return Json.Array((content["trades"]?[key]?["take"]?.AsArray() ?? new JsonArray()).Select(t => p.Take((Kind)t[0].Int(), t[1].Int(), t[2].Int() * times)));
+		}
+
 		static JsonObject Keep(Player p, string key, JsonObject body)
 		{
 			p.Save[key] = body["teams"].Copy();
@@ -575,6 +589,15 @@ namespace GameServer
 					q.Friends.Add(p.Id);
 				}
 			return Json.Obj(("list", Json.Array(ids.Select(x => (JsonNode)x))));
+		}
+
+		static JsonNode Despatch(Player p, int id, int status, JsonNode pets, string finish)
+		{
+			JsonObject despatch = p.Save.Find("despatch", "id", id) ?? Add(p, "despatch", Json.Obj(("id", id)));
+			despatch["status"] = status;
+			despatch["pets"] = pets;
+			despatch["finish_time"] = finish;
+			return despatch.Copy();
 		}
 
 		static JsonObject Toy(Player p, int index)

@@ -56,7 +56,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Gives each serialized field of a component added to a placeholder what the editor would: a placeholder for an Object
-		/// (a type on the way up is not repeated: a game behaviour there is linked), Unity's default for the rest.</summary>
+		/// (a game behaviour on the way up is not repeated but linked; an engine component is its own part), Unity's default for the rest.</summary>
 		internal static void Fill(Component component)
 		{
 			if (component.GetType().Assembly == typeof(Object).Assembly)
@@ -107,9 +107,10 @@ namespace UnityEngine
 			{
 				if (type.IsAbstract || type.ContainsGenericParameters)
 					return null;
-				// a game behaviour on the way up is the one the editor links (a page's owning panel); an engine one is left empty
-				if (type != typeof(Transform) && OnTheWayUp(owner.transform, type) is Component up)
-					return type.Assembly == typeof(Object).Assembly ? null : up;
+				// a game behaviour on the way up is the one the editor links (a page's owning panel), never a repeat; an engine
+				// component is a part of its own (a panel's own Canvas)
+				if (type.Assembly != typeof(Object).Assembly && OnTheWayUp(owner.transform, type) is Component up)
+					return up;
 				GameObject child = Create(fieldName, owner.transform, owner.gameObject.m_Scene);
 				return type == typeof(Transform) ? child.transform : child.AddComponent(type);
 			}

@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using Player;
+using UGui;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The main room's jobs as a player reaches them after the first sign-in, with the server stand-in in-process.</summary>
+	public class MainRoomTests : IDisposable
+	{
+		readonly GameServer.Server server = new GameServer.Server();
+		readonly List<string> errors = new List<string>();
+		readonly Host host;
+
+		public MainRoomTests()
+		{
+			server.Start(0);
+			host = StartTests.Start(server.Address);
+			Application.logMessageReceived += OnLog;
+			Run("wait 1", "click GuestTapStartButton", "wait 3", "type InputMessage Tester", "click ButtonOK", "wait 5",
+				"send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1");
+		}
+
+		public void Dispose()
+		{
+			Application.logMessageReceived -= OnLog;
+			server.Stop();
+		}
+
+		void OnLog(string message, string stack, LogType type)
+		{
+			if (type == LogType.Exception)
+				errors.Add(message);
+		}
+
+		/// <summary>Runs the commands, then checks that nothing threw; returns the screen.</summary>
+		string Run(params string[] commands)
+		{
+			foreach (string command in commands)
+				Assert.Null(host.Execute(command));
+			Assert.True(errors.Count == 0, string.Join("\n", errors));
+			return host.Execute("screen");
+		}
+
+		[Fact]
+		public void GachaDrawGivesAPetAndShowsIt()
+		{
+			string screen = Run("send MainGameBasePanel OnButtonCapsuleToyClicked", "wait 1",
+				"send GashaponPanel(Clone) OnButtonSingleShotClicked Container/GashaponPrefab(Clone)", "wait 1", "click ButtonOK", "wait 3");
+			Assert.Contains("TextName \"" + ManagerData.GameData.GetCharacter(11004).Name + "\"", screen);
+			Assert.Contains("CountCoinUi \"900\"", screen);
+			Assert.NotNull(ManagerSave.Player.FindCharacter(11004));
+		}
+
+		[Fact]
+		public void ShopSellsTheCoinPackForCrystals()
+		{
+			string screen = Run("send InspectPanel OnButtonCoinClicked", "wait 1", "send ShopPanel(Clone) OnProductIconClicked IconList/Container/IconPrefab_0", "wait 1",
+				"send ShopGoodsPanel(Clone) OnButtonBuyClicked", "wait 2");
+			Assert.Contains("TextCount \"x1000\"", screen);
+			Assert.Contains("CountCoinUi \"2000\"", screen);
+			Assert.Contains("CountCrystalUi \"90\"", screen);
+		}
+
+		[Fact]
+		public void AnInAppPurchaseFailsUnpaid()
+		{
+			string screen = Run("send InspectPanel OnButtonCrystalClicked", "wait 1", "send ShopPanel(Clone) OnProductIconClicked IconList/Container/IconPrefab_0", "wait 2");
+			Assert.Contains("TextName \"一袋水晶\"", screen);
+			Assert.Contains("CountCrystalUi \"100\"", screen);
+			Assert.Equal(100, ManagerSave.Player.PlayerCrystal);
+		}
+
+		[Fact]
+		public void MailboxGivesAMailsGift()
+		{
+			string screen = Run("send DockPanel OnButtonMailboxClicked", "wait 2", "send MailBoxPrefab(Clone) OnButtonGotMailClicked", "wait 3");
+			Assert.Contains("TextCount \"x100\"", screen);
+			Assert.Contains("CountCoinUi \"1100\"", screen);
+			Assert.Contains("TakeAllMailButton [button, off]", screen);
+			Assert.Empty(ManagerSave.Player.Mails);
+		}
+
+		[Fact]
+		public void AchievementGiftAndTheDailyListsGoTo()
+		{
+			string screen = Run("send DockPanel OnButtonAchievemntClicked", "wait 2",
+				"send AchievementInfoPanel(Clone) OnGotAchievementButtonClick AchievementPrefab(Clone)", "wait 3");
+			Assert.Contains("CountCoinUi \"1100\"", screen);
+			Assert.Equal(2, ManagerSave.Flags.GetAchievement(1).Status);
+
+			screen = Run("send RewardPanel(Clone) OnButtonConfirmClicked", "send AchievementInfoPanel(Clone) OnCloseButtonClicked",
+				"send DockPanel OnButtonDailyAchievemntClicked", "wait 2");
+			Assert.Contains("AchievementTitle \"餵食夥伴\"", screen);
+			screen = Run("send DailyInfoPanel(Clone) OnGotoButtonClick DailyPrefab(Clone)", "wait 3");
+			Assert.DoesNotContain("DailyInfoPanel", screen);
+			Assert.Equal(MainGameBasePanel.EBaseRoom.Right, MainGameBasePanel.Instance.Room);
+		}
+
+		[Fact]
+		public void CharacterInfoTakesOffAndPutsOnTheEquipAndShowsTheDetail()
+		{
+			const string equip = "send CharacterPage OnButtonEquipmentClicked|wait 1|send EquipmentPanel(Clone) OnIconClicked GeneralIconListUi/Container/IconPrefab_0|send EquipmentPanel(Clone) OnButtonConfirmClicked|wait 2";
+			Run("send InspectPanel OnButtonHeadClicked", "wait 2");
+			Run(equip.Split('|'));
+			Assert.False(ManagerSave.Player.FindCharacter(11001).IsEquiped);
+			Run(equip.Split('|'));
+			Assert.True(ManagerSave.Player.FindCharacter(11001).IsEquiped);
+			string screen = Run("send CharacterPage OnButtonDetailClicked", "wait 2");
+			Assert.Contains("CharacterDetailPanel", screen);
+			Assert.Contains("TextName \"" + ManagerData.GameData.GetCharacter(11001).Name + "\"", screen);
+		}
+
+		[Fact]
+		public void DecorationIsBoughtAndApplied()
+		{
+			string screen = Run("send DockPanel OnButtonPetRoomClicked", "wait 2", "send DecorationPanel(Clone) OnDecorationItemClicked ItemContainer/ItemPrefab(Clone)#1",
+				"wait 1", "send DecorationPanel(Clone) OnButtonBuyClicked", "wait 1", "click ButtonOK", "wait 3", "send DecorationPanel(Clone) Close", "wait 1");
+			Assert.Contains("CountCoinUi \"900\"", screen);
+			Assert.Contains(10001, ManagerSave.Player.Decorations);
+			Assert.Equal(10001, ManagerSave.Player.ApplyDecorations[0]);
+			Assert.EndsWith("D10001", MainGameBasePanel.Instance.DecorationManager.ImageDecorations[0].sprite.name);
+		}
+
+		[Fact]
+		public void APetInTheRoomIsFedAndWalked()
+		{
+			string screen = Run("send PetInBase_11001 OnButtonPetClicked", "wait 1", "send PetInteractivePanel(Clone) OnFeedClicked", "wait 3");
+			Assert.Contains("TextFeedCount \"4\"", screen);
+			screen = Run("send PetInteractivePanel(Clone) OnWalkClicked", "wait 3");
+			Assert.Contains("TextWalkCount \"4\"", screen);
+			Assert.Contains("TextName \"" + ManagerData.GameData.GetCharacter(11001).Name + "\"", screen);
+			screen = Run("send WalkShowPanel(Clone) OnButtonCloseClicked", "wait 3");
+			Assert.Contains("TextCount \"x20\"", screen);
+			Assert.Contains("CountCoinUi \"1020\"", screen);
+		}
+
+		/// <summary>The recipe book's first lesson: the first recipe learned with creative points.</summary>
+		string LearnTheFirstRecipe()
+		{
+			return Run("send MainGameBasePanel OnButtonRecipeClicked", "wait 2", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
+				"send RecipesPanel(Clone) OnButtonRecipeLearnClicked", "wait 1", "click ButtonOK", "wait 5");
+		}
+
+		[Fact]
+		public void ARecipeIsLearned()
+		{
+			string screen = LearnTheFirstRecipe();
+			Assert.Contains("TextCp \"9\"", screen);
+			Assert.True(ManagerSave.Flags.IsMixExist(1));
+		}
+
+		[Fact]
+		public void ALearnedRecipeMakesAnItem()
+		{
+			LearnTheFirstRecipe();
+			string screen = Run("send MainGameBasePanel OnButtonMixClicked", "wait 2", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
+				"send MixItemPanel(Clone) OnButtonMakeItemClick", "wait 1", "click ButtonOK", "wait 3");
+			Assert.Contains("TextName \"" + ManagerData.GameData.GetItem(1001).Name + "\"", screen);
+			Assert.Contains("CountCoinUi \"990\"", screen);
+			Assert.Equal(4, ManagerSave.Player.FindItemCount(1001));
+			Assert.Equal(4, ManagerSave.Player.FindMaterialCount(1001));
+		}
+
+		[Fact]
+		public void APetIsDespatchedAndReports()
+		{
+			string screen = Run("send DockPanel OnButtonDespatchClicked", "wait 2", "send DespatchPanel(Clone) OnSelectCharactorClick CharacterListUi/Container/IconPrefab_0",
+				"send DespatchPanel(Clone) OnButtonStartDespatchClicked", "wait 3");
+			Assert.Contains("DespatchShowPanel", screen);
+			Assert.Equal(1, ManagerSave.Player.DespatchInfo[0].Status);
+			screen = Run("send DespatchShowPanel(Clone) OnButtonCloseClicked", "wait 1", "send DespatchPanel(Clone) OnButtonFinishDespatchClicked", "wait 3",
+				"send DespatchShowPanel(Clone) OnButtonCloseClicked", "wait 3");
+			Assert.Contains("TextCount \"x50\"", screen);
+			Assert.Contains("CountCoinUi \"1050\"", screen);
+			Assert.Equal(0, ManagerSave.Player.DespatchInfo[0].Status);
+		}
+
+		[Fact]
+		public void OptionsTurnMusicAndSoundOffChangeTheLanguageAndSetThePassword()
+		{
+			string screen = Run("send DockPanel OnButtonOptionSettingClicked", "wait 1", "send SystemPanel(Clone) OnSettingButtonClicked", "wait 1",
+				"send OptionPanel(Clone) OnMusicButtonClicked", "send OptionPanel(Clone) OnSoundButtonClicked", "send OptionPanel(Clone) OnLanguageButtonClicked", "wait 1",
+				"send LanguagePanel(Clone) OnButtonLanguageClicked Container/IconPrefab(Clone)#1", "send LanguagePanel(Clone) OnButtonCloseClicked", "wait 1");
+			Assert.Contains("MusicOffStatus", screen);
+			Assert.Contains("SoundOffStatus", screen);
+			Assert.Contains("CurrentLanguageText \"日本語\"", screen);
+			Assert.True(Obrivel.AudioSingleton.Instance.IsBgmMuted && Obrivel.AudioSingleton.Instance.IsAudioMuted);
+
+			screen = Run("send OptionPanel(Clone) OnButtonClosedClicked", "send SystemPanel(Clone) OnSetPasswordButtonClicked true", "wait 1",
+				"type InputMessage abc123", "click ButtonOK", "wait 2");
+			Assert.Contains("TextPlayerID \"" + string.Format(LocalizeManager.Instance.GetMessage("SystemPanel_PlayerID"), ManagerMain.GameMain.PlayerID) + "\"", screen);
+			Assert.Equal("abc123", PlayerPrefs.GetString(SystemPanel.strSetPasswordPref));
+		}
+
+		[Fact]
+		public void TheDailyLoginRewardsShowAWeekAndCloseAskingForPraise()
+		{
+			string screen = Run("send DockPanel OnButtonLoginRewardClicked", "wait 2");
+			Assert.Contains("DailyRewardCountText \"X100\"", screen);
+			Assert.Contains("DailyRewardCountText \"X700\"", screen);
+			screen = Run("send DailyLoginRewardPanel(Clone) OnButtonConfirmedClicked", "wait 2");
+			Assert.DoesNotContain("DailyLoginRewardPanel", screen);
+			Assert.DoesNotContain("PraisePanel", screen);
+		}
+
+		[Fact]
+		public void TheAnnouncementsShowTheirDetailAndAreKeptRead()
+		{
+			Assert.True(GeneralAnnounceInfo.CheckAnnounceOpen("1"));
+			string screen = Run("send DockPanel OnButtonAnnouncementClicked", "wait 2");
+			Assert.Contains("AnnounceTitleText \"歡迎\"", screen);
+			Assert.Contains("AnnounceDescText \"歡迎來玩！\"", screen);
+			screen = Run("send AnnouncePanel(Clone) OnButtonClosedClicked", "wait 1");
+			Assert.DoesNotContain("AnnouncePanel", screen);
+			Assert.False(GeneralAnnounceInfo.CheckAnnounceOpen("1"));
+		}
+	}
+}
