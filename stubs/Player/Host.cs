@@ -5,10 +5,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Player
 {
@@ -30,9 +32,11 @@ namespace Player
 		{
 			Engine.Reset();
 			Application.Quitting = false;
+			ManagerData.IsReady = false; // as in a new process: a second start in one (tests) reads the game data again
 			Application.persistentDataPath = DataPath;
 			if (s_Current == null)
 				SceneManager.sceneLoaded += (scene, mode) => Scenes.Fill(scene.name, s_Current);
+			Placeholders.PrefabMade = Prefabs.Fill;
 			s_Current = this;
 			SceneManager.LoadScene(0);
 			Engine.RunFrame();
@@ -126,7 +130,15 @@ namespace Player
 				return "nothing at " + path;
 			if (method == null)
 				return "send PATH METHOD [ARG]";
-			go.SendMessage(method, arg, SendMessageOptions.RequireReceiver);
+			// an ARG naming an object passes it, as its component of the type that the method takes (an editor-wired Object argument)
+			object value = arg;
+			if (Find(arg) is GameObject target)
+			{
+				Type type = go.GetComponents<MonoBehaviour>().SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					.Where(m => m.Name == method && m.GetParameters().Length == 1).Select(m => m.GetParameters()[0].ParameterType).FirstOrDefault(typeof(Object).IsAssignableFrom);
+				value = type == null ? arg : type == typeof(GameObject) ? target : target.GetComponent(type);
+			}
+			go.SendMessage(method, value, SendMessageOptions.RequireReceiver);
 			return null;
 		}
 

@@ -85,13 +85,14 @@ namespace UnityEngine
 				}
 				return transform;
 			}
-			foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
-				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (t != null && GetComponent(t) == null)
-						AddComponent(t);
 			var component = (Component)Activator.CreateInstance(type, true);
 			component.m_GameObject = this;
 			m_Components.Add(component);
+			// the components it requires come first, each once (two may require each other)
+			foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
+				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+					if (t != null && !m_Components.Any(t.IsInstanceOfType))
+						AddComponent(t);
 			if (m_Placeholder)
 				Placeholders.Fill(component);
 			if (activeInHierarchy)

@@ -11,6 +11,8 @@ namespace UnityEngine
 	public static class Placeholders
 	{
 		static Dictionary<string, Type> s_Behaviours;
+		/// <summary>Gives a missing prefab what the editor put in it, by its path (the start sets it).</summary>
+		public static Action<string, GameObject> PrefabMade;
 
 		/// <summary>The game's MonoBehaviour with that name, case aside.</summary>
 		public static Type FindBehaviour(string name)
@@ -44,6 +46,7 @@ namespace UnityEngine
 				Type behaviour = FindBehaviour(name);
 				if (behaviour != null)
 					go.AddComponent(behaviour);
+				PrefabMade?.Invoke(path, go);
 				if (type == typeof(Object) || type == typeof(GameObject))
 					return go;
 				return go.GetComponent(type);
@@ -70,33 +73,42 @@ namespace UnityEngine
 			}
 			for (Type type = component.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
 			{
-				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				foreach (FieldInfo f in SerializedFields(type))
 				{
-					if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)))
-						continue;
-					Type ft = f.FieldType;
-					if (f.GetValue(component) is object held && !(held is Object o && o == null))
-						continue;
-					object value = typeof(Object).IsAssignableFrom(ft) ? Make(component, f.Name, ft) : Serialized(ft);
-					if (value != null)
+					object held = f.GetValue(component);
+					if (!typeof(Object).IsAssignableFrom(f.FieldType))
+						f.SetValue(component, Serialized(f.FieldType, held, 0));
+					else if (held as Object == null && Make(component, f.Name, f.FieldType) is object value)
 						f.SetValue(component, value);
 				}
 			}
 		}
 
-		/// <summary>What Unity's serializer gives a field it holds: an empty string, array or list, a new serializable object.</summary>
-		static object Serialized(Type type)
+		static IEnumerable<FieldInfo> SerializedFields(Type type)
 		{
-			if (type == typeof(string))
+			return type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+				.Where(f => !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)));
+		}
+
+		/// <summary>What Unity's serializer gives a field it holds: an empty string, array or list, a new serializable object; and the
+		/// same to the fields of a serializable object or struct, all the way down (its object references stay null).</summary>
+		static object Serialized(Type type, object held, int depth)
+		{
+			if (held == null && type == typeof(string))
 				return string.Empty;
-			if (type.IsArray)
+			if (held == null && type.IsArray)
 				return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
-			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+			if (held == null && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 				return Activator.CreateInstance(type);
 			bool serializable = type.IsDefined(typeof(SerializableAttribute), false) || type.Namespace == "UnityEngine";
-			if (!type.IsClass || type.IsAbstract || !serializable || typeof(Delegate).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
-				return null;
-			return Activator.CreateInstance(type);
+			if (!serializable || depth > 10 || type.IsPrimitive || type.IsEnum || type.IsAbstract || typeof(Delegate).IsAssignableFrom(type)
+				|| held == null && type.IsClass && type.GetConstructor(Type.EmptyTypes) == null)
+				return held;
+			object value = held ?? Activator.CreateInstance(type);
+			if (type.Assembly != typeof(Object).Assembly)
+				foreach (FieldInfo f in SerializedFields(type).Where(f => !typeof(Object).IsAssignableFrom(f.FieldType)))
+					f.SetValue(value, Serialized(f.FieldType, f.GetValue(value), depth + 1));
+			return value;
 		}
 
 		static object Make(Component owner, string fieldName, Type type)
@@ -105,7 +117,7 @@ namespace UnityEngine
 				return Create(fieldName, owner.transform, owner.gameObject.m_Scene).gameObject;
 			if (typeof(Component).IsAssignableFrom(type))
 			{
-				if (type.IsAbstract || type.ContainsGenericParameters || OnTheWayUp(owner.transform, type))
+				if (type.IsAbstract || type.ContainsGenericParameters || !typeof(Transform).IsAssignableFrom(type) && OnTheWayUp(owner.transform, type))
 					return null;
 				GameObject child = Create(fieldName, owner.transform, owner.gameObject.m_Scene);
 				return type == typeof(Transform) ? child.transform : child.AddComponent(type);

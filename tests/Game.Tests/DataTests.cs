@@ -38,7 +38,7 @@ namespace Game.Tests
 			Assert.Equal("fx_leader_1", data.GetLeaderSkillEffectPrefab(eLeaderSkill.AddBaseHp));
 			Assert.Single(data.GetChocoReminds(E_ChocoRemindKind.NewMail));
 			Assert.Single(data.GetAlbumList());
-			Assert.Equal(2, data.GetEventReward(1).EventID);
+			Assert.Equal(101011, data.GetEventReward(1).EventID);
 			Assert.Equal(EDecoration.Floor, data.GetDecoration(20000).Type);
 			Assert.Equal(3, data.GetMap(1).EventLotteryCountMax);
 			Assert.Equal(1, data.GetTicket(1).LotteryId);

@@ -10,6 +10,7 @@ public class SkeletonDataAsset : Object
 
 namespace Spine.Unity
 {
+	[RequireComponent(typeof(MeshFilter), typeof(MeshRenderer))]
 	public class SkeletonRenderer : MonoBehaviour
 	{
 		public SkeletonDataAsset skeletonDataAsset;

@@ -8,15 +8,24 @@ namespace Spine
 		public T[] Items { get { return ToArray(); } }
 	}
 
-	/// <summary>A blank skeleton's data: every skin and animation asked for exists, each animation lasts BlankDuration with no events.</summary>
+	/// <summary>A blank skeleton's data: every skin and animation asked for exists and lasts BlankDuration; as in the game's art, an
+	/// attack animation ("Atk...", "Skill...") strikes once, with an "attack" event at its middle, and the others have no events.</summary>
 	public class SkeletonData
 	{
 		public const float BlankDuration = 1f;
+		static readonly EventData Attack = new EventData { Name = "attack" };
 		public ExposedList<Skin> skins = new ExposedList<Skin> { new Skin("default") };
 		public ExposedList<Animation> animations = new ExposedList<Animation>();
 
 		public Skin FindSkin(string skinName) { return Find(skins, s => s.Name == skinName, () => new Skin(skinName)); }
-		public Animation FindAnimation(string animationName) { return Find(animations, a => a.Name == animationName, () => new Animation(animationName, BlankDuration)); }
+		public Animation FindAnimation(string animationName) { return Find(animations, a => a.Name == animationName, () => Blank(animationName)); }
+		static Animation Blank(string name)
+		{
+			var animation = new Animation(name, BlankDuration);
+			if (name.StartsWith("Atk") || name.StartsWith("Skill"))
+				animation.Events.Add(new Event { Data = Attack, Time = BlankDuration / 2 });
+			return animation;
+		}
 		static T Find<T>(List<T> list, System.Predicate<T> match, System.Func<T> make) where T : class
 		{
 			T found = list.Find(match);

@@ -17,7 +17,7 @@ public enum E_SkillKind_Target
 
 public enum E_Skill_Amount { None, Unit, Percent, Fraction, Second }
 
-public enum E_Skill_Range { Self, Two, Three, Four, All }
+public enum E_Skill_Range { Self, One, Two, Three, Four, All }
 
 public enum E_Skill_Startup { Initiative, Passive }
 
