@@ -155,7 +155,9 @@ namespace Game.Tests
 			Host host = OnTheMap();
 			Run(host, "send Event_1(Clone)/Npc2 EventAction", "wait 2");
 			Assert.Contains("BattleVictoryPanel(Clone)", Fight(host));
+			// Battle_End answered: the battle's flag, and the event's flag that the server keeps
 			Assert.True(ManagerSave.Flags.HasBattleFlag(100002, eBattleDifficulty.Easy));
+			Assert.True(ManagerSave.Flags.ChcekEvent(101011));
 			Leave(host);
 			Assert.Equal("tsMainEvent", SceneManager.GetActiveScene().name);
 			Assert.Contains("EventPanel(Clone)", host.Execute("screen"));
