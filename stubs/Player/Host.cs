@@ -5,10 +5,12 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Player
 {
@@ -30,10 +32,12 @@ namespace Player
 		{
 			Engine.Reset();
 			Application.Quitting = false;
+			ManagerData.IsReady = false; // as in a new process: a second start in one (tests) reads the game data again
 			Application.persistentDataPath = DataPath;
 			ManagerData.IsReady = false; // a start after another in one process reads the game data again, as going back to sign-in does
 			if (s_Current == null)
 				SceneManager.sceneLoaded += (scene, mode) => Scenes.Fill(scene.name, s_Current);
+			Placeholders.PrefabMade = Prefabs.Fill;
 			s_Current = this;
 			SceneManager.LoadScene(0);
 			Engine.RunFrame();
