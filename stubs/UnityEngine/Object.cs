@@ -127,7 +127,7 @@ namespace UnityEngine
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject root = CopyTree(original, map);
 			root.name = original.name + "(Clone)";
-			foreach (object copy in map.Values)
+			foreach (object copy in map.Values.ToArray())
 				if (copy is Component c && !(c is Transform))
 					Remap(c, map);
 			root.transform.m_Parent = null;
@@ -202,7 +202,20 @@ namespace UnityEngine
 					copy.Add(item is Object ? RemapValue(item, map) : item);
 				return copy;
 			}
+			if (value is Events.UnityEventBase)
+				return Activator.CreateInstance(value.GetType()); // a copy's own event: listeners added at run time stay with their object
+			Type type = value.GetType();
+			if (type.IsClass && !(value is Object) && !(value is string) && !(value is Delegate) && type.IsDefined(typeof(SerializableAttribute), false))
+			{
+				object copy = MemberwiseCloneOf(value); // serialized data is the copy's own, as Unity copies it
+				map[value] = copy;
+				Remap(copy, map);
+				return copy;
+			}
 			return value;
 		}
+
+		static readonly Func<object, object> MemberwiseCloneOf = (Func<object, object>)Delegate.CreateDelegate(typeof(Func<object, object>),
+			typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic));
 	}
 }
