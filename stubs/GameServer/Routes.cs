@@ -262,7 +262,7 @@ namespace GameServer
 				{
 					if (!p.Save.Objs("flags_album").Any(x => x.Int("kind") == b.Int("kind") && x.Int("id") == b.Int("id")))
 						Add(p, "flags_album", Json.Obj(("kind", b.Int("kind")), ("id", b.Int("id"))));
-					return null;
+					return Json.Obj(("reward", Trade(p, "Album/Album_Report/" + b.Int("id"), 1).Reward));
 				},
 				// a despatch (status 0 free, 1 out) is over as soon as it is set: the stand-in has no mission times
 				["Despatch/Despatch_Get"] = (p, b) => Json.Obj(("list", p.Save.Arr("despatch").Copy())),
@@ -299,10 +299,13 @@ namespace GameServer
 						toy["buff_effect"]["time"] = Json.Now;
 					return Json.Obj(("buff", toy.Copy()), ("coin", p.Info.Int("player_coin")), ("index", b.Int("index")));
 				},
+				// what a toy earns comes in coins (type 1), as its trade gives
 				["toy/receive"] = (p, b) =>
 				{
-					p.Save.Arr("buff").Remove(Toy(p, b.Int("index")));
-					return Json.Obj(("index", b.Int("index")), ("flag", b.Int("flag")), ("crystal", p.Info.Int("player_crystal")), ("type", 4), ("amount", 0));
+					JsonObject toy = Toy(p, b.Int("index"));
+					p.Save.Arr("buff").Remove(toy);
+					Trade(p, "toy/receive/" + toy?["buff_effect"].Int("shopitem_id"), 1);
+					return Json.Obj(("index", b.Int("index")), ("flag", b.Int("flag")), ("crystal", p.Info.Int("player_crystal")), ("type", 1), ("amount", p.Info.Int("player_coin")));
 				},
 				["activity/timereward"] = (p, b) =>
 				{

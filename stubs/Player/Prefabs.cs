@@ -1,10 +1,13 @@
 // What the prefabs that the game loads from Resources hold, as the editor made them, where the code reads their contents:
-// the adventure map's places, each map's event objects, and the parts of the battle panels and the stage map.
+// the adventure map's places, each map's event objects, the parts of the battle panels and the stage map, the tabbed panels'
+// page buttons and the backpack's pages.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UGui;
 using UnityEngine;
+using UnityEngine.UI;
 using Object = UnityEngine.Object;
 using ZalviMex.NetworkData;
 
@@ -14,6 +17,14 @@ namespace Player
 	{
 		/// <summary>The event objects of each map's event group ("event/Event_" + map) with their event ids.</summary>
 		static readonly (string map, string name, string eventId)[] EventObjs = { ("1", "Npc3", "3"), ("1", "Npc2", "101011") };
+
+		/// <summary>The tabbed panels' pages (InitialData.PageButtonData, one page button each), in the order of their page enums.</summary>
+		static readonly Dictionary<string, Type> Tabs = new Dictionary<string, Type>
+		{
+			[BackpackPanel.Name] = typeof(BackpackPanel.eBackpackPage), [ShopPanel.Name] = typeof(ShopPanel.EShopPage),
+			[CharacterInfoPanel.Name] = typeof(ECharacterInfoPage), [DecorationPanel.Name] = typeof(EDecoration), [AlbumPanel.Name] = typeof(AlbumPanel.eAlbumPage),
+			[RecipesPanel.Name] = typeof(RecipesPanel.ERecipesPage)
+		};
 
 		/// <summary>Each inspector array of parts of the owner, one part a slot: that many placeholder children.</summary>
 		static void Slots(Component owner, int count)
@@ -34,6 +45,28 @@ namespace Player
 
 		public static void Fill(string path, GameObject prefab)
 		{
+			if (Tabs.TryGetValue(path, out Type pages))
+			{
+				BaseZalviMexPanel tabbed = prefab.GetComponent<BaseZalviMexPanel>();
+				tabbed.InitialData.PageButtonData = Enum.GetNames(pages).Select(n => new PageButtonData { Title = n }).ToList();
+				// the page-change clip, whose events turn the page, is art the repository lacks: the board turns it at once, as with no animation
+				tabbed.MainBoardUiPrefab.AniamtorChanagePage = null;
+			}
+			if (path == BackpackPanel.Name)
+			{
+				// a page a kind, each of the type named after it
+				BackpackPanel backpack = prefab.GetComponent<BackpackPanel>();
+				backpack.BackpackPages = Enum.GetNames(typeof(BackpackPanel.eBackpackPage))
+					.Select(n => (BaseBackpackPage)Placeholders.Create(n, backpack.PanelRoot.transform).AddComponent(Placeholders.FindBehaviour("Backpack" + n + "Page"))).ToList();
+				// the panel's sell and function buttons are the ones each page wires
+				foreach (BaseBackpackPage page in backpack.BackpackPages)
+					foreach (FieldInfo f in typeof(BaseBackpackPage).GetFields().Where(f => typeof(BackpackPanel).GetField(f.Name)?.FieldType == f.FieldType))
+					{
+						object own = f.GetValue(page);
+						Object.DestroyImmediate(own as GameObject ?? ((Component)own).gameObject);
+						f.SetValue(page, typeof(BackpackPanel).GetField(f.Name).GetValue(backpack));
+					}
+			}
 			if (path == MapPanel.Name)
 			{
 				Transform root = prefab.GetComponent<MapPanel>().MapObjectRoot.transform;
@@ -49,6 +82,14 @@ namespace Player
 				menu.MBPage.Panel = stages.Panel = stages.StageEntryPrefab.BMP = menu;
 				stages.Page = menu.MBPage;
 				stages.StagePositionList = Scenes.Parts<Transform>(stages, "StagePosition", StagePoints);
+			}
+			if (path == CharacterInfoPanel.Name)
+			{
+				// a toggle a battle team, one of a group
+				BattleTeamPage team = prefab.GetComponent<CharacterInfoPanel>().BattleTeamPage;
+				ToggleGroup group = team.ToogleGroup.AddComponent<ToggleGroup>();
+				team.TeamToggles = Scenes.Parts<Toggle>(group, "TeamToggle", TeamsData.BattleTeamCount);
+				team.TeamToggles.ForEach(t => t.group = group);
 			}
 			if (path == BattleVictoryPanel.Name)
 				Slots(prefab.GetComponent<BattleVictoryPanel>().VictoryUI, StarCount);

@@ -137,6 +137,74 @@ namespace Game.Tests
 			Assert.Contains("CountCoinUi \"1020\"", screen);
 		}
 
+		/// <summary>A tabbed panel's page button pressed: its page shown.</summary>
+		static string Page(string panel, int page)
+		{
+			return "send " + panel + "(Clone)/MainBoardUiPrefab OnPageButtonClicked PageButtonRoot/_" + page;
+		}
+
+		[Fact]
+		public void TheTabbedPanelsTurnTheirPages()
+		{
+			string screen = Run("send InspectPanel OnButtonCoinClicked", "wait 1", Page("ShopPanel", (int)ShopPanel.EShopPage.Crystal), "wait 1");
+			Assert.Contains("TextName \"一袋水晶\"", screen);
+			Assert.DoesNotContain("TextName \"一袋金幣\"", screen);
+			screen = Run("send ShopPanel(Clone) Close", "send DockPanel OnButtonPetRoomClicked", "wait 2", Page("DecorationPanel", (int)EDecoration.Floor), "wait 1");
+			Assert.Contains("TitleLocalize \"Floor\"", screen);
+			Assert.Equal((int)EDecoration.Floor, CanvasControl.Instance.FindPanel<DecorationPanel>().CurrentPage);
+		}
+
+		[Fact]
+		public void TheBackpackSellsAMaterialAndAnItem()
+		{
+			// selling waits for the mixing and equipment lessons
+			LearnTheFirstRecipe();
+			Run("send RecipesPanel(Clone) Close", "send MainGameBasePanel OnButtonMixClicked", "wait 2", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
+				"send MixItemPanel(Clone) OnButtonCloseClicked", "send MainGameBasePanel OnButtonEquipReformClicked", "wait 2", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
+				"send EquipReformPanel(Clone) OnButtonCloseClicked", "send DockPanel OnButtonBackpackClicked", "wait 2");
+			const string sell = "send BackpackPanel(Clone) OnButtonSellClicked|wait 1|click ButtonOK|wait 1|click ButtonOK|wait 3|click ButtonOK|wait 1";
+			string screen = Run((Page("BackpackPanel", (int)BackpackPanel.eBackpackPage.Material) + "|" + sell).Split('|'));
+			Assert.Contains("CountCoinUi \"1010\"", screen);
+			Assert.Equal(4, ManagerSave.Player.FindMaterialCount(1001));
+			screen = Run((Page("BackpackPanel", (int)BackpackPanel.eBackpackPage.Item) + "|" + sell).Split('|'));
+			Assert.Contains("CountCoinUi \"1020\"", screen);
+			Assert.Equal(2, ManagerSave.Player.FindItemCount(1001));
+		}
+
+		[Fact]
+		public void AToyIsPlacedFromTheBackpackAndCollected()
+		{
+			Run("send ToyPlaceManager OnPlaceHolderClicked ToyPlaceHolder0", "wait 2", "click BackpackPanel(Clone)/ButtonFunc", "wait 2");
+			Assert.True(ManagerSave.Player.ShopItems[0].IsInToySlot);
+			Assert.Equal(ZalviMex.NetworkData.E_ToyStatus.Collect, ManagerSave.Player.Buffs.GetToyBuff(0).ToyStatus);
+			string screen = Run("send ToyPlaceManager OnToyInBaseClicked ToyPlaceHolder0", "wait 3");
+			Assert.Contains("CountCoinUi \"1010\"", screen);
+			Assert.Null(ManagerSave.Player.Buffs.GetToyBuff(0));
+		}
+
+		[Fact]
+		public void TheSecondTeamIsChosenGivenAPetAndKept()
+		{
+			string screen = Run("send InspectPanel OnButtonHeadClicked", "wait 2", Page("CharacterInfoPanel", (int)ECharacterInfoPage.TeamUp), "wait 1",
+				"click TeamToggle1", "send BattleTeamPage OnToggleValueChanged true", "send BattleTeamPage OnSlotUiClicked Slots/SlotPrefab_1",
+				"send BattleTeamPage OnCharacterIconClicked Container/IconPrefab_1", "wait 1", "send CharacterInfoPanel(Clone) Close", "wait 3");
+			Assert.Equal(1, ManagerSave.Player.PlayerTeams.team_index);
+			Assert.Equal(new List<int> { 11001, 11002, 0, 0 }, ManagerSave.Player.PlayerTeams.CurrentTeam.members);
+			Assert.Contains("PetInBase_11002", screen);
+			Assert.DoesNotContain("PetInBase_11003", screen);
+		}
+
+		[Fact]
+		public void TheAlbumGivesACombosPrizeAndTurnsToTheStories()
+		{
+			string screen = Run("send MainGameBasePanel OnButtonAlbumClicked", "wait 2", "send ComboPage OnGetPrizeClick DetailPage", "wait 3");
+			Assert.Contains("CountCoinUi \"1100\"", screen);
+			Assert.True(ManagerSave.Flags.HasAlbumFlag(eAlbumType.Combo, 1));
+			screen = Run("send RewardPanel(Clone) OnButtonConfirmClicked", Page("AlbumPanel", (int)AlbumPanel.eAlbumPage.Story), "wait 1");
+			Assert.Contains("StoryPage", screen);
+			Assert.DoesNotContain("ComboPage", screen);
+		}
+
 		/// <summary>The recipe book's first lesson: the first recipe learned with creative points.</summary>
 		string LearnTheFirstRecipe()
 		{
