@@ -84,6 +84,9 @@ namespace GameServer
 			else if (k == Kind.MixList)
 				to.Arr("mix").Add((Save.Find("flags_mixtable", "flags_mixtable_id", id)
 					?? Add("flags_mixtable", Json.Obj(("flags_mixtable_id", id), ("lv", 1)))).Copy());
+			else if (k == Kind.Exp && Character(id) is JsonObject character)
+				foreach (string exp in new[] { "character_exp", "character_allexp" })
+					character[exp] = character.Int(exp) + count;
 			else if (k == Kind.Decoration || k == Kind.Cosplay)
 			{
 				string list = k == Kind.Decoration ? "decorations" : "cosplay";

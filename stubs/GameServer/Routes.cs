@@ -226,10 +226,12 @@ namespace GameServer
 				},
 				["Battle/Battle_End"] = (p, b) =>
 				{
+					var reward = new JsonObject();
 					if (b.True("battlewin"))
 					{
 						Win(p, b.Int("battleid"), p.Wave?["wave_info"].Int("Difficulty") ?? 0, b.Arr("battlestar"));
 						Flag(p, b.Int("eventid"));
+						reward = Trade(p, "Battle/Battle_End/" + b.Int("battleid"), 1).Reward;
 					}
 					p.Wave = null;
 					var left = new JsonArray();
@@ -238,13 +240,20 @@ namespace GameServer
 						int id = p.Save.Arr("useitems").ElementAtOrDefault(i)?.Int() ?? 0, used = b.Arr("itemusage").ElementAtOrDefault(i)?.Int() ?? 0;
 						left.Add(id == 0 ? -1 : used > 0 ? p.Take(Kind.Item, id, used).Int("surplusNum") : -1);
 					}
-					return Json.Obj(("usingitem", left), ("reward", new JsonObject()), ("characters", p.Save.Arr("characters").Copy()));
+					// the victory page counts the coins and creative points won, and each character's exp from its new total
+					return Json.Obj(("usingitem", left), ("reward", reward), ("coin", Given(reward, Kind.Coin)), ("player_creative_point", Given(reward, Kind.CreativePoint)),
+						("characters", p.Save.Arr("characters").Copy()));
 				},
 				["Battle/Battle_SetWave"] = (p, b) => { p.Wave = b.Int("type") == 1 ? (JsonObject)b.Copy() : null; return null; },
 				["Battle/Battle_GetWave"] = (p, b) => p.WaveState(),
 				["Battle/Battle_GetBuff"] = (p, b) => Part(p, "buff"),
 				["Battle/Battle_Lottery"] = (p, b) => Json.Obj(("reward", new JsonObject())),
-				["Battle/Battle_Lazarus"] = none,
+				["Battle/Battle_Lazarus"] = (p, b) =>
+				{
+					Trade(p, "Battle/Battle_Lazarus", 1);
+					p.Wave = (JsonObject)b.Copy();
+					return null;
+				},
 				["battle/getNewStarReward"] = (p, b) =>
 				{
 					JsonObject star = p.Save.Find("star_reward", "id", b.Int("id")) ?? Add(p, "star_reward", Json.Obj(("id", b.Int("id")), ("type", 0)));
@@ -526,6 +535,11 @@ namespace GameServer
 		JsonArray Takes(Player p, string key, int times)
 		{
 			return Json.Array((content["trades"]?[key]?["take"]?.AsArray() ?? new JsonArray()).Select(t => p.Take((Kind)t[0].Int(), t[1].Int(), t[2].Int() * times)));
+		}
+
+		static int Given(JsonObject reward, Kind kind)
+		{
+			return (reward["info"]?.AsArray() ?? new JsonArray()).Where(g => g[0].Int() == (int)kind).Sum(g => g[2].Int());
 		}
 
 		static JsonObject Keep(Player p, string key, JsonObject body)

@@ -1,11 +1,12 @@
 // What the prefabs that the game loads from Resources hold, as the editor made them, where the code reads their contents:
-// the adventure map's places, each map's event objects, and the parts of the battle panels and the stage map.
+// the adventure map's places, each map's event objects, the parts of the battle panels and the stage map, the battle's mini-games.
 using System;
 using System.Linq;
 using System.Reflection;
 using UGui;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using ZalviMex;
 using ZalviMex.NetworkData;
 
 namespace Player
@@ -13,7 +14,7 @@ namespace Player
 	public static class Prefabs
 	{
 		/// <summary>The event objects of each map's event group ("event/Event_" + map) with their event ids.</summary>
-		static readonly (string map, string name, string eventId)[] EventObjs = { ("1", "Npc3", "3"), ("1", "Npc2", "101011") };
+		static readonly (string map, string name, string eventId)[] EventObjs = { ("1", "Npc3", "3"), ("1", "Npc2", "101011"), ("1", "Npc4", "101012") };
 
 		/// <summary>Each inspector array of parts of the owner, one part a slot: that many placeholder children.</summary>
 		static void Slots(Component owner, int count)
@@ -31,6 +32,8 @@ namespace Player
 		const int StagePoints = 10;
 		/// <summary>A battle's stars (NewBattleCache.BattleStarArray).</summary>
 		const int StarCount = 3;
+		/// <summary>The mini-games in E_AddFuncType's order, each a prefab beside their panel's.</summary>
+		static readonly Type[] LittleGames = { typeof(LittleGameGiftAttack), typeof(LittleGameTangle), typeof(LittleGameScreamDuck), typeof(LittleGameRoller), typeof(LittleGameChick) };
 
 		public static void Fill(string path, GameObject prefab)
 		{
@@ -54,6 +57,21 @@ namespace Player
 				Slots(prefab.GetComponent<BattleVictoryPanel>().VictoryUI, StarCount);
 			if (path == BattlePreparePanel.Name)
 				Slots(prefab.GetComponent<BattlePreparePanel>().MissionPage.TeamInfo, BattleTeamData.MemberCount);
+			// the mini-games, and their tweens of the kind the editor picked: the tap sign swings, the chick and the duck come in, the duck's scream pops
+			if (path == LittleGamePanel.Name)
+			{
+				LittleGamePanel panel = prefab.GetComponent<LittleGamePanel>();
+				panel.LittleGames = LittleGames.Select(t => (LittleGameBase)Resources.Load<GameObject>("UGuiPrefabs/LittleGameUI/" + t.Name).GetComponent(t)).ToList();
+				panel.TapTween = panel.TapImage.gameObject.AddComponent<TweenRotation>();
+			}
+			if (path == LittleGameChick.Name)
+				prefab.GetComponent<LittleGameChick>().ChickPosTween = prefab.GetComponent<LittleGameChick>().ChickObject.AddComponent<TweenPosition>();
+			if (path == LittleGameScreamDuck.Name)
+			{
+				LittleGameScreamDuck duck = prefab.GetComponent<LittleGameScreamDuck>();
+				duck.DuckPositionTween = duck.DuckImage.gameObject.AddComponent<TweenPosition>();
+				duck.AAAATween = duck.AAAAImage.gameObject.AddComponent<TweenScale>();
+			}
 			// an event object finds the scene's parts itself: it holds only its EventObj
 			foreach (var obj in EventObjs.Where(o => path == "event/Event_" + o.map))
 			{

@@ -56,21 +56,57 @@ namespace Game.Tests
 
 		const string NextStep = "NextStepButton [button]";
 
+		/// <summary>The tap-to-go-on panel over a battle lost.</summary>
+		const string LoseTap = "ClickAndNotifyPanel(Clone)";
+
 		/// <summary>From the battle's prepare panel: fight, with no item, at the game's double speed and with auto skills (settings that
 		/// the first battle turns on and the next keep), until the victory pages can be tapped on.</summary>
 		static string Fight(Host host, bool first = true)
 		{
-			Run(host, "send MissionPage OnFightingClick", "wait 1", "click ButtonOK", "wait 1", "send PrepareFriendPanel(Clone) OnConfirmClick", "wait 8");
+			Engage(host, first);
+			return Until(host, NextStep);
+		}
+
+		/// <summary>From the battle's prepare panel to the battle scene: fight, past the notice of no items, with no helper.</summary>
+		static readonly string[] ToBattle = { "send MissionPage OnFightingClick", "wait 1", "click ButtonOK", "wait 1", "send PrepareFriendPanel(Clone) OnConfirmClick" };
+
+		/// <summary>From the battle's prepare panel: fight (the first time at double speed with auto skills), until the fight is on.</summary>
+		static void Engage(Host host, bool first = true)
+		{
+			Run(host, ToBattle);
+			host.Execute("wait 8");
 			if (first)
 				Run(host, "click SpeedButton", "click AutoButton");
+		}
+
+		/// <summary>Runs the game until what is looked for shows on the screen (at most 90 s).</summary>
+		static string Until(Host host, string shown)
+		{
 			string screen = host.Execute("screen");
-			for (int i = 0; i < 90 && !screen.Contains(NextStep); i++)
+			for (int i = 0; i < 90 && !screen.Contains(shown); i++)
 			{
 				host.Execute("wait 1");
 				screen = host.Execute("screen");
 			}
 			return screen;
 		}
+
+		/// <summary>On the battle's prepare panel: the bag's items at those places (in the bag's order) are taken into the battle.</summary>
+		static void TakeItems(Host host, params int[] bag)
+		{
+			Run(host, "send MissionPage OnItemClick", "wait 1");
+			foreach (int i in bag)
+				host.Execute("send PrepareItemPanel(Clone) OnBagItemClick IconPrefab_" + i);
+			Run(host, "send PrepareItemPanel(Clone) OnReadyClick", "wait 1");
+		}
+
+		/// <summary>Taps the battle's item in that slot of the item bar, whose touches the bar's controller takes.</summary>
+		static void UseItem(Host host, int slot)
+		{
+			Run(host, "send MyItemController OnTriggerPointDown " + slot, "send MyItemController OnTriggerPointUp " + slot);
+		}
+
+		static GameBattleMode Battle { get { return UnityEngine.Object.FindObjectOfType<GameBattleMode>(); } }
 
 		/// <summary>Taps the victory pages' button while it can be pressed, as a player would, and leaves the battle.</summary>
 		static void Leave(Host host)
@@ -155,10 +191,17 @@ namespace Game.Tests
 			Host host = OnTheMap();
 			Run(host, "send Event_1(Clone)/Npc2 EventAction", "wait 2");
 			Assert.Contains("BattleVictoryPanel(Clone)", Fight(host));
-			// Battle_End answered: the battle's flag, and the event's flag that the server keeps
+			// Battle_End answered: the battle's flag, and the event's flag that the server keeps; the rewards of its trade: coins,
+			// creative points and each member's exp
 			Assert.True(ManagerSave.Flags.HasBattleFlag(100002, eBattleDifficulty.Easy));
 			Assert.True(ManagerSave.Flags.ChcekEvent(101011));
+			host.Execute("wait 2");
+			string screen = host.Execute("screen");
+			Assert.Contains("CountUI \"50\"", screen);
+			Assert.Contains("ExpText \"(EXP +10)\"", screen);
+			Assert.Equal(1050, ManagerSave.Player.PlayerCoin);
 			Leave(host);
+			Assert.Equal(10, ManagerSave.Player.FindCharacter(11002).TotalExp);
 			Assert.Equal("tsMainEvent", SceneManager.GetActiveScene().name);
 			Assert.Contains("EventPanel(Clone)", host.Execute("screen"));
 			NoErrors();
@@ -178,6 +221,78 @@ namespace Game.Tests
 			Assert.Contains("BattleVictoryPanel(Clone)", Fight(host, false));
 			Leave(host);
 			Assert.Equal("tsMainGame", SceneManager.GetActiveScene().name);
+			NoErrors();
+		}
+
+		[Fact]
+		public void ALostBattleIsContinuedForCrystalsOrGivenUp()
+		{
+			Host host = OnTheMap();
+			Run(host, "send Event_1(Clone)/Npc4 EventAction", "wait 2");
+			Engage(host);
+			Assert.Contains("BattleLosePanel(Clone)", Until(host, LoseTap));
+			Run(host, "send " + LoseTap + " OnClicked", "wait 1");
+			Assert.Contains("CrystalText \"10/100\"", host.Execute("screen"));
+			// continue: Battle_Lazarus, the crystals paid, the team back on its feet and the fight on again
+			Run(host, "send BattleAgainPanel(Clone) OnButtonReviveClicked", "wait 3");
+			Assert.Equal(90, ManagerSave.Player.PlayerCrystal);
+			Assert.DoesNotContain("BattleLosePanel(Clone)", host.Execute("screen"));
+			Assert.True(Battle.IsStartFight);
+			Assert.All(Battle.PlayerFighters.Where(f => !f.IsEmpty), f => Assert.Equal(f.TempTotalHP, f.Hp));
+			// lost again, given up: reported as a loss (no flag), back to the map
+			Until(host, LoseTap);
+			Run(host, "send " + LoseTap + " OnClicked", "wait 1", "send BattleAgainPanel(Clone) OnButtonRetreatClicked", "wait 8");
+			Assert.False(ManagerSave.Flags.HasBattleFlag(100003, eBattleDifficulty.Easy));
+			Assert.Equal("tsMainEvent", SceneManager.GetActiveScene().name);
+			Assert.Contains("EventPanel(Clone)", host.Execute("screen"));
+			NoErrors();
+		}
+
+		[Fact]
+		public void TheTeamLeadersSkillShowsAtTheStartAndRaisesTheTeamsHitPoints()
+		{
+			Host host = OnTheMap();
+			Run(host, "send Event_1(Clone)/Npc2 EventAction", "wait 2");
+			Run(host, ToBattle);
+			// the first pet leads with "AddBaseHp" 10%: its hint over each member as the fight starts
+			Assert.Contains("MessageText \"生命+10%\"", Until(host, "生命+10%"));
+			Assert.All(Battle.PlayerFighters.Where(f => !f.IsEmpty), f => Assert.Equal(f.BaseInfo.BaseHP * 110 / 100, f.BaseHp));
+			NoErrors();
+		}
+
+		[Fact]
+		public void AnItemUsedInBattleStrikesAndIsReportedUsed()
+		{
+			Host host = OnTheMap();
+			Run(host, "send Event_1(Clone)/Npc2 EventAction", "wait 2");
+			TakeItems(host, 1);
+			Engage(host);
+			UseItem(host, 0);
+			host.Execute("wait 1");
+			Assert.Equal(new[] { 1002 }, Battle.UseItemList);
+			Assert.Contains("BattleVictoryPanel(Clone)", Until(host, NextStep));
+			// Battle_End's itemusage: the server took the slingshot used
+			Assert.Equal(2, ManagerSave.Player.FindItemCount(1002));
+			NoErrors();
+		}
+
+		[Fact]
+		public void EachMiniGameItemPlaysItsGameInTurn()
+		{
+			Host host = OnTheMap();
+			Run(host, "send Event_1(Clone)/Npc2 EventAction", "wait 2");
+			TakeItems(host, 2, 3, 4, 5);
+			Engage(host);
+			foreach (int slot in new[] { 0, 1, 2, 3 })
+				UseItem(host, slot);
+			// the chick's game: tapped nine times, a perfect score
+			Assert.Contains("LittleGameChick(Clone)", Until(host, "LittleGameChick(Clone)"));
+			host.Execute("wait 5");
+			for (int i = 0; i < 9; i++)
+				host.Execute("send LittleGameChick(Clone) OnClick");
+			Assert.Contains("HintText \"LittleGame_PerfectClick\"", host.Execute("screen"));
+			foreach (string game in new[] { "LittleGameTangle(Clone)", "LittleGameScreamDuck(Clone)", "LittleGameRoller(Clone)" })
+				Assert.Contains(game, Until(host, game));
 			NoErrors();
 		}
 	}

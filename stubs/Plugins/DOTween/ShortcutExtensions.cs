@@ -102,9 +102,12 @@ namespace DG.Tweening
 			tween.target = target;
 			return tween;
 		}
+		/// <summary>A Vector3 tween held to one axis, as DOTween makes it: only that axis of a start value given moves.</summary>
 		static Tweener Axis(Transform t, DOGetter<Vector3> get, DOSetter<Vector3> set, int axis, float endValue, float duration)
 		{
-			return DOTween.To(() => get()[axis], x => { Vector3 v = get(); v[axis] = x; set(v); }, endValue, duration).On(t);
+			Vector3 end = get();
+			end[axis] = endValue;
+			return DOTween.To(get, x => { Vector3 v = get(); v[axis] = x[axis]; set(v); }, end, duration).On(t);
 		}
 		static Tweener Vibrate(Transform t, DOGetter<Vector3> get, DOSetter<Vector3> set, float duration, Func<float, Vector3> offset)
 		{
