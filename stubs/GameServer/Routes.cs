@@ -641,7 +641,7 @@ namespace GameServer
 			JsonObject guild = Guild(p.Guild);
 			return Json.Obj(("guild", View(guild)), ("member_lv", guild?["members"][p.Id].Int() ?? 0),
 				("register_guild", View(guilds.Values.FirstOrDefault(g => g.Arr("registers").Any(x => x.Str() == p.Id)))),
-				("re_reward_time", Json.Tomorrow), ("re_product_time", Json.Tomorrow), ("register_tips", false), ("best_memeber", ""));
+				("re_reward_time", Json.Tomorrow), ("re_product_time", Json.Tomorrow), ("register_tips", guild?.Arr("registers").Count > 0), ("best_memeber", ""));
 		}
 		JsonArray Members(JsonObject guild, JsonObject members)
 		{

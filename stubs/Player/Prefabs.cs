@@ -1,11 +1,15 @@
 // What the prefabs that the game loads from Resources hold, as the editor made them, where the code reads their contents:
-// the adventure map's places, each map's event objects, and the parts of the battle panels and the stage map.
+// the adventure map's places, each map's event objects, the parts of the battle panels, the stage map and the PvP team, the
+// friend list's rows, the friend room's decorations and the guild home's page buttons.
 using System;
 using System.Linq;
 using System.Reflection;
 using UGui;
 using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 using Object = UnityEngine.Object;
+using ZalviMex;
 using ZalviMex.NetworkData;
 
 namespace Player
@@ -15,15 +19,21 @@ namespace Player
 		/// <summary>The event objects of each map's event group ("event/Event_" + map) with their event ids.</summary>
 		static readonly (string map, string name, string eventId)[] EventObjs = { ("1", "Npc3", "3"), ("1", "Npc2", "101011") };
 
-		/// <summary>Each inspector array of parts of the owner, one part a slot: that many placeholder children.</summary>
+		/// <summary>Each inspector array or list of parts of the owner, one part a slot: that many placeholder children.</summary>
 		static void Slots(Component owner, int count)
 		{
-			foreach (FieldInfo f in owner.GetType().GetFields().Where(f => f.FieldType.IsArray && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
+			foreach (FieldInfo f in owner.GetType().GetFields())
 			{
-				Array parts = Array.CreateInstance(f.FieldType.GetElementType(), count);
+				Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : null;
+				if (type == null || !typeof(Object).IsAssignableFrom(type))
+					continue;
+				Array parts = Array.CreateInstance(type, count);
 				for (int i = 0; i < count; i++)
-					parts.SetValue(Placeholders.Create(f.Name + i, owner.transform).AddComponent(f.FieldType.GetElementType()), i);
-				f.SetValue(owner, parts);
+				{
+					GameObject part = Placeholders.Create(f.Name + i, owner.transform);
+					parts.SetValue(type == typeof(GameObject) ? part : part.AddComponent(type), i);
+				}
+				f.SetValue(owner, f.FieldType.IsArray ? parts : Activator.CreateInstance(f.FieldType, new object[] { parts }));
 			}
 		}
 
@@ -54,6 +64,24 @@ namespace Player
 				Slots(prefab.GetComponent<BattleVictoryPanel>().VictoryUI, StarCount);
 			if (path == BattlePreparePanel.Name)
 				Slots(prefab.GetComponent<BattlePreparePanel>().MissionPage.TeamInfo, BattleTeamData.MemberCount);
+			if (path == FriendInfoPanel.Name)
+			{
+				// my friends' rows are FriendInfoUI rows, with the gift button, in a scroll view that hides a deleted row
+				MyFriendPage page = prefab.GetComponent<FriendInfoPanel>().MyFriendPage;
+				page.gameObject.AddComponent<UI_ScrollRectOcclusion>();
+				Object.DestroyImmediate(page.GeneralFriendPrefab.gameObject);
+				page.GeneralFriendPrefab = Placeholders.Create("GeneralFriendPrefab", page.transform).AddComponent<FriendInfoUI>();
+			}
+			if (path == FriendPetRoomPanel.Name)
+			{
+				DecorationManager decorations = prefab.GetComponent<FriendPetRoomPanel>().DecorationManager;
+				decorations.ImageDecorations = Scenes.Parts<Image>(decorations, "ImageDecoration", DecorationManager.TypeCount);
+			}
+			if (path == GuildHomePanel.Name)
+				prefab.GetComponent<GuildHomePanel>().InitialData.PageButtonData =
+					Enum.GetNames<GuildHomePanel.eGuildHomePage>().Select(page => new PageButtonData { Title = page }).ToList();
+			if (path == PvpPreparePanel.Name)
+				Slots(prefab.GetComponent<PvpPreparePanel>().BattleTeam, BattleTeamData.MemberCount);
 			// an event object finds the scene's parts itself: it holds only its EventObj
 			foreach (var obj in EventObjs.Where(o => path == "event/Event_" + o.map))
 			{

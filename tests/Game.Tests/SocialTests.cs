@@ -73,9 +73,11 @@ namespace Game.Tests
 				"wait 1", "click ButtonOK", "wait 2");
 			Assert.Equal(2, ManagerSave.Player.Items.Find(i => i.DataID == 1001).OwnerCount);
 			Assert.Equal(1, ManagerSave.Player.GetFriend(bobId).Supped);
+			Assert.Contains("ButtonSupper [button, off]", Run(host, "screen"));
 
 			Run(host, "send MyFriendPage/FriendInfoContainer/GeneralFriendPrefab(Clone) OnButtonDeleteClick", "wait 1", "click ButtonOK", "wait 2");
 			Assert.Equal(0, ManagerSave.Player.PlayerFriendsAmount);
+			Assert.DoesNotContain("TextPlayerName \"Bob\"", Run(host, "screen"));
 			host = SignIn(bob);
 			Run(host, "send DockPanel OnButtonFriendsClicked", "wait 2");
 			Assert.Equal(0, ManagerSave.Player.PlayerFriendsAmount);
@@ -96,7 +98,10 @@ namespace Game.Tests
 			Run(host, "send DockPanel OnButtonFriendsClicked", "wait 2", "send FriendInfoPanel(Clone)/MainBoardUiPrefab OnButtonCloseClicked", "wait 1",
 				"send DockPanel OnButtonGoFriendRoomClicked", "wait 2",
 				"send FriendInteractivePanel(Clone) OnButtonFriendInteractiveClicked FriendInfoContainer/GeneralFriendPrefab(Clone)", "wait 3");
-			Assert.Contains("Bob的家", Run(host, "screen"));
+			string room = Run(host, "screen");
+			room = room.Substring(room.IndexOf("FriendPetRoomPanel"));
+			Assert.Contains("FriendName \"Bob的家\"", room);
+			Assert.Contains("PetInBase_11003", room);
 
 			host = SignIn(bob);
 			Assert.Contains("PetInBase_Friend_11001", Run(host, "wait 2", "screen"));
@@ -117,7 +122,9 @@ namespace Game.Tests
 			Assert.Contains("TextMessage \"GuildPanel_ApplySuccess\"", Run(host, "screen"));
 
 			host = SignIn(alice);
-			Run(host, "send DockPanel OnButtonGuildClcked", "wait 3", "send GuildHomePanel(Clone) SetDefaultPage 0", "wait 2", "send JoinPage OnButtonApplyClicked",
+			// the join page's button shows its tip: a request waits
+			Assert.Matches("Localize \"Join\"\\s+HintImage", Run(host, "send DockPanel OnButtonGuildClcked", "wait 3", "screen"));
+			Run(host, "send GuildHomePanel(Clone) SetDefaultPage 0", "wait 2", "send JoinPage OnButtonApplyClicked",
 				"wait 2", "send GuildHomePanel(Clone) SetDefaultPage 1", "wait 2");
 			Assert.Contains("MemberCountText \"2/30\"", Run(host, "screen"));
 			string screen = Run(host, "send MemberPage/SortUi OnSortButtonAscClicked", "screen");
@@ -133,12 +140,29 @@ namespace Game.Tests
 		public void PvpSavesTheTeamAndListsTheOpponentsAndTheRankBoard()
 		{
 			Host host = SignIn(alice, "Alice");
-			Run(host, "send DockPanel OnButtonPvpClicked", "wait 3");
+			Run(host, "send DockPanel OnButtonPvpClicked", "wait 5", "send TalkPanel(Clone)/NormalUI OnClickNext", "wait 1");
 			Assert.Equal(new[] { 11001, 11002, 11003, 0 }, ManagerSave.Player.PvpTeams.CurrentTeam.members);
 			Assert.Contains("NameText \"Bob\"", Run(host, "send PvpPreparePanel(Clone) OnRefreshOpponentClicked", "wait 2", "screen"));
 			string board = Run(host, "send PvpPreparePanel(Clone) OnRankBoardClicked", "wait 3", "screen");
 			Assert.Contains("Name \"Alice\"", board);
 			Assert.Contains("Name \"Bob\"", board);
+		}
+
+		[Fact]
+		public void APvpMatchIsFoughtAfterTheArenaTalkAndEndsInTheResult()
+		{
+			Run(SignIn(bob), "send DockPanel OnButtonPvpClicked", "wait 5", "send TalkPanel(Clone)/NormalUI OnClickNext", "wait 1");
+			Host host = SignIn(alice, "Alice");
+			Assert.Contains("TextTalk \"在競技場和其他玩家比賽吧！\"", Run(host, "send DockPanel OnButtonPvpClicked", "wait 5", "screen"));
+			string screen = Run(host, "send TalkPanel(Clone)/NormalUI OnClickNext", "wait 3",
+				"send PvpPreparePanel(Clone) OnChallengeClicked OpponentList/OpponentContainer/OpponentUnit(Clone)", "wait 5", "screen");
+			Assert.Contains("NameText \"Bob\"", screen.Substring(screen.IndexOf("VsFightingPanel")));
+			// the VS animation's end calls NotifyCallback; the battle runs at double speed with auto skills
+			Run(host, "send VsFightingPanel(Clone) NotifyCallback", "click SpeedButton", "click AutoButton");
+			for (int i = 0; i < 20 && !screen.Contains("PvpResultPanel(Clone)"); i++)
+				screen = Run(host, "wait 5", "screen");
+			Assert.Contains("ExitButton [button]", screen);
+			Assert.Contains("MainGameBasePanel", Run(host, "send PvpResultPanel(Clone) OnExitClicked", "wait 8", "screen"));
 		}
 	}
 }
