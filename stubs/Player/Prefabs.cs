@@ -1,6 +1,7 @@
 // What the prefabs that the game loads from Resources hold, as the editor made them, where the code reads their contents:
-// the adventure map's places, each map's event objects, the parts of the battle panels and the stage map, the battle's
-// mini-games, the tabbed panels' page buttons and the backpack's pages.
+// the adventure map's places, each map's event objects, the parts of the battle panels, the stage map and the PvP team, the
+// battle's mini-games, the tabbed panels' page buttons, the backpack's pages, the friend list's rows, the friend room's
+// decorations.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,6 +9,7 @@ using System.Reflection;
 using UGui;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 using Object = UnityEngine.Object;
 using ZalviMex;
 using ZalviMex.NetworkData;
@@ -24,18 +26,24 @@ namespace Player
 		{
 			[BackpackPanel.Name] = typeof(BackpackPanel.eBackpackPage), [ShopPanel.Name] = typeof(ShopPanel.EShopPage),
 			[CharacterInfoPanel.Name] = typeof(ECharacterInfoPage), [DecorationPanel.Name] = typeof(EDecoration), [AlbumPanel.Name] = typeof(AlbumPanel.eAlbumPage),
-			[RecipesPanel.Name] = typeof(RecipesPanel.ERecipesPage)
+			[RecipesPanel.Name] = typeof(RecipesPanel.ERecipesPage), [GuildHomePanel.Name] = typeof(GuildHomePanel.eGuildHomePage)
 		};
 
-		/// <summary>Each inspector array of parts of the owner, one part a slot: that many placeholder children.</summary>
+		/// <summary>Each inspector array or list of parts of the owner, one part a slot: that many placeholder children.</summary>
 		static void Slots(Component owner, int count)
 		{
-			foreach (FieldInfo f in owner.GetType().GetFields().Where(f => f.FieldType.IsArray && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())))
+			foreach (FieldInfo f in owner.GetType().GetFields())
 			{
-				Array parts = Array.CreateInstance(f.FieldType.GetElementType(), count);
+				Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : null;
+				if (type == null || !typeof(Object).IsAssignableFrom(type))
+					continue;
+				Array parts = Array.CreateInstance(type, count);
 				for (int i = 0; i < count; i++)
-					parts.SetValue(Placeholders.Create(f.Name + i, owner.transform).AddComponent(f.FieldType.GetElementType()), i);
-				f.SetValue(owner, parts);
+				{
+					GameObject part = Placeholders.Create(f.Name + i, owner.transform);
+					parts.SetValue(type == typeof(GameObject) ? part : part.AddComponent(type), i);
+				}
+				f.SetValue(owner, f.FieldType.IsArray ? parts : Activator.CreateInstance(f.FieldType, new object[] { parts }));
 			}
 		}
 
@@ -113,6 +121,21 @@ namespace Player
 				duck.DuckPositionTween = duck.DuckImage.gameObject.AddComponent<TweenPosition>();
 				duck.AAAATween = duck.AAAAImage.gameObject.AddComponent<TweenScale>();
 			}
+			if (path == FriendInfoPanel.Name)
+			{
+				// my friends' rows are FriendInfoUI rows, with the gift button, in a scroll view that hides a deleted row
+				MyFriendPage page = prefab.GetComponent<FriendInfoPanel>().MyFriendPage;
+				page.gameObject.AddComponent<UI_ScrollRectOcclusion>();
+				Object.DestroyImmediate(page.GeneralFriendPrefab.gameObject);
+				page.GeneralFriendPrefab = Placeholders.Create("GeneralFriendPrefab", page.transform).AddComponent<FriendInfoUI>();
+			}
+			if (path == FriendPetRoomPanel.Name)
+			{
+				DecorationManager decorations = prefab.GetComponent<FriendPetRoomPanel>().DecorationManager;
+				decorations.ImageDecorations = Scenes.Parts<Image>(decorations, "ImageDecoration", DecorationManager.TypeCount);
+			}
+			if (path == PvpPreparePanel.Name)
+				Slots(prefab.GetComponent<PvpPreparePanel>().BattleTeam, BattleTeamData.MemberCount);
 			// an event object finds the scene's parts itself: it holds only its EventObj
 			foreach (var obj in EventObjs.Where(o => path == "event/Event_" + o.map))
 			{
