@@ -34,7 +34,6 @@ namespace Player
 			Application.Quitting = false;
 			ManagerData.IsReady = false; // as in a new process: a second start in one (tests) reads the game data again
 			Application.persistentDataPath = DataPath;
-			ManagerData.IsReady = false; // a start after another in one process reads the game data again, as going back to sign-in does
 			if (s_Current == null)
 				SceneManager.sceneLoaded += (scene, mode) => Scenes.Fill(scene.name, s_Current);
 			Placeholders.PrefabMade = Prefabs.Fill;

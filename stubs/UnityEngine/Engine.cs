@@ -48,6 +48,7 @@ namespace UnityEngine
 			s_FrameEnd.Clear();
 			s_Pending.Clear();
 			Time.Reset();
+			Random.InitState(0);
 			SceneManagement.SceneManager.Reset();
 			PlayerPrefs.Reload();
 		}

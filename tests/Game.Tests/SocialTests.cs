@@ -159,7 +159,7 @@ namespace Game.Tests
 			Assert.Contains("NameText \"Bob\"", screen.Substring(screen.IndexOf("VsFightingPanel")));
 			// the VS animation's end calls NotifyCallback; the battle runs at double speed with auto skills
 			Run(host, "send VsFightingPanel(Clone) NotifyCallback", "click SpeedButton", "click AutoButton");
-			for (int i = 0; i < 20 && !screen.Contains("PvpResultPanel(Clone)"); i++)
+			for (int i = 0; i < 20 && !screen.Contains("ExitButton [button]"); i++)
 				screen = Run(host, "wait 5", "screen");
 			Assert.Contains("ExitButton [button]", screen);
 			Assert.Contains("MainGameBasePanel", Run(host, "send PvpResultPanel(Clone) OnExitClicked", "wait 8", "screen"));

@@ -13,8 +13,7 @@ namespace Game.Tests
 		{
 			string data = Path.Combine(Path.GetTempPath(), "game-test-" + Path.GetRandomFileName());
 			var host = new Host(server, data);
-			// statics outlive a test's world: each start reads the game data and asks for the despatches again
-			ManagerData.IsReady = false;
+			// statics outlive a test's world: each start asks for the despatches again
 			UGui.DespatchPanel.DespatchRefreshTime = default;
 			host.Start();
 			return host;
