@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public sealed class Camera : Behaviour
 	{
-		public static Camera main { get { return FindObjectOfType<Camera>(); } }
+		public static Camera main { get { return System.Array.Find(FindObjectsOfType<Camera>(), c => c.CompareTag("MainCamera")); } }
 		public static Camera current { get { return main; } }
 		public bool orthographic { get; set; } = true;
 		public float orthographicSize { get; set; } = 5f;
