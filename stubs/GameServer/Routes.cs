@@ -61,7 +61,8 @@ namespace GameServer
 				["Item/Item_Reinforce"] = (p, b) =>
 				{
 					foreach (JsonNode uuid in b.Arr("equips"))
-						RemoveEquip(p, uuid.Str());
+						if (RemoveEquip(p, uuid.Str()) is JsonObject material)
+							Trade(p, "Item/Item_Reinforce/" + material.Int("equip_id"), 1);
 					JsonObject equip = p.Equip(b.Str("equipuuid"));
 					if (equip != null)
 						equip["equip_level"] = equip.Int("equip_level") + 1;
@@ -69,10 +70,13 @@ namespace GameServer
 				},
 				["Item/Item_Evolution"] = (p, b) =>
 				{
+					string key = "Item/Item_Evolution/" + b.Int("evolutionid");
 					RemoveEquip(p, b.Str("equipuuid"));
 					var got = new JsonObject();
 					p.Change(got, (int)Kind.Equip, b.Int("evolutionid"), 1, false);
-					return Json.Obj(("newequip", got["equips"][0].Copy()), ("oldinfo", Json.Obj(("equip", b.Str("equipuuid")), ("formula", new JsonArray()))),
+					Trade(p, key, 1);
+					JsonArray formula = Json.Array(Takes(p, key, 1).Select(t => t["surplusNum"].Copy()));
+					return Json.Obj(("newequip", got["equips"][0].Copy()), ("oldinfo", Json.Obj(("equip", b.Str("equipuuid")), ("formula", formula))),
 						("coin", p.Info.Int("player_coin")));
 				},
 				["Item/Item_MakerMix"] = (p, b) =>
@@ -377,13 +381,14 @@ namespace GameServer
 					return Json.Obj(("reward", reward), ("cost_coin", 0), ("ticket", cost["ticket"]?[0].Copy()));
 				},
 				// New calls: characters
-				["revision/makeBadge"] = (p, b) => Json.Obj(("reward", Trade(p, "revision/makeBadge/" + b.Int("id"), 1, Kind.Character, b.Int("id")).Reward), ("destroy", new JsonArray())),
+				["revision/makeBadge"] = (p, b) => Json.Obj(("destroy", Takes(p, "revision/makeBadge/" + b.Int("id"), 1)),
+					("reward", Trade(p, "revision/makeBadge/" + b.Int("id"), 1, Kind.Character, b.Int("id")).Reward)),
 				["character/teaching"] = (p, b) =>
 				{
 					JsonObject character = p.Character(b.Int("id"));
 					if (character != null)
 						character["character_rank_lv"] = character.Int("character_rank_lv") + 1;
-					return Json.Obj(("character", character.Copy()), ("action", 0), ("destroy", new JsonArray()));
+					return Json.Obj(("character", character.Copy()), ("action", 0), ("destroy", Takes(p, "character/teaching/" + b.Int("id"), 1)));
 				},
 				["character/interactive"] = (p, b) =>
 				{

@@ -1,7 +1,7 @@
 // What the prefabs that the game loads from Resources hold, as the editor made them, where the code reads their contents:
 // the adventure map's places, each map's event objects, the parts of the battle panels, the stage map and the PvP team, the
 // battle's mini-games, the tabbed panels' page buttons, the backpack's pages, the friend list's rows, the friend room's
-// decorations.
+// decorations, the fragment page's skills and training rises.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -101,6 +101,10 @@ namespace Player
 				ToggleGroup group = team.ToogleGroup.AddComponent<ToggleGroup>();
 				team.TeamToggles = Scenes.Parts<Toggle>(group, "TeamToggle", TeamsData.BattleTeamCount);
 				team.TeamToggles.ForEach(t => t.group = group);
+				// the fragment page's character: its three talents, and a rise shown for each training action
+				CharacterFragmentInfoUI info = prefab.GetComponent<CharacterInfoPanel>().FragmentPage.InfoUi;
+				info.SkillIconList = Scenes.Parts<SkillIcon>(info, "SkillIcon", 3);
+				info.Upgrades = Scenes.Parts<CharacterFragmentUpgradeUI>(info, "Upgrade", Enum.GetValues(typeof(ETrainingAction)).Length);
 			}
 			if (path == BattleVictoryPanel.Name)
 				Slots(prefab.GetComponent<BattleVictoryPanel>().VictoryUI, StarCount);

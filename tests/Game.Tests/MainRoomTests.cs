@@ -205,6 +205,66 @@ namespace Game.Tests
 			Assert.DoesNotContain("ComboPage", screen);
 		}
 
+		[Fact]
+		public void TheShopsCostumeIsPreviewedBoughtAndWorn()
+		{
+			string screen = Run("send InspectPanel OnButtonCoinClicked", "wait 1", Page("ShopPanel", (int)ShopPanel.EShopPage.Cosplay), "wait 1",
+				"send ShopPanel(Clone) OnProductIconClicked IconList/Container/IconPrefab_0", "wait 2");
+			Assert.Contains("TitleText \"喬可的雨衣\"", screen);
+			Assert.Contains("HpText \"+5%\"", screen);
+			screen = Run("send ShopCosplayPanel(Clone) OnButtonBuyClicked", "wait 3");
+			Assert.Contains("CountCrystalUi \"70\"", screen);
+			Assert.True(ManagerSave.Player.HaveCosplay(1));
+			Assert.Equal(1, ManagerSave.Player.FindCharacter(11001).CosplayId);
+			Assert.Contains("raincoat", PlayerPrefs.GetString(WelcomeCharacter.WelcomeCharacterKey));
+		}
+
+		[Fact]
+		public void TheCosplayPageTakesOffAndWearsASkin()
+		{
+			const string icon = "send InfoUi/IconList OnIconClicked Container/IconPrefab(Clone)#";
+			Run("send InspectPanel OnButtonHeadClicked", "wait 2", Page("CharacterInfoPanel", (int)ECharacterInfoPage.Cosplay), "wait 1", icon + 0,
+				"send CosplayPage/InfoUi OnButtonPreviewClicked", "wait 2", "send ShopCosplayPanel(Clone) OnButtonBuyClicked", "wait 3");
+			string screen = Run(icon + 1, "send CosplayPage/InfoUi OnButtonWearClicked", "wait 3");
+			Assert.Contains("SkinName \"CosplayUI_DefaultSkin\"", screen);
+			Assert.Contains("CosplayButton [button, off]", screen);
+			Assert.Equal(0, ManagerSave.Player.FindCharacter(11001).CosplayId);
+			Run(icon + 0, "send CosplayPage/InfoUi OnButtonWearClicked", "wait 3");
+			Assert.Equal(1, ManagerSave.Player.FindCharacter(11001).CosplayId);
+		}
+
+		[Fact]
+		public void FragmentsTrainAPetAndSummonAnother()
+		{
+			string screen = Run("send InspectPanel OnButtonHeadClicked", "wait 2", Page("CharacterInfoPanel", (int)ECharacterInfoPage.Fragment), "wait 1",
+				"send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1", "send FragmentPage OnButtonTrainingClicked", "wait 1", "click ButtonOK", "wait 3");
+			Assert.Contains("TrainingShowPanel", screen);
+			Run("send TrainingShowPanel(Clone) OnButtonCloseClicked", "wait 2");
+			Assert.Equal(1, ManagerSave.Player.FindCharacter(11001).Training.CharacterTraining);
+			Assert.DoesNotContain(ManagerSave.Player.CharacterFragments, f => f.character_id == 11001);
+			screen = Run("send ListUi OnIconClicked Container/IconPrefab_1", "send FragmentPage OnButtonSummonClicked", "wait 1", "click ButtonOK", "wait 3",
+				"send PetIsComing(Clone) OnClickContinue", "wait 2");
+			Assert.NotNull(ManagerSave.Player.FindCharacter(11005));
+			Assert.Empty(ManagerSave.Player.CharacterFragments);
+		}
+
+		[Fact]
+		public void AnEquipIsReinforcedWithAnotherAndEvolved()
+		{
+			string screen = Run("send MainGameBasePanel OnButtonEquipReformClicked", "wait 2", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
+				"send EquipReformPanel(Clone) OnButtonReinforceClicked", "wait 2",
+				"send EquipReinforcePanel(Clone) OnIconClicked EquipReinforcePanel(Clone)/GeneralIconListUi/Container/IconPrefab_0",
+				"send EquipReinforcePanel(Clone) OnButtonConfirmClicked", "wait 3");
+			Assert.Contains("TextCoin \"990\"", screen);
+			Assert.Equal(2, ManagerSave.Player.Equips.Count);
+			screen = Run("send EquipReinforcePanel(Clone) OnButtonCancelClicked", "wait 1", "send EquipReformPanel(Clone) OnButtonEvolutionsClicked", "wait 2",
+				"send EquipEvolutionsPanel(Clone) OnButtonConfirmClicked", "wait 3");
+			Assert.Contains("TextName \"" + ManagerData.GameData.GetEquip(11003).Name + "\"", screen);
+			Assert.Contains(ManagerSave.Player.Equips, e => e.DataID == 11003 && e.Level == 1);
+			Assert.Equal(3, ManagerSave.Player.FindMaterialCount(1001));
+			Assert.Equal(890, ManagerSave.Player.PlayerCoin);
+		}
+
 		/// <summary>The recipe book's first lesson: the first recipe learned with creative points.</summary>
 		string LearnTheFirstRecipe()
 		{

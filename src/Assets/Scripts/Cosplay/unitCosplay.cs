@@ -18,7 +18,7 @@ public class unitCosplay
     public string Picture;
     public string SpineName;
     public string SkinName;
-    public CosplayAbility Ability;
+    public CosplayAbility Ability = new CosplayAbility();
 
     public SkeletonDataAsset SkeletonData => Resources.Load<SkeletonDataAsset>(ManagerInfo.SDataPath + SpineName);
 }
