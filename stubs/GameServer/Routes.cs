@@ -197,7 +197,7 @@ namespace GameServer
 					if (q == null)
 						return Error("102");
 					JsonObject leader = p.Leader();
-					q.Visit = Json.Obj(("id", p.Id), ("flag", 1), ("leader", leader.Int("character_id")), ("name", p.Name), ("cosplay", leader.Int("cosplay")));
+					q.Visit = Json.Obj(("id", p.Id), ("flag", 0), ("leader", leader.Int("character_id")), ("name", p.Name), ("cosplay", leader.Int("cosplay")));
 					JsonNode team = q.Teams?["battle_teams"]?.AsArray().ElementAtOrDefault(q.Teams.Int("team_index"));
 					return Json.Obj(
 						("toy", Json.Array(q.Save.Objs("buff").Where(x => x.Int("buff_kind") == ToyBuffKind)
@@ -213,8 +213,14 @@ namespace GameServer
 					return Json.Obj(("amount", p.Info.Int(kind == Kind.FeedCount ? "player_interactive_feed" : "player_interactive_award")),
 						("retime", Json.Tomorrow), ("re_givetime", Json.Tomorrow), ("reward", new JsonObject()));
 				},
+				// a visit's flag: 0 while its gift waits, 1 once taken
 				["Friend/Friend_WhoComing"] = (p, b) => Json.Obj(("visit", p.Visit.Copy() ?? new JsonObject())),
-				["Friend/Friend_WhoComingReward"] = (p, b) => { p.Visit = null; return Json.Obj(("reward", new JsonObject())); },
+				["Friend/Friend_WhoComingReward"] = (p, b) =>
+				{
+					if (p.Visit != null)
+						p.Visit["flag"] = 1;
+					return Json.Obj(("reward", Trade(p, "Friend/Friend_WhoComingReward", 1).Reward));
+				},
 				["Friend/Friend_Shiny"] = (p, b) => Json.Obj(("reward", new JsonObject())),
 				// Battle
 				["Battle/Battle_Begin"] = (p, b) => Json.Obj(("reward_count", 0), ("give_info", new JsonArray())),
@@ -278,7 +284,16 @@ namespace GameServer
 				["Despatch/Despatch_Setting"] = (p, b) => Json.Obj(("despatch", Despatch(p, b.Int("id"), 1, b["pets"].Copy(), Json.Now))),
 				["Despatch/Despatch_Report"] = (p, b) => Json.Obj(("status", 1), ("despatch", Despatch(p, b.Int("id"), 0, new JsonArray(), "0")),
 					("reward", Trade(p, "Despatch/Despatch_Report/" + b.Int("id"), 1).Reward), ("pets", new JsonArray())),
-				["Guild/Guild_Reward"] = (p, b) => Json.Obj(("re_reward_time", Json.Tomorrow)),
+				// the guild's products give each member their day's reward once a day
+				["Guild/Guild_Reward"] = (p, b) =>
+				{
+					var reward = new JsonObject();
+					foreach (var product in Today(Guild(p.Guild)))
+						foreach (JsonNode g in product.Give)
+							p.Change(reward, g[0].Int(), g[1].Int(), g[2].Int());
+					p.Info["re_reward_time"] = Json.Tomorrow;
+					return Json.Obj(("reward", reward), ("re_reward_time", Json.Tomorrow));
+				},
 				// New calls: info, toys, tutorial
 				["revision/teaching"] = (p, b) => { p.Info["player_teaching_main"] = b.Int("main"); return Json.Obj(("Result", true)); },
 				["buff/receiveBuffReward"] = (p, b) =>
@@ -301,18 +316,26 @@ namespace GameServer
 						("buff_effect", Json.Obj(("time", Json.Now), ("value", 0), ("shopitem_id", item.Int("shopitem_id")), ("toyplace", index)))));
 					return Json.Obj(("first", first), ("buff", toy.Copy()), ("index", index));
 				},
+				// a recharged toy works for its trade's minutes
 				["toy/wake"] = (p, b) =>
 				{
-					JsonObject toy = Toy(p, b.Int("index"));
-					if (toy != null)
-						toy["buff_effect"]["time"] = Json.Now;
-					return Json.Obj(("buff", toy.Copy()), ("coin", p.Info.Int("player_coin")), ("index", b.Int("index")));
+					int index = b.Int("index");
+					string uuid = p.Info.Arr("player_toy_layout").ElementAtOrDefault(index).Str();
+					int id = p.Save.Objs("shopitems").FirstOrDefault(x => x.Str("shopitem_uuid") == uuid).Int("shopitem_id");
+					string key = "toy/wake/" + id;
+					Trade(p, key, 1);
+					p.Save.Arr("buff").Remove(Toy(p, index));
+					JsonObject toy = Add(p, "buff", Json.Obj(("buff_kind", ToyBuffKind), ("buff_type", 2), ("buff_effect", Json.Obj(
+						("time", Json.Ms(DateTime.UtcNow.AddMinutes((content["trades"]?[key]).Int("minutes")))), ("value", 0), ("shopitem_id", id), ("toyplace", index)))));
+					return Json.Obj(("buff", toy.Copy()), ("coin", p.Info.Int("player_coin")), ("index", index));
 				},
-				// what a toy earns comes in coins (type 1), as its trade gives
+				// what a toy earns comes in coins (type 1), as its trade gives; finishing it now (flag 1) costs crystals
 				["toy/receive"] = (p, b) =>
 				{
 					JsonObject toy = Toy(p, b.Int("index"));
 					p.Save.Arr("buff").Remove(toy);
+					if (b.Int("flag") == 1)
+						Trade(p, "toy/receive/finish", 1);
 					Trade(p, "toy/receive/" + toy?["buff_effect"].Int("shopitem_id"), 1);
 					return Json.Obj(("index", b.Int("index")), ("flag", b.Int("flag")), ("crystal", p.Info.Int("player_crystal")), ("type", 1), ("amount", p.Info.Int("player_coin")));
 				},
@@ -321,7 +344,8 @@ namespace GameServer
 					p.Info["last_time_reward"] = Json.Now;
 					return Json.Obj(("reward", Trade(p, "activity/timereward", 1).Reward), ("last_time_reward", p.Info.Str("last_time_reward")));
 				},
-				["register/pipigood"] = (p, b) => Json.Obj(("pipigood", Json.Obj(("game", 1), ("player", 0)))),
+				// the praise bar asks the player (player 1), counting from none (game)
+				["register/pipigood"] = (p, b) => Json.Obj(("pipigood", Json.Obj(("game", 0), ("player", 1)))),
 				["register/questionnaire"] = none,
 				["mixtable/upgrade"] = (p, b) =>
 				{
@@ -433,7 +457,7 @@ namespace GameServer
 					p.Guild = id.ToString();
 					guilds[p.Guild] = Json.Obj(("cute_id", id), ("cute_name", b.Str("cute_name")), ("flag_type", b.Int("flag_type")), ("flag_color", b.Int("flag_color")),
 						("leader_name", p.Name), ("createtime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")), ("announce_message", ""), ("last_edit_announce_time", ""),
-						("members", Json.Obj((p.Id, Leader))), ("registers", new JsonArray()));
+						("members", Json.Obj((p.Id, Leader))), ("registers", new JsonArray()), ("products", content["guild_products"].Copy()));
 					return MyGuild(p);
 				},
 				["guild/searchGuild"] = (p, b) => Json.Obj(("list", Json.Array(guilds.Values.Where(g => g.Str("cute_name").Contains(b.Str("cute_name"))).Select(View)))),
@@ -462,7 +486,18 @@ namespace GameServer
 				},
 				["guild/getNews"] = (p, b) => Json.Obj(("news", new JsonArray())),
 				["guild/getProduct"] = (p, b) => Product(p),
-				["guild/donations"] = (p, b) => Product(p),
+				// a donation (type: GuildItemTableData's id) adds its trade's exp to the product, once a day
+				["guild/donations"] = (p, b) =>
+				{
+					string key = "guild/donations/" + b.Int("type");
+					Trade(p, key, 1);
+					JsonObject guild = Guild(p.Guild), product = guild.Find("products", "product_id", b.Int("id"));
+					if (product == null)
+						guild.Arr("products").Add(product = Json.Obj(("product_id", b.Int("id")), ("product_lv", 0), ("product_exp", 0)));
+					product["product_exp"] = product.Int("product_exp") + (content["trades"]?[key]).Int("exp");
+					p.Info["re_product_time"] = Json.Tomorrow;
+					return Product(p);
+				},
 			};
 		}
 
@@ -658,7 +693,7 @@ namespace GameServer
 			JsonObject guild = Guild(p.Guild);
 			return Json.Obj(("guild", View(guild)), ("member_lv", guild?["members"][p.Id].Int() ?? 0),
 				("register_guild", View(guilds.Values.FirstOrDefault(g => g.Arr("registers").Any(x => x.Str() == p.Id)))),
-				("re_reward_time", Json.Tomorrow), ("re_product_time", Json.Tomorrow), ("register_tips", guild?.Arr("registers").Count > 0), ("best_memeber", ""));
+				("re_reward_time", p.Info.Str("re_reward_time")), ("re_product_time", p.Info.Str("re_product_time")), ("register_tips", guild?.Arr("registers").Count > 0), ("best_memeber", ""));
 		}
 		JsonArray Members(JsonObject guild, JsonObject members)
 		{
@@ -691,8 +726,17 @@ namespace GameServer
 		}
 		JsonObject Product(Player p)
 		{
-			return Json.Obj(("product_list", new JsonArray()), ("today_list", new JsonArray()), ("re_reward_time", Json.Tomorrow),
-				("re_product_time", Json.Tomorrow), ("crystal", p.Info.Int("player_crystal")), ("coin", p.Info.Int("player_coin")));
+			JsonObject guild = Guild(p.Guild);
+			return Json.Obj(("product_list", guild.Arr("products").Copy()),
+				("today_list", Json.Array(Today(guild).Select(t => Json.Obj(("id", t.Id), ("count", t.Give.Sum(g => g[2].Int())))))),
+				("re_reward_time", p.Info.Str("re_reward_time")), ("re_product_time", p.Info.Str("re_product_time")),
+				("crystal", p.Info.Int("player_crystal")), ("coin", p.Info.Int("player_coin")));
+		}
+		/// <summary>What each product of the guild that has a level gives a day: trades["Guild/Guild_Reward/" + product].give.</summary>
+		IEnumerable<(int Id, JsonArray Give)> Today(JsonObject guild)
+		{
+			return guild.Objs("products").Where(x => x.Int("product_lv") > 0)
+				.Select(x => (x.Int("product_id"), content["trades"]?["Guild/Guild_Reward/" + x.Int("product_id")]?["give"] as JsonArray)).Where(t => t.Item2 != null);
 		}
 	}
 }

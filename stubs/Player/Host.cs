@@ -79,16 +79,16 @@ namespace Player
 
 		static string Arg(string[] words, int i) { return i < words.Length ? words[i] : null; }
 
-		/// <summary>The active object at PATH: its name, or the end of its path with '/'; NAME#N is the N-th (from 0) of the
-		/// children of one parent so named.</summary>
-		public static GameObject Find(string path)
+		/// <summary>The active object (or with hidden, any object) at PATH: its name, or the end of its path with '/'; NAME#N is the
+		/// N-th (from 0) of the children of one parent so named.</summary>
+		public static GameObject Find(string path, bool hidden = false)
 		{
 			if (string.IsNullOrEmpty(path))
 				return null;
 			string[] parts = path.Split('/', StringSplitOptions.RemoveEmptyEntries);
 			foreach (GameObject go in Engine.SceneObjects())
 			{
-				if (!go.activeInHierarchy)
+				if (!go.activeInHierarchy && !hidden)
 					continue;
 				Transform t = go.transform;
 				int i = parts.Length - 1;
@@ -140,7 +140,7 @@ namespace Player
 				return "nothing at " + path;
 			if (method == null)
 				return "send PATH METHOD [ARG]";
-			go.SendMessage(method, (object)Find(arg) ?? arg, SendMessageOptions.RequireReceiver);
+			go.SendMessage(method, (object)(Find(arg) ?? Find(arg, true)) ?? arg, SendMessageOptions.RequireReceiver);
 			return null;
 		}
 

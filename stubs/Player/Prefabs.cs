@@ -1,7 +1,7 @@
 // What the prefabs that the game loads from Resources hold, as the editor made them, where the code reads their contents:
 // the adventure map's places, each map's event objects, the parts of the battle panels, the stage map and the PvP team, the
 // battle's mini-games, the tabbed panels' page buttons, the backpack's pages, the friend list's rows, the friend room's
-// decorations.
+// decorations, the staff list's characters, the praise bar's steps.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,6 +51,10 @@ namespace Player
 		const int StagePoints = 10;
 		/// <summary>A battle's stars (NewBattleCache.BattleStarArray).</summary>
 		const int StarCount = 3;
+		/// <summary>The staff on the staff list's stage ("CharSam" changes skin when tapped; "CharPet" is the pet).</summary>
+		static readonly string[] StaffNames = { "CharSam", "CharPet" };
+		/// <summary>The praise bar's steps (PraisePanel.Steps: the praises each step needs).</summary>
+		const int PraiseSteps = 3;
 		/// <summary>The mini-games in E_AddFuncType's order, each a prefab beside their panel's.</summary>
 		static readonly Type[] LittleGames = { typeof(LittleGameGiftAttack), typeof(LittleGameTangle), typeof(LittleGameScreamDuck), typeof(LittleGameRoller), typeof(LittleGameChick) };
 
@@ -136,6 +140,28 @@ namespace Player
 			}
 			if (path == PvpPreparePanel.Name)
 				Slots(prefab.GetComponent<PvpPreparePanel>().BattleTeam, BattleTeamData.MemberCount);
+			if (path == StaffListPanel.Name)
+			{
+				// the staff on the stage, each with its hidden chat bubble; the pet does not count towards the thanks
+				StaffListPanel staff = prefab.GetComponent<StaffListPanel>();
+				foreach (string name in StaffNames)
+				{
+					GameObject character = Placeholders.Create(name, staff.transform);
+					staff.TotalCharactors.Add(character.AddComponent<SkeletonAnimation>().GetComponent<MeshRenderer>());
+					GameObject chat = Placeholders.Create("ImageChat", character.transform);
+					chat.AddComponent<Image>();
+					staff.TotalChats.Add(chat.AddComponent<Canvas>());
+					chat.SetActive(false);
+				}
+			}
+			if (path == PraisePanel.Name)
+			{
+				// the praise bar's steps, each with its check, prize and effect
+				PraisePanel praise = prefab.GetComponent<PraisePanel>();
+				praise.Steps = Enumerable.Range(1, PraiseSteps).ToList();
+				Slots(praise, PraiseSteps);
+				praise.FocusEffects.ForEach(e => e.DefaultSpeed = Scenes.FocusEffectSpeed);
+			}
 			// an event object finds the scene's parts itself: it holds only its EventObj
 			foreach (var obj in EventObjs.Where(o => path == "event/Event_" + o.map))
 			{

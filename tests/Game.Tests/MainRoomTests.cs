@@ -154,14 +154,19 @@ namespace Game.Tests
 			Assert.Equal((int)EDecoration.Floor, CanvasControl.Instance.FindPanel<DecorationPanel>().CurrentPage);
 		}
 
-		[Fact]
-		public void TheBackpackSellsAMaterialAndAnItem()
+		/// <summary>Selling waits for the mixing and equipment lessons: those, then the backpack.</summary>
+		void OpenTheBackpackToSell()
 		{
-			// selling waits for the mixing and equipment lessons
 			LearnTheFirstRecipe();
 			Run("send RecipesPanel(Clone) Close", "send MainGameBasePanel OnButtonMixClicked", "wait 2", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
 				"send MixItemPanel(Clone) OnButtonCloseClicked", "send MainGameBasePanel OnButtonEquipReformClicked", "wait 2", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
 				"send EquipReformPanel(Clone) OnButtonCloseClicked", "send DockPanel OnButtonBackpackClicked", "wait 2");
+		}
+
+		[Fact]
+		public void TheBackpackSellsAMaterialAndAnItem()
+		{
+			OpenTheBackpackToSell();
 			const string sell = "send BackpackPanel(Clone) OnButtonSellClicked|wait 1|click ButtonOK|wait 1|click ButtonOK|wait 3|click ButtonOK|wait 1";
 			string screen = Run((Page("BackpackPanel", (int)BackpackPanel.eBackpackPage.Material) + "|" + sell).Split('|'));
 			Assert.Contains("CountCoinUi \"1010\"", screen);
@@ -169,6 +174,19 @@ namespace Game.Tests
 			screen = Run((Page("BackpackPanel", (int)BackpackPanel.eBackpackPage.Item) + "|" + sell).Split('|'));
 			Assert.Contains("CountCoinUi \"1020\"", screen);
 			Assert.Equal(2, ManagerSave.Player.FindItemCount(1001));
+		}
+
+		[Fact]
+		public void TheBackpackSellsEquipsTogether()
+		{
+			OpenTheBackpackToSell();
+			string screen = Run(Page("BackpackPanel", (int)BackpackPanel.eBackpackPage.Equip), "wait 1", "send BackpackPanel(Clone) OnButtonMultiSellModeClicked",
+				"click Icon_unitEquip_1/ButtonIcon", "click Icon_unitEquip_2/ButtonIcon", "wait 1");
+			Assert.Contains("TextTotalPrice \"100\"", screen);
+			Assert.Contains("TextCount \"2/10\"", screen);
+			screen = Run("send BackpackPanel(Clone) OnButtonMultiSellClicked", "wait 1", "click ButtonOK", "wait 3", "click ButtonOK", "wait 1");
+			Assert.Contains("CountCoinUi \"1100\"", screen);
+			Assert.Equal(new[] { "e11001" }, ManagerSave.Player.Equips.ConvertAll(e => e.UUID));
 		}
 
 		[Fact]
@@ -180,6 +198,57 @@ namespace Game.Tests
 			string screen = Run("send ToyPlaceManager OnToyInBaseClicked ToyPlaceHolder0", "wait 3");
 			Assert.Contains("CountCoinUi \"1010\"", screen);
 			Assert.Null(ManagerSave.Player.Buffs.GetToyBuff(0));
+		}
+
+		[Fact]
+		public void APlacedToysOptionsRechargeFinishReplaceAndRemoveIt()
+		{
+			const string collect = "send ToyPlaceManager OnToyInBaseClicked ToyPlaceHolder0|wait 3", option = "send ToyPlaceManager OnToyInBaseClicked ToyPlaceHolder0|wait 1|send ToyOptionPanel(Clone) ";
+			ToyPlaceHolder place = MainGameBasePanel.Instance.ToyPlaceManager.ToyPlaceHolders[0];
+			Run(("send ToyPlaceManager OnPlaceHolderClicked ToyPlaceHolder0|wait 2|click BackpackPanel(Clone)/ButtonFunc|wait 2|" + collect).Split('|'));
+			string screen = Run((option + "OnButtonOptionClicked|wait 1|click ButtonOK|wait 2").Split('|'));
+			Assert.Contains("CountCoinUi \"1000\"", screen);
+			Assert.Equal(ZalviMex.NetworkData.E_ToyStatus.Working, ManagerSave.Player.Buffs.GetToyBuff(0).ToyStatus);
+			screen = Run((option + "OnButtonOptionClicked|wait 1|click ButtonOK|wait 3").Split('|'));
+			Assert.Contains("CountCrystalUi \"70\"", screen);
+			Assert.Contains("CountCoinUi \"1010\"", screen);
+			Run((option + "OnButtonReplaceClicked|wait 2|click BackpackPanel(Clone)/ButtonFunc|wait 2").Split('|'));
+			Assert.Equal(2, place.ShopItem.DataID);
+			Run((collect + "|" + option + "OnButtonRemoveClicked|wait 2").Split('|'));
+			Assert.Null(place.ShopItem);
+			Assert.DoesNotContain(ManagerSave.Player.ShopItems, t => t.IsInToySlot);
+		}
+
+		[Fact]
+		public void TheDocksTimerRewardIsTakenInItsHours()
+		{
+			Assert.Contains("ButtonTimerReward [button]", Run("wait 1"));
+			string screen = Run("send TimerRewardUi OnButtonTimerRewardClicked", "wait 3");
+			Assert.Contains("TextCount \"x50\"", screen);
+			Assert.Contains("CountCoinUi \"1050\"", screen);
+			Assert.DoesNotContain("ButtonTimerReward", Run("wait 1"));
+		}
+
+		[Fact]
+		public void TheStaffCreditsThankTheirTapper()
+		{
+			string screen = Run("send DockPanel OnButtonOptionSettingClicked", "wait 1", "send SystemPanel(Clone) OnStaffButtonClicked", "wait 1",
+				"send StaffListPanel(Clone) OnCharactorButtonClicked CharSam/ImageChat", "wait 1");
+			Assert.Matches("CharSam\\s+ImageChat", screen);
+			Assert.Contains("TextMessage \"StaffListPanel_Thankyou\"", screen);
+			Assert.Equal("50004", Host.Find("CharSam").GetComponent<SkeletonAnimation>().initialSkinName);
+			Assert.DoesNotContain("ImageChat", Run("wait 2"));
+		}
+
+		[Fact]
+		public void TheBannerCarouselTurnsAndItsBannerOpensTheAnnouncement()
+		{
+			Run("wait 5.5");
+			// after five seconds the banners move on by one
+			GameObject banners = Host.Find("AnnouncePageContainer");
+			Assert.Equal(-banners.GetComponent<UnityEngine.UI.GridLayoutGroup>().cellSize.x, banners.GetComponent<RectTransform>().anchoredPosition.x);
+			string screen = Run("send AnnouncePrefab(Clone) onButtonClick AnnouncePrefab(Clone)", "wait 2");
+			Assert.Contains("AnnounceTitleText \"歡迎\"", screen);
 		}
 
 		[Fact]
@@ -264,14 +333,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheDailyLoginRewardsShowAWeekAndCloseAskingForPraise()
+		public void TheDailyLoginRewardsShowAWeekAndCloseOnThePraiseBar()
 		{
 			string screen = Run("send DockPanel OnButtonLoginRewardClicked", "wait 2");
 			Assert.Contains("DailyRewardCountText \"X100\"", screen);
 			Assert.Contains("DailyRewardCountText \"X700\"", screen);
 			screen = Run("send DailyLoginRewardPanel(Clone) OnButtonConfirmedClicked", "wait 2");
 			Assert.DoesNotContain("DailyLoginRewardPanel", screen);
-			Assert.DoesNotContain("PraisePanel", screen);
+			Assert.Contains("TextExpMaxExp \"0/3\"", screen);
+			// a praise fills the bar's first step, then the panel closes
+			screen = Run("send PraisePanel(Clone) OnButtonCloseClicked", "wait 1.5");
+			Assert.Contains("TextExpMaxExp \"1/3\"", screen);
+			Assert.Contains("ImageChecks0", screen);
+			Assert.DoesNotContain("PraisePanel", Run("wait 2"));
 		}
 
 		[Fact]

@@ -92,7 +92,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AFriendsRoomIsVisitedAndTheVisitorShowsInTheirRoom()
+		public void AFriendsRoomIsVisitedAndTheVisitorLeavesAGiftInTheirRoom()
 		{
 			Host host = MakeFriends();
 			Run(host, "send DockPanel OnButtonFriendsClicked", "wait 2", "send FriendInfoPanel(Clone)/MainBoardUiPrefab OnButtonCloseClicked", "wait 1",
@@ -105,14 +105,23 @@ namespace Game.Tests
 
 			host = SignIn(bob);
 			Assert.Contains("PetInBase_Friend_11001", Run(host, "wait 2", "screen"));
+			Assert.Contains("TextCount \"x10\"", Run(host, "send PetInBase_Friend_11001 OnButtonPetClicked", "wait 2", "screen"));
+			Assert.Equal(10, ManagerSave.Player.FriendCoin);
+		}
+
+		/// <summary>Alice, past the guild's first talk, creates the guild Cats.</summary>
+		Host CreateGuild()
+		{
+			Host host = SignIn(alice, "Alice");
+			Run(host, "send DockPanel OnButtonGuildClcked", "wait 3", "send NormalUI OnClickNext", "wait 2", "send GuildWelcomePanel(Clone) SetDefaultPage 0",
+				"send CreatePage OnButtonCreateClicked", "wait 1", "type PlayerEnterText Cats", "send GuildCreatePanel(Clone) OnButtonCreateClicked", "wait 3");
+			return host;
 		}
 
 		[Fact]
 		public void AGuildIsCreatedJoinedOnRequestListedAndLeft()
 		{
-			Host host = SignIn(alice, "Alice");
-			Run(host, "send DockPanel OnButtonGuildClcked", "wait 3", "send NormalUI OnClickNext", "wait 2", "send GuildWelcomePanel(Clone) SetDefaultPage 0",
-				"send CreatePage OnButtonCreateClicked", "wait 1", "type PlayerEnterText Cats", "send GuildCreatePanel(Clone) OnButtonCreateClicked", "wait 3");
+			Host host = CreateGuild();
 			Assert.Contains("GuildNameText \"Cats\"", Run(host, "screen"));
 			Assert.Equal(50, ManagerSave.Player.PlayerCrystal);
 
@@ -134,6 +143,23 @@ namespace Game.Tests
 			Run(host, "send DockPanel OnButtonGuildClcked", "wait 3", "send GuildHomePanel(Clone) SetDefaultPage 1", "wait 2", "send MemberPage OnButtonExitClicked",
 				"wait 1", "click ButtonOK", "wait 2", "click ButtonOK", "send DockPanel OnButtonGuildClcked", "wait 3");
 			Assert.Contains("GuildWelcomePanel", Run(host, "screen"));
+		}
+
+		[Fact]
+		public void TheGuildsProductTakesADonationAndGivesTheDaysReward()
+		{
+			Host host = CreateGuild();
+			string screen = Run(host, "send GuildHomePanel(Clone) SetDefaultPage 2", "wait 2", "send ItemPage OnButtonInvestClicked", "wait 1", "screen");
+			Assert.Contains("LevelText \"Lv.1\"", screen);
+			Assert.Contains("ExpText \"10/20\"", screen);
+			screen = Run(host, "send InvestPanel(Clone) OnButtonOKClicked", "wait 2", "screen");
+			Assert.Contains("InvestButton [button, off]", screen);
+			Assert.Equal(900, ManagerSave.Player.PlayerCoin);
+			Assert.Equal(10, ManagerSave.Player.GetProductExp(1));
+			screen = Run(host, "send ItemPage OnButtonGetTodayRewardClicked", "wait 2", "screen");
+			Assert.Contains("RewardPanel", screen);
+			Assert.Contains("RewardButton [button, off]", screen);
+			Assert.Equal(4, ManagerSave.Player.FindItemCount(1001));
 		}
 
 		[Fact]
