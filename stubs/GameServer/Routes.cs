@@ -49,8 +49,19 @@ namespace GameServer
 				// eFriendAction: 0 friends, 1 others, 2 who asked
 				["Info/Info_Friends"] = (p, b) => Json.Obj(("list", Cards(b.Int("action") == 0 ? Others(p).Where(q => p.Friends.Contains(q.Id))
 					: b.Int("action") == 2 ? Others(p).Where(q => p.Invites.Contains(q.Id)) : Others(p).Where(q => !p.Friends.Contains(q.Id)), "friend_id"))),
-				["ActivityRankInfo/Info_ActivityRank"] = (p, b) => Json.Obj(("my_score", p.Save.Objs("activity_battle_score").FirstOrDefault(x => x.Str("id") == b.Str("id")).Int("score")),
-					("my_rank", 0), ("list", new JsonArray())),
+				// the players by their score in that activity, from rank start, size of them
+				["ActivityRankInfo/Info_ActivityRank"] = (p, b) =>
+				{
+					Func<Player, int> score = q => q.Save.Objs("activity_battle_score").FirstOrDefault(x => x.Str("id") == b.Str("id")).Int("score");
+					List<Player> ranked = players.OrderByDescending(score).ToList();
+					return Json.Obj(("my_score", score(p)), ("my_rank", ranked.IndexOf(p) + 1), ("list", Json.Array(ranked.Skip(b.Int("start") - 1).Take(b.Int("size")).Select(q =>
+					{
+						JsonObject leader = q.Leader();
+						return Json.Obj(("rank", ranked.IndexOf(q) + 1), ("score", score(q)), ("player_name", q.Name), ("info", Json.Obj(("character_id", leader.Int("character_id")),
+							("character_level", leader.Int("character_level")), ("equip_id", q.Equip(leader.Str("character_equip")).Int("equip_id")),
+							("equip_level", q.Equip(leader.Str("character_equip")).Int("equip_level")))));
+					}))));
+				},
 				["SyncMapInfo/Info_SyncEnterMap"] = (p, b) =>
 				{
 					p.Save["map"] = b.Str("id");
@@ -256,16 +267,22 @@ namespace GameServer
 				},
 				["battle/getNewStarReward"] = (p, b) =>
 				{
-					JsonObject star = p.Save.Find("star_reward", "id", b.Int("id")) ?? Add(p, "star_reward", Json.Obj(("id", b.Int("id")), ("type", 0)));
-					star["type"] = b.Int("type");
+					if (!p.Save.Objs("star_reward").Any(x => x.Int("id") == b.Int("id") && x.Int("type") == b.Int("type")))
+						Add(p, "star_reward", Json.Obj(("id", b.Int("id")), ("type", b.Int("type"))));
 					return Json.Obj(("reward", Trade(p, "battle/getNewStarReward/" + b.Int("id"), 1).Reward));
 				},
+				// the sweeps used today (battle_sweep_count) until battle_sweep_time; the coins won come as "coin", which the client adds to the reward
 				["battle/sweep"] = (p, b) =>
 				{
+					JsonObject reward = Trade(p, "battle/sweep/" + b.Int("battleid"), 1).Reward;
+					int coin = Given(reward, Kind.Coin);
+					foreach (JsonNode g in reward.Arr("info").Where(g => g[0].Int() == (int)Kind.Coin).ToArray())
+						reward.Arr("info").Remove(g);
 					p.Info["battle_sweep_count"] = p.Info.Int("battle_sweep_count") + 1;
-					p.Info["battle_sweep_time"] = Json.Now;
-					return Json.Obj(("biscuit", p.Info.Int("player_biscuit")), ("biscuit_time", p.Info.Str("player_biscuit_time")), ("battle_sweep_time", Json.Now),
-						("battle_sweep_count", p.Info.Int("battle_sweep_count")), ("coin", 0), ("reward", Trade(p, "battle/sweep/" + b.Int("battleid"), 1).Reward));
+					p.Info["battle_sweep_time"] = Json.Tomorrow;
+					p.Info["player_biscuit_time"] = Json.Now;
+					return Json.Obj(("biscuit", p.Info.Int("player_biscuit")), ("biscuit_time", p.Info.Str("player_biscuit_time")), ("battle_sweep_time", Json.Tomorrow),
+						("battle_sweep_count", p.Info.Int("battle_sweep_count")), ("coin", coin), ("reward", reward));
 				},
 				["Album/Album_Report"] = (p, b) =>
 				{

@@ -1,7 +1,7 @@
 // What the prefabs that the game loads from Resources hold, as the editor made them, where the code reads their contents:
 // the adventure map's places, each map's event objects, the parts of the battle panels, the stage map and the PvP team, the
 // battle's mini-games, the tabbed panels' page buttons, the backpack's pages, the friend list's rows, the friend room's
-// decorations.
+// decorations, the activity's row templates, the helper list's frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,14 +19,15 @@ namespace Player
 	public static class Prefabs
 	{
 		/// <summary>The event objects of each map's event group ("event/Event_" + map) with their event ids.</summary>
-		static readonly (string map, string name, string eventId)[] EventObjs = { ("1", "Npc3", "3"), ("1", "Npc2", "101011"), ("1", "Npc4", "101012") };
+		static readonly (string map, string name, string eventId)[] EventObjs = { ("1", "Npc3", "3"), ("1", "Npc2", "101011"), ("1", "Npc4", "101012"), ("1", "Npc5", "101013"), ("1", "Npc6", "101014") };
 
 		/// <summary>The tabbed panels' pages (InitialData.PageButtonData, one page button each), in the order of their page enums.</summary>
 		static readonly Dictionary<string, Type> Tabs = new Dictionary<string, Type>
 		{
 			[BackpackPanel.Name] = typeof(BackpackPanel.eBackpackPage), [ShopPanel.Name] = typeof(ShopPanel.EShopPage),
 			[CharacterInfoPanel.Name] = typeof(ECharacterInfoPage), [DecorationPanel.Name] = typeof(EDecoration), [AlbumPanel.Name] = typeof(AlbumPanel.eAlbumPage),
-			[RecipesPanel.Name] = typeof(RecipesPanel.ERecipesPage), [GuildHomePanel.Name] = typeof(GuildHomePanel.eGuildHomePage)
+			[RecipesPanel.Name] = typeof(RecipesPanel.ERecipesPage), [GuildHomePanel.Name] = typeof(GuildHomePanel.eGuildHomePage),
+			[BaseEventPanel.Name] = typeof(BaseEventPanel.EEventPage), [GameQuestHintPanel.Name] = typeof(GameQuestHintPanel.eQuestHitPage)
 		};
 
 		/// <summary>Each inspector array or list of parts of the owner, one part a slot: that many placeholder children.</summary>
@@ -62,6 +63,9 @@ namespace Player
 				tabbed.InitialData.PageButtonData = Enum.GetNames(pages).Select(n => new PageButtonData { Title = n }).ToList();
 				// the page-change clip, whose events turn the page, is art the repository lacks: the board turns it at once, as with no animation
 				tabbed.MainBoardUiPrefab.AniamtorChanagePage = null;
+				// a page button is drawn by its own Image, the target graphic that the editor gives a button
+				Button pageButton = tabbed.MainBoardUiPrefab.PageButtonPrefab.ButtonPage;
+				pageButton.targetGraphic = pageButton.GetComponent<Image>();
 			}
 			if (path == BackpackPanel.Name)
 			{
@@ -93,6 +97,19 @@ namespace Player
 				menu.MBPage.Panel = stages.Panel = stages.StageEntryPrefab.BMP = menu;
 				stages.Page = menu.MBPage;
 				stages.StagePositionList = Scenes.Parts<Transform>(stages, "StagePosition", StagePoints);
+			}
+			if (path == BaseEventPanel.Name)
+			{
+				// the activity's chapter and stage rows are copies of templates that the editor keeps switched off
+				ActivityBattlePage activity = prefab.GetComponent<BaseEventPanel>().ActivityBattlePage;
+				activity.ABChapterUi.ChapterBarPrefab.gameObject.SetActive(false);
+				activity.ABStageUi.StageBarPrefab.gameObject.SetActive(false);
+			}
+			if (path == PrepareFriendPanel.Name)
+			{
+				// the "no helper" frame is the helper list's first item
+				FriendIconListUI helpers = prefab.GetComponent<PrepareFriendPanel>().FriendListUI;
+				helpers.ObjectRemove.SetParent(helpers.Container.transform, false);
 			}
 			if (path == CharacterInfoPanel.Name)
 			{

@@ -43,15 +43,28 @@ namespace Game.Tests
 				host.Execute(line);
 		}
 
-		/// <summary>A first run as a guest, past the team name and the tutorial's messages, then through the adventure map to the
-		/// park (map 1).</summary>
-		Host OnTheMap()
+		/// <summary>A first run as a guest, past the team name and the tutorial's messages, to the main room.</summary>
+		Host InTheMainRoom(string name = "Tester")
 		{
 			Host host = StartTests.Start(server.Address);
-			Run(host, "wait 1", "click GuestTapStartButton", "wait 3", "type InputMessage Tester", "click ButtonOK", "wait 5",
-				"send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
-				"send MainGameBasePanel OnButtonAdentureClicked", "wait 1", "send MapPanel(Clone) OnMapObjectClicked MapObjectRoot/1", "wait 8");
+			Run(host, "wait 1", "click GuestTapStartButton", "wait 3", "type InputMessage " + name, "click ButtonOK", "wait 5",
+				"send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1");
 			return host;
+		}
+
+		/// <summary>From the main room, through the adventure map to the park (map 1).</summary>
+		Host OnTheMap()
+		{
+			Host host = InTheMainRoom();
+			Run(host, "send MainGameBasePanel OnButtonAdentureClicked", "wait 1", "send MapPanel(Clone) OnMapObjectClicked MapObjectRoot/1", "wait 8");
+			return host;
+		}
+
+		/// <summary>From the map, home to the main room and into the stage menu's first chapter.</summary>
+		static void ToTheStageMenu(Host host)
+		{
+			Run(host, "send EventPanel(Clone) OnOpenMapButtonClicked", "wait 1", "send MapPanel(Clone) OnMapObjectClicked MapObjectRoot/Base", "wait 8",
+				"send MainGameBasePanel OnButtonQuestClicked", "wait 2", "send MBPage OnButtonMainBattleCharterUIClicked ChapterBarPrefab_0", "wait 1");
 		}
 
 		const string NextStep = "NextStepButton [button]";
@@ -214,13 +227,113 @@ namespace Game.Tests
 			Run(host, "send Event_1(Clone)/Npc2 EventAction", "wait 2");
 			Fight(host);
 			Leave(host);
-			Run(host, "send EventPanel(Clone) OnOpenMapButtonClicked", "wait 1",
-				"send MapPanel(Clone) OnMapObjectClicked MapObjectRoot/Base", "wait 8", "send MainGameBasePanel OnButtonQuestClicked", "wait 2",
-				"send MBPage OnButtonMainBattleCharterUIClicked ChapterBarPrefab_0", "wait 1",
-				"send MBStageUi OnButtonMainBattleStageUIClicked StageEntryPrefab_1", "send MBStageUi OnButtonMainBattleStageLaunchClicked", "wait 2");
+			ToTheStageMenu(host);
+			Run(host, "send MBStageUi OnButtonMainBattleStageUIClicked StageEntryPrefab_1", "send MBStageUi OnButtonMainBattleStageLaunchClicked", "wait 2");
 			Assert.Contains("BattleVictoryPanel(Clone)", Fight(host, false));
 			Leave(host);
 			Assert.Equal("tsMainGame", SceneManager.GetActiveScene().name);
+			NoErrors();
+		}
+
+		[Fact]
+		public void AStageWonWithAllStarsIsSweptAndItsChaptersStarRewardTaken()
+		{
+			Host host = OnTheMap();
+			Run(host, "send Event_1(Clone)/Npc5 EventAction", "wait 2");
+			Fight(host);
+			Leave(host);
+			ToTheStageMenu(host);
+			host.Execute("send MBStageUi OnButtonMainBattleStageUIClicked StageEntryPrefab_3");
+			Assert.Contains("SweepCount \"今日可掃蕩10次\"", host.Execute("screen"));
+			// battle/sweep: the biscuits and the sweep its trade costs, its coins and cookie
+			Run(host, "send MBStageUi OnButtonSweepClicked", "wait 1", "click ButtonOK", "wait 3");
+			string screen = host.Execute("screen");
+			Assert.Contains("SweepCount \"今日可掃蕩9次\"", screen);
+			Assert.Contains("TextBiscuit \"45/50\"", screen);
+			Assert.Equal(1100, ManagerSave.Player.PlayerCoin);
+			Assert.Equal(4, ManagerSave.Player.FindItemCount(1001));
+			// battle/getNewStarReward: the chapter's three stars are worth ten crystals, once
+			Run(host, "send MBStageUi OnButtonGetStarRewardClicked", "wait 2");
+			Assert.Equal(110, ManagerSave.Player.PlayerCrystal);
+			Assert.Contains("ButtonGetStarReward [button, off]", host.Execute("screen"));
+			NoErrors();
+		}
+
+		[Fact]
+		public void TheActivityPageListsItsStagesAndTakesOneToTheBattlesPreparePanel()
+		{
+			Host host = InTheMainRoom();
+			Run(host, "send MainGameBasePanel OnButtonBaseEventClicked", "wait 2",
+				"send ActivityBattlePage OnButtonActivityBattleCharterUIClicked ChapterBarPrefab(Clone)", "wait 1");
+			string screen = host.Execute("screen");
+			Assert.Contains("StageName \"祭典的挑戰\"", screen);
+			Assert.Contains("StageName \"祭典的決戰\"", screen);
+			Run(host, "send ABStageUi OnButtonMainBattleStageUIClicked StageBarPrefab(Clone)#1", "wait 2");
+			Assert.Contains("LevelNameText \"祭典的決戰\"", host.Execute("screen"));
+			NoErrors();
+		}
+
+		[Fact]
+		public void TheActivitysRankingListsThePlayersByScore()
+		{
+			InTheMainRoom("Bob");
+			Host host = InTheMainRoom();
+			Run(host, "send MainGameBasePanel OnButtonBaseEventClicked", "wait 2",
+				"send ActivityBattlePage OnButtonActivityBattleCharterUIClicked ChapterBarPrefab(Clone)", "send ABStageUi OnButtonActivityBattleRankUIOpen", "wait 2");
+			// Info_ActivityRank: both at no score yet, Bob first in, then Tester
+			string screen = host.Execute("screen");
+			Assert.Contains("NameText \"Bob\"", screen);
+			Assert.Contains("RankText \"Rank:2\"", screen.Substring(screen.IndexOf("MyRank")));
+			NoErrors();
+		}
+
+		[Fact]
+		public void TheRaidEntryOpensTheRaidPanelWithItsTicket()
+		{
+			Host host = InTheMainRoom();
+			Run(host, "send RaidEventEntryUi OnButtonClicked", "wait 1");
+			string screen = host.Execute("screen");
+			Assert.Contains("TextCount \"0/99\"", screen.Substring(screen.IndexOf("RaidEventPanel(Clone)")));
+			NoErrors();
+		}
+
+		[Fact]
+		public void TheQuestTrackerOfTheRightRoomGoesToTheQuestsMap()
+		{
+			Host host = InTheMainRoom();
+			Run(host, "send DockPanel OnButtonToRightRoomClicked", "wait 2", "send RightRoom OnClickGameQuestHint", "wait 1");
+			string screen = host.Execute("screen");
+			Assert.Contains("QuestTitle \"小花的毛線\"", screen);
+			Assert.Contains("ProcessStepText \"0 / 3\"", screen);
+			Run(host, "send GameQuestHintPanel(Clone) OnQuestTrackButtonClick QuestTrackerInfoPrefab(Clone)", "wait 8");
+			Assert.Equal("tsMainEvent", SceneManager.GetActiveScene().name);
+			Assert.Equal("城市", ManagerUI.GameUI.ChapterTitlePanel.TitleText.text);
+			NoErrors();
+		}
+
+		[Fact]
+		public void HandingInTheParksLastQuestOpensTheBeach()
+		{
+			Host host = OnTheMap();
+			Run(host, "send Event_1(Clone)/Npc6 EventAction", "wait 2", "send QuestResultPanel(Clone) OnButtonCloseClicked", "wait 1");
+			Assert.Contains("MapOpenInfoText \"<color=#FF0000>海岸\\n</color> 開放了！\"", host.Execute("screen"));
+			NoErrors();
+		}
+
+		[Fact]
+		public void AHelperPickedFromTheFriendlyBattleListJoinsTheBattle()
+		{
+			InTheMainRoom("Bob");
+			Host host = OnTheMap();
+			// the park's battle won unlocks the helpers (UnlockUseFriendLevel)
+			Run(host, "send Event_1(Clone)/Npc2 EventAction", "wait 2");
+			Fight(host);
+			Leave(host);
+			Run(host, "send Event_1(Clone)/Npc2 EventAction", "wait 2", "send MissionPage OnFightingClick", "wait 1", "click ButtonOK", "wait 1");
+			Assert.Contains("TextName \"Bob\"", host.Execute("screen"));
+			Run(host, "send PrepareFriendPanel(Clone) OnConfirmClick", "wait 8");
+			Assert.Equal("Bob", ManagerTempInfo.Temp.NewBattleCache.FriendCache.PlayerName);
+			Assert.Contains(Battle.PlayerFighters, f => f.IsFriend && !f.IsEmpty);
 			NoErrors();
 		}
 

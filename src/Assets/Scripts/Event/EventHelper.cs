@@ -220,13 +220,17 @@ namespace Util
             }
         }
 
-        /// <summary> 完成的事件是開啟地圖的事件，就提示新地圖 </summary>
+        /// <summary> 完成的事件是開啟地圖的事件，就提示新地圖(以伺服器的事件旗標為準：回交任務的旗標在這之後才更新) </summary>
         public static void CheckMapOpenAndShowHint(int inEventId)
         {
-            baseMap map = inEventId == 0 || !CheckEventHasDone(inEventId) ? null : ManagerData.GameData.dMap.Find(x => x.EventId == inEventId);
+            baseMap map = inEventId == 0 ? null : ManagerData.GameData.dMap.Find(x => x.EventId == inEventId);
             if (map != null)
             {
-                CanvasControl.Instance.ShowPanel<MapOpenResultPanel>(MapOpenResultPanel.Name).Refresh(map.Id.ToString(), MapOpenShowSeconds);
+                ManagerSave.Flags.RefreshEventFlags(() =>
+                {
+                    if (CheckEventHasDone(inEventId))
+                        CanvasControl.Instance.ShowPanel<MapOpenResultPanel>(MapOpenResultPanel.Name).Refresh(map.Id.ToString(), MapOpenShowSeconds);
+                });
             }
         }
 
