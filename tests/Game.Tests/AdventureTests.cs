@@ -37,20 +37,9 @@ namespace Game.Tests
 			Assert.True(errors.Count == 0, string.Join("\n", errors.Distinct()));
 		}
 
-		static void Run(Host host, params string[] lines)
-		{
-			foreach (string line in lines)
-				host.Execute(line);
-		}
+		static void Run(Host host, params string[] lines) { StartTests.Run(host, lines); }
 
-		/// <summary>A first run as a guest, past the team name and the tutorial's messages, to the main room.</summary>
-		Host InTheMainRoom(string name = "Tester")
-		{
-			Host host = StartTests.Start(server.Address);
-			Run(host, "wait 1", "click GuestTapStartButton", "wait 3", "type InputMessage " + name, "click ButtonOK", "wait 5",
-				"send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1");
-			return host;
-		}
+		Host InTheMainRoom(string name = "Tester") { return StartTests.FirstRun(server.Address, name); }
 
 		/// <summary>From the main room, through the adventure map to the park (map 1).</summary>
 		Host OnTheMap()

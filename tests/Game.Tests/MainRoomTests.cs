@@ -17,10 +17,9 @@ namespace Game.Tests
 		public MainRoomTests()
 		{
 			server.Start(0);
-			host = StartTests.Start(server.Address);
 			Application.logMessageReceived += OnLog;
-			Run("wait 1", "click GuestTapStartButton", "wait 3", "type InputMessage Tester", "click ButtonOK", "wait 5",
-				"send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1");
+			host = StartTests.FirstRun(server.Address);
+			Run();
 		}
 
 		public void Dispose()

@@ -21,29 +21,23 @@ namespace Game.Tests
 
 		public void Dispose() { server.Stop(); }
 
-		static string Folder() { return Path.Combine(Path.GetTempPath(), "game-test-" + Path.GetRandomFileName()); }
+		static string Folder() { return StartTests.Folder(); }
 
 		/// <summary>Starts the player saved under data (a new one by that name the first time) and brings it to the main room.</summary>
 		Host SignIn(string data, string name = null)
 		{
-			bool first = !Directory.Exists(data);
-			var host = new Host(server.Address, data);
-			host.Start();
-			Run(host, "wait 1", "click GuestTapStartButton", "wait 3");
-			if (first)
-				Run(host, "type InputMessage " + name, "click ButtonOK", "wait 5", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
-					"send TutorialPanel(Clone) OnTutorialButtonClicked");
-			Run(host, "wait 2");
+			if (!Directory.Exists(data))
+			{
+				Host first = StartTests.FirstRun(server.Address, name, data);
+				Run(first, "wait 1");
+				return first;
+			}
+			Host host = StartTests.Start(server.Address, data);
+			Run(host, "wait 1", "click GuestTapStartButton", "wait 5");
 			return host;
 		}
 
-		static string Run(Host host, params string[] lines)
-		{
-			string output = null;
-			foreach (string line in lines)
-				output = host.Execute(line);
-			return output;
-		}
+		static string Run(Host host, params string[] lines) { return StartTests.Run(host, lines); }
 
 		/// <summary>Alice finds Bob by his id and invites him; Bob accepts.</summary>
 		Host MakeFriends()

@@ -9,13 +9,32 @@ namespace Game.Tests
 {
 	public class StartTests
 	{
-		public static Host Start(string server = "http://127.0.0.1:1")
+		public static string Folder() { return Path.Combine(Path.GetTempPath(), "game-test-" + Path.GetRandomFileName()); }
+
+		public static Host Start(string server = "http://127.0.0.1:1", string data = null)
 		{
-			string data = Path.Combine(Path.GetTempPath(), "game-test-" + Path.GetRandomFileName());
-			var host = new Host(server, data);
+			var host = new Host(server, data ?? Folder());
 			// statics outlive a test's world: each start asks for the despatches again
 			UGui.DespatchPanel.DespatchRefreshTime = default;
 			host.Start();
+			return host;
+		}
+
+		/// <summary>Carries out the commands; returns what the last one printed.</summary>
+		public static string Run(Host host, params string[] commands)
+		{
+			string output = null;
+			foreach (string command in commands)
+				output = host.Execute(command);
+			return output;
+		}
+
+		/// <summary>A first run as a guest: the team name, then the tutorial's two messages, to the main room.</summary>
+		public static Host FirstRun(string server, string name = "Tester", string data = null)
+		{
+			Host host = Start(server, data);
+			Run(host, "wait 1", "click GuestTapStartButton", "wait 3", "type InputMessage " + name, "click ButtonOK", "wait 5",
+				"send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1", "send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1");
 			return host;
 		}
 
