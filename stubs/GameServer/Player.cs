@@ -57,7 +57,8 @@ namespace GameServer
 		}
 
 		/// <summary>Changes what the player owns by count and writes the outcome into a reply part the client reads as
-		/// RewardData/CostData: [kind,id,count] in "info" when shown, currencies' new values in "player", changed records.</summary>
+		/// RewardData/CostData: [kind,id,count] in "info" when shown, currencies' new values in "player", changed records.
+		/// A charge beyond what is held throws Refused.</summary>
 		public void Change(JsonObject to, int kind, int id, int count, bool shown = true)
 		{
 			if (shown)
@@ -65,7 +66,7 @@ namespace GameServer
 			Kind k = (Kind)kind;
 			if (Values.TryGetValue(k, out string field))
 			{
-				Info[field] = Math.Max(0, Info.Int(field) + count);
+				Info[field] = Left(Info.Int(field) + count);
 				JsonArray player = to.Arr("player");
 				foreach (JsonNode pair in player.Where(p => p[0].Int() == kind).ToArray())
 					player.Remove(pair);
@@ -100,7 +101,7 @@ namespace GameServer
 		}
 
 		/// <summary>Adds count (or takes, when negative) to a stacked holding; an emptied one leaves the list, but a ticket's
-		/// stays (the client counts a ticket it has no record of as full).</summary>
+		/// stays (the client counts a ticket it has no record of as full); taking more than is held throws Refused.</summary>
 		public JsonObject Stack(Kind kind, int id, int count)
 		{
 			var (list, prefix) = Stacks[kind];
@@ -117,10 +118,17 @@ namespace GameServer
 					record["last_time"] = "0";
 				}
 			}
-			record[prefix + "_count"] = Math.Max(0, record.Int(prefix + "_count") + count);
+			record[prefix + "_count"] = Left(record.Int(prefix + "_count") + count);
 			if (record.Int(prefix + "_count") == 0 && kind != Kind.Ticket)
 				Save.Arr(list).Remove(record);
 			return record;
+		}
+		/// <summary>What is left after a charge: one the player can't pay is refused.</summary>
+		static int Left(int count)
+		{
+			if (count < 0)
+				throw new Refused();
+			return count;
 		}
 		/// <summary>Takes count of a stacked holding and tells it as the client reads a take: what is left.</summary>
 		public JsonObject Take(Kind kind, int id, int count)
@@ -140,5 +148,10 @@ namespace GameServer
 					("character_mood", leader.Int("character_mood")), ("cosplay", leader.Int("cosplay")))),
 				("equip", Json.Obj(("equip_id", equip.Int("equip_id")), ("equip_level", equip.Int("equip_level")))));
 		}
+	}
+
+	/// <summary>A trade the player can't pay: the call is answered with an error and nothing of it is kept.</summary>
+	class Refused : Exception
+	{
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for the game server: what each path the client calls does. Plain: it keeps what the client sends and answers
-// with the fields the client reads; what a game table would decide (prices, recipes, drops) comes from the "trades" of
-// NewPlayer.json, else nothing is charged or given beyond the thing named in the request.
+// with the fields the client reads; what a game table decides (prices, recipes, drops, times) comes from the game's data rows
+// where the client reads them (Data.cs), else from the "trades" of NewPlayer.json, else nothing is charged or given beyond
+// the thing named in the request. A charge the player can't pay refuses the call and keeps nothing of it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +13,9 @@ namespace GameServer
 	{
 		const int ToyBuffKind = 1; // E_BuffKind.Toy
 		const int Leader = 0, Member = 3; // eGuildMemberClass
+		const string NotEnough = "2001"; // a refused trade, shown as Message.bytes' Server_2001
+		static readonly Kind[] CostKinds = { Kind.Coin, Kind.Crystal, Kind.FriendCoin }; // E_CostKind
+		static readonly Dictionary<Kind, string> Rows = new Dictionary<Kind, string> { { Kind.Item, "Items" }, { Kind.Material, "Materials" }, { Kind.ShopItem, "ShopItems" } };
 		static readonly HashSet<string> Open = new HashSet<string> { "Login/Login_Hello", "Login/Login_Create", "Login/Login_Signin", "Revision/Revision_FindFastAcc" };
 
 		readonly object gate = new object();
@@ -69,32 +73,44 @@ namespace GameServer
 					return (JsonObject)map.Copy();
 				},
 				// Item
+				// each material equip gives its row's Recover exp at its level (or RecoverLevel) and costs its star's EquipReinforce_ coins
 				["Item/Item_Reinforce"] = (p, b) =>
 				{
+					int exp = 0, price = 0;
 					foreach (JsonNode uuid in b.Arr("equips"))
 						if (RemoveEquip(p, uuid.Str()) is JsonObject material)
-							Trade(p, "Item/Item_Reinforce/" + material.Int("equip_id"), 1);
+						{
+							JsonObject row = Data.Row("Equips", "ID", material.Int("equip_id"));
+							JsonArray grow = row.Arr("GrowLine");
+							int level = row.Int("RecoverLevel") > 0 ? row.Int("RecoverLevel") : material.Int("equip_level");
+							exp += grow.ElementAtOrDefault(Math.Max(0, Math.Min(level, grow.Count) - 1)).Int("Recover");
+							price += Data.Parameter("EquipReinforce_" + row.Int("Star"));
+						}
+					Trade(p, One(Kind.Coin, 0, price), null, 1);
 					JsonObject equip = p.Equip(b.Str("equipuuid"));
 					if (equip != null)
-						equip["equip_level"] = equip.Int("equip_level") + 1;
+						Grow(equip, exp);
 					return Json.Obj(("equip", equip.Copy()), ("equips", b["equips"].Copy()), ("coin", p.Info.Int("player_coin")));
 				},
+				// the evolved equip's row (Equips.bytes) costs its EvolutionPrice in coins and takes its Formula
 				["Item/Item_Evolution"] = (p, b) =>
 				{
-					string key = "Item/Item_Evolution/" + b.Int("evolutionid");
+					JsonObject row = Data.Row("Equips", "ID", b.Int("evolutionid"));
 					RemoveEquip(p, b.Str("equipuuid"));
 					var got = new JsonObject();
 					p.Change(got, (int)Kind.Equip, b.Int("evolutionid"), 1, false);
-					Trade(p, key, 1);
-					JsonArray formula = Json.Array(Takes(p, key, 1).Select(t => t["surplusNum"].Copy()));
+					Trade(p, One(Kind.Coin, 0, row.Int("EvolutionPrice")), null, 1);
+					JsonArray formula = Json.Array(row.Objs("Formula").Select(f => p.Take((Kind)f.Int("GiftKind"), f.Int("GiftID"), f.Int("GiftCount"))["surplusNum"].Copy()));
 					return Json.Obj(("newequip", got["equips"][0].Copy()), ("oldinfo", Json.Obj(("equip", b.Str("equipuuid")), ("formula", formula))),
 						("coin", p.Info.Int("player_coin")));
 				},
+				// a recipe (Mix.bytes) takes its materials, costs its price in coins and gives its gift, mixcount times over
 				["Item/Item_MakerMix"] = (p, b) =>
 				{
-					string key = "Item/Item_MakerMix/" + b.Int("mixid");
+					JsonObject mix = Data.Row("Mix", "ID", b.Int("mixid"));
 					int times = Math.Max(1, b.Int("mixcount"));
-					return Json.Obj(("destroy", Takes(p, key, times)), ("reward", Trade(p, key, times).Reward));
+					JsonArray destroy = Json.Array(mix.Objs("Materials").Select(m => p.Take((Kind)m.Int("Kind"), m.Int("DataID"), m.Int("CheckValue") * times)));
+					return Json.Obj(("destroy", destroy), ("reward", Trade(p, One(Kind.Coin, 0, mix.Int("Price")), new JsonArray(Gift(mix["Gift"])), times).Reward));
 				},
 				["Item/Item_SupplyReload"] = (p, b) => Json.Obj(("price", 0), ("crystal", p.Info.Int("player_crystal")), ("list", b["list"].Copy()),
 					("player_supply_time", p.Info.Str("player_supply_time")), ("player_supply_count", p.Info.Int("player_supply_count"))),
@@ -142,10 +158,12 @@ namespace GameServer
 					reply["flags_achievement_value"] = achievement.Int("count");
 					return reply;
 				},
+				// a skill (Skilltree.bytes) costs its Cp and teaches its recipe, whose id the client reads back
 				["Revision/Revision_Skilltree"] = (p, b) =>
 				{
-					Trade(p, "Revision/Revision_Skilltree/" + b.Int("id"), 1, Kind.MixList, b.Int("id"));
-					return Json.Obj(("id", b.Int("id")), ("cp", p.Info.Int("player_creative_points")));
+					JsonObject skill = Data.Row("Skilltree", "ID", b.Int("id"));
+					Trade(p, One(Kind.CreativePoint, 0, skill.Int("Cp")), One(Kind.MixList, skill.Int("MixId"), 1), 1);
+					return Json.Obj(("id", skill.Int("MixId")), ("cp", p.Info.Int("player_creative_points")));
 				},
 				["Revision/Revision_GetAchiGift"] = (p, b) =>
 				{
@@ -154,11 +172,12 @@ namespace GameServer
 						achievement["status"] = 2;
 					return Json.Obj(("reward", Trade(p, "Revision/Revision_GetAchiGift/" + b.Int("achiid"), 1).Reward));
 				},
+				// each sold one gives its row's Price (Items.bytes, Materials.bytes ...) in coins
 				["Revision/Revision_Sell"] = (p, b) =>
 				{
 					var sold = b.Arr("list").Select(s => p.Take((Kind)b.Int("kind"), s[0].Int(), s[1].Int())).ToArray();
 					foreach (JsonNode s in b.Arr("list"))
-						Trade(p, "Revision/Revision_Sell/" + s[0].Int(), s[1].Int());
+						Trade(p, null, One(Kind.Coin, 0, Data.Row(Rows[(Kind)b.Int("kind")], "ID", s[0].Int()).Int("Price")), s[1].Int());
 					return Json.Obj(("list", Json.Array(sold)), ("coin", p.Info.Int("player_coin")));
 				},
 				["Revision/Revision_SetFastPwd"] = (p, b) => { p.Pwd = b.Str("pwd"); return null; },
@@ -300,9 +319,10 @@ namespace GameServer
 						Add(p, "flags_album", Json.Obj(("kind", b.Int("kind")), ("id", b.Int("id"))));
 					return Json.Obj(("reward", Trade(p, "Album/Album_Report/" + b.Int("id"), 1).Reward));
 				},
-				// a despatch (status 0 free, 1 out) is over as soon as it is set: the stand-in has no mission times
+				// a despatch (status 0 free, 1 out) ends after its row's Minutes (Despatch.bytes)
 				["Despatch/Despatch_Get"] = (p, b) => Json.Obj(("list", p.Save.Arr("despatch").Copy())),
-				["Despatch/Despatch_Setting"] = (p, b) => Json.Obj(("despatch", Despatch(p, b.Int("id"), 1, b["pets"].Copy(), Json.Now))),
+				["Despatch/Despatch_Setting"] = (p, b) => Json.Obj(("despatch", Despatch(p, b.Int("id"), 1, b["pets"].Copy(),
+					Json.Ms(DateTime.UtcNow.AddMinutes(Data.Row("Despatch", "Id", b.Int("id")).Int("Minutes")))))),
 				["Despatch/Despatch_Report"] = (p, b) => Json.Obj(("status", 1), ("despatch", Despatch(p, b.Int("id"), 0, new JsonArray(), "0")),
 					("reward", Trade(p, "Despatch/Despatch_Report/" + b.Int("id"), 1).Reward), ("pets", new JsonArray())),
 				// the guild's products give each member their day's reward once a day
@@ -337,27 +357,31 @@ namespace GameServer
 						("buff_effect", Json.Obj(("time", Json.Now), ("value", 0), ("shopitem_id", item.Int("shopitem_id")), ("toyplace", index)))));
 					return Json.Obj(("first", first), ("buff", toy.Copy()), ("index", index));
 				},
-				// a recharged toy works for its trade's minutes
+				// a recharged toy costs its row's RechargeCoin (ShopItems.bytes) and works for its ShopTime seconds
 				["toy/wake"] = (p, b) =>
 				{
 					int index = b.Int("index");
 					string uuid = p.Info.Arr("player_toy_layout").ElementAtOrDefault(index).Str();
 					int id = p.Save.Objs("shopitems").FirstOrDefault(x => x.Str("shopitem_uuid") == uuid).Int("shopitem_id");
-					string key = "toy/wake/" + id;
-					Trade(p, key, 1);
+					JsonObject row = Data.Row("ShopItems", "ID", id);
+					Trade(p, One(Kind.Coin, 0, row.Int("RechargeCoin")), null, 1);
 					p.Save.Arr("buff").Remove(Toy(p, index));
 					JsonObject toy = Add(p, "buff", Json.Obj(("buff_kind", ToyBuffKind), ("buff_type", 2), ("buff_effect", Json.Obj(
-						("time", Json.Ms(DateTime.UtcNow.AddMinutes((content["trades"]?[key]).Int("minutes")))), ("value", 0), ("shopitem_id", id), ("toyplace", index)))));
+						("time", Json.Ms(DateTime.UtcNow.AddSeconds(row.Int("ShopTime")))), ("value", 0), ("shopitem_id", id), ("toyplace", index)))));
 					return Json.Obj(("buff", toy.Copy()), ("coin", p.Info.Int("player_coin")), ("index", index));
 				},
-				// what a toy earns comes in coins (type 1), as its trade gives; finishing it now (flag 1) costs crystals
+				// a toy earns its row's ShopValue in coins (type 1); finishing it now (flag 1) costs BuildingCost crystals for each
+				// BuildingTime seconds left, begun (Parameter.bytes), as the client's ToyPlaceManager.CrystalCost counts
 				["toy/receive"] = (p, b) =>
 				{
 					JsonObject toy = Toy(p, b.Int("index"));
 					p.Save.Arr("buff").Remove(toy);
 					if (b.Int("flag") == 1)
-						Trade(p, "toy/receive/finish", 1);
-					Trade(p, "toy/receive/" + toy?["buff_effect"].Int("shopitem_id"), 1);
+					{
+						double left = Math.Max(0, (double.Parse(toy["buff_effect"].Str("time")) - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()) / 1000);
+						Trade(p, One(Kind.Crystal, 0, (int)Math.Ceiling(left / Data.Parameter("BuildingTime")) * Data.Parameter("BuildingCost")), null, 1);
+					}
+					Trade(p, null, One(Kind.Coin, 0, Data.Row("ShopItems", "ID", toy?["buff_effect"].Int("shopitem_id") ?? 0).Int("ShopValue")), 1);
 					return Json.Obj(("index", b.Int("index")), ("flag", b.Int("flag")), ("crystal", p.Info.Int("player_crystal")), ("type", 1), ("amount", p.Info.Int("player_coin")));
 				},
 				["activity/timereward"] = (p, b) =>
@@ -368,13 +392,19 @@ namespace GameServer
 				// the praise bar asks the player (player 1), counting from none (game)
 				["register/pipigood"] = (p, b) => Json.Obj(("pipigood", Json.Obj(("game", 0), ("player", 1)))),
 				["register/questionnaire"] = none,
+				// a recipe's next level costs its level's row (Mix.bytes LevelDatas): creative points and a material
 				["mixtable/upgrade"] = (p, b) =>
 				{
 					JsonObject mix = p.Save.Find("flags_mixtable", "flags_mixtable_id", b.Int("id"));
-					if (mix != null)
+					JsonNode level = Data.Row("Mix", "ID", b.Int("id"))?["LevelDatas"]?.AsArray().ElementAtOrDefault(mix.Int("lv") - 1);
+					var take = new JsonArray();
+					if (mix != null && level != null)
+					{
+						Trade(p, One(Kind.CreativePoint, 0, level.Int("CreativePoint")), null, 1);
+						take.Add(p.Take(Kind.Material, level.Int("MaterialId"), level.Int("Count")));
 						mix["lv"] = mix.Int("lv") + 1;
-					Trade(p, "mixtable/upgrade/" + b.Int("id"), 1);
-					return Json.Obj(("take", new JsonArray()), ("cp", p.Info.Int("player_creative_points")), ("mixtable", mix.Copy()));
+					}
+					return Json.Obj(("take", take), ("cp", p.Info.Int("player_creative_points")), ("mixtable", mix.Copy()));
 				},
 				// New calls: team, equipment, shop
 				["revision/teamup"] = (p, b) => Keep(p, "teams", b),
@@ -382,12 +412,14 @@ namespace GameServer
 				{
 					foreach (JsonNode uuid in b.Arr("list"))
 						if (RemoveEquip(p, uuid.Str()) is JsonObject equip)
-							Trade(p, "equip/sell/" + equip.Int("equip_id"), 1);
+							Trade(p, null, One(Kind.Coin, 0, Data.Row("Equips", "ID", equip.Int("equip_id")).Int("Price")), 1);
 					return Json.Obj(("list", b["list"].Copy()), ("coin", p.Info.Int("player_coin")));
 				},
+				// a product (Shop.bytes) costs its Price in its CostKind and gives its goods' gifts
 				["revision/shopping"] = (p, b) =>
 				{
-					JsonObject reward = Trade(p, "revision/shopping/" + b.Int("id"), 1).Reward;
+					JsonObject product = Data.Row("Shop", "Id", b.Int("id"));
+					JsonObject reward = Trade(p, One(CostKinds[product.Int("CostKind")], 0, product.Int("Price")), Json.Array(product.Objs("Goods").Select(g => Gift(g["Gift"]))), 1).Reward;
 					JsonObject record = p.Save.Find("shop_record", "id", b.Int("id")) ?? Add(p, "shop_record", Json.Obj(("id", b.Int("id")), ("count", 0), ("time", "0")));
 					record["count"] = record.Int("count") + 1;
 					return Json.Obj(("reward", reward), ("record", record.Copy()));
@@ -400,14 +432,17 @@ namespace GameServer
 						ticket["buy_count"] = ticket.Int("buy_count") + 1;
 					return Json.Obj(("ticket", ticket.Copy()), ("cost", cost));
 				},
+				// a ticket draws once from its row's lottery (Ticket.bytes LotteryId)
 				["ticket/use"] = (p, b) =>
 				{
 					JsonNode ticket = p.Stack(Kind.Ticket, b.Int("id"), -1).Copy();
-					return Json.Obj(("ticket", ticket), ("reward", Trade(p, "ticket/use/" + b.Int("id"), 1).Reward));
+					JsonObject lottery = Data.Row("Lottery", "ID", Data.Row("Ticket", "Id", b.Int("id")).Int("LotteryId"));
+					return Json.Obj(("ticket", ticket), ("reward", Trade(p, null, Draw(lottery, 1), 1).Reward));
 				},
 				["decoration/buy"] = (p, b) =>
 				{
-					var (reward, cost) = Trade(p, "decoration/buy/" + b.Int("id"), 1, Kind.Decoration, b.Int("id"));
+					JsonObject row = Data.Row("Decoration", "Id", b.Int("id"));
+					var (reward, cost) = Trade(p, One(CostKinds[row.Int("PriceType")], 0, row.Int("Price")), One(Kind.Decoration, b.Int("id"), 1), 1);
 					return Json.Obj(("reward", reward), ("cost", cost));
 				},
 				["decoration/setup"] = (p, b) =>
@@ -416,10 +451,17 @@ namespace GameServer
 					applied[content["decoration_types"].Int(b.Str("id"))] = b.Int("id");
 					return Json.Obj(("applydecorations", applied.Copy()));
 				},
+				// a gacha (Lottery.bytes) draws once (action 0) or MutiShotCount times (1), paid by its ticket when the player holds
+				// enough of them, as the client's CostUI chooses, else by its CostType's price
 				["gacha"] = (p, b) =>
 				{
-					var (reward, cost) = Trade(p, "gacha/" + b.Int("id"), 1);
-					return Json.Obj(("reward", reward), ("cost_coin", 0), ("ticket", cost["ticket"]?[0].Copy()));
+					JsonObject lottery = Data.Row("Lottery", "ID", b.Int("id"));
+					bool multi = b.Int("action") == 1;
+					int id = lottery.Int("TicketId"), tickets = lottery.Int(multi ? "MultiShotTicketCount" : "OneShotTicketCount"), price = lottery.Int(multi ? "MutiShotCostVale" : "OnShotCostValue");
+					bool byTicket = id > 0 && p.Save.Find("ticket", "ticket_id", id).Int("ticket_count") >= tickets;
+					JsonNode ticket = byTicket ? p.Stack(Kind.Ticket, id, -tickets).Copy() : null;
+					JsonObject reward = Trade(p, byTicket ? null : One(CostKinds[lottery.Int("CostType")], 0, price), Draw(lottery, multi ? lottery.Int("MutiShotCount") : 1), 1).Reward;
+					return Json.Obj(("reward", reward), ("CostKind", lottery.Int("CostType")), ("cost_coin", byTicket ? 0 : price), ("ticket", ticket));
 				},
 				// New calls: characters
 				["revision/makeBadge"] = (p, b) => Json.Obj(("destroy", Takes(p, "revision/makeBadge/" + b.Int("id"), 1)),
@@ -533,7 +575,16 @@ namespace GameServer
 				Player player = token == null ? null : players.Find(x => x.Id == playerId && x.Token == token);
 				if (player == null && !Open.Contains(path))
 					return (401, Error("401"));
-				JsonObject reply = handler(player, body) ?? new JsonObject();
+				JsonObject saved = (JsonObject)player?.Save.Copy(), reply;
+				try
+				{
+					reply = handler(player, body) ?? new JsonObject();
+				}
+				catch (Refused)
+				{
+					player.Save = saved;
+					return (200, Error(NotEnough));
+				}
 				reply["error"] ??= Json.Obj(("code", "0"), ("description", ""));
 				return (200, reply);
 			}
@@ -572,14 +623,20 @@ namespace GameServer
 			return p.SignIn();
 		}
 
-		/// <summary>Charges the "cost" and gives the "give" of trades[key] times over ([kind,id,count] each); with no entry, gives
-		/// kind id x1. Reward: what was given, with every changed currency; Cost: the charged currencies as CostData.</summary>
+		/// <summary>Charges the "cost" and gives the "give" of trades[key] times over; with no entry, gives kind id x1.</summary>
 		(JsonObject Reward, JsonObject Cost) Trade(Player p, string key, int times, Kind kind = Kind.None, int id = 0)
 		{
-			JsonObject reward = new JsonObject(), cost = new JsonObject(), entry = content["trades"]?[key] as JsonObject;
-			foreach (JsonNode c in entry?["cost"]?.AsArray() ?? new JsonArray())
+			JsonObject entry = content["trades"]?[key] as JsonObject;
+			return Trade(p, entry?["cost"]?.AsArray(), entry?["give"]?.AsArray() ?? (kind == Kind.None ? null : One(kind, id, 1)), times);
+		}
+		/// <summary>Charges cost and gives give ([kind,id,count] each) times over; a cost the player can't pay refuses the call.
+		/// Reward: what was given, with every changed currency; Cost: the charged currencies as CostData.</summary>
+		static (JsonObject Reward, JsonObject Cost) Trade(Player p, JsonArray costs, JsonArray gives, int times)
+		{
+			JsonObject reward = new JsonObject(), cost = new JsonObject();
+			foreach (JsonNode c in costs ?? new JsonArray())
 				p.Change(cost, c[0].Int(), c[1].Int(), -c[2].Int() * times, false);
-			foreach (JsonNode g in entry?["give"]?.AsArray() ?? (kind == Kind.None ? new JsonArray() : new JsonArray(Json.Ints((int)kind, id, 1))))
+			foreach (JsonNode g in gives ?? new JsonArray())
 				p.Change(reward, g[0].Int(), g[1].Int(), g[2].Int() * times);
 			foreach (JsonNode pair in cost.Arr("player"))
 				if (!reward.Arr("player").Any(x => x[0].Int() == pair[0].Int()))
@@ -595,6 +652,38 @@ namespace GameServer
 		JsonArray Takes(Player p, string key, int times)
 		{
 			return Json.Array((content["trades"]?[key]?["take"]?.AsArray() ?? new JsonArray()).Select(t => p.Take((Kind)t[0].Int(), t[1].Int(), t[2].Int() * times)));
+		}
+
+		/// <summary>Adds exp to an equip: its level as the client's GlowClassBar counts it along its grow class's exp list
+		/// (Classes.bytes), up to its MaxLevel.</summary>
+		static void Grow(JsonObject equip, int exp)
+		{
+			JsonObject row = Data.Row("Equips", "ID", equip.Int("equip_id"));
+			JsonObject[] steps = Data.Row("Classes", "Class", row.Int("BaseGrow")).Objs("ClassList").ToArray();
+			int all = equip.Int("equip_allexp") + exp, left = all, level = 1;
+			for (int i = 0; i < steps.Length; i++)
+			{
+				level = i + 1;
+				if (left < steps[i].Int("Exp"))
+					break;
+				left -= steps[i].Int("Exp");
+			}
+			equip["equip_allexp"] = all;
+			equip["equip_exp"] = left;
+			equip["equip_level"] = Math.Min(level, row.Int("MaxLevel"));
+		}
+		static JsonArray One(Kind kind, int id, int count) { return new JsonArray(Json.Ints((int)kind, id, count)); }
+		/// <summary>A data row's gift (GiftKind, GiftID, GiftCount) as [kind,id,count].</summary>
+		static JsonArray Gift(JsonNode gift) { return Json.Ints(gift.Int("GiftKind"), gift.Int("GiftID"), gift.Int("GiftCount")); }
+		/// <summary>count draws of a lottery row: each a table by its Chance, then one of its gifts by their Chances.</summary>
+		static JsonArray Draw(JsonObject lottery, int count)
+		{
+			return Json.Array(Enumerable.Range(0, count).Select(i => Gift(Pick(Pick(lottery.Objs("Tables"), "Chance").Objs("Gifts"), "Chances"))));
+		}
+		static JsonObject Pick(IEnumerable<JsonObject> rows, string chance)
+		{
+			int roll = Random.Shared.Next(rows.Sum(r => r.Int(chance)));
+			return rows.First(r => (roll -= r.Int(chance)) < 0);
 		}
 
 		static int Given(JsonObject reward, Kind kind)

@@ -43,14 +43,41 @@ namespace Game.Tests
 			return host.Execute("screen");
 		}
 
+		/// <summary>The pets of the gacha's lottery (Lottery.bytes row 1).</summary>
+		static readonly int[] LotteryPets = { 11002, 11003 };
+
 		[Fact]
 		public void GachaDrawGivesAPetAndShowsIt()
 		{
 			string screen = Run("send MainGameBasePanel OnButtonCapsuleToyClicked", "wait 1",
 				"send GashaponPanel(Clone) OnButtonSingleShotClicked Container/GashaponPrefab(Clone)", "wait 1", "click ButtonOK", "wait 3");
-			Assert.Contains("TextName \"" + ManagerData.GameData.GetCharacter(11004).Name + "\"", screen);
+			Assert.Contains(LotteryPets, id => screen.Contains("TextName \"" + ManagerData.GameData.GetCharacter(id).Name + "\""));
 			Assert.Contains("CountCoinUi \"900\"", screen);
-			Assert.NotNull(ManagerSave.Player.FindCharacter(11004));
+		}
+
+		[Fact]
+		public void ATenDrawGivesTenPetsOfItsLotteryForItsPrice()
+		{
+			string screen = Run("send MainGameBasePanel OnButtonCapsuleToyClicked", "wait 1",
+				"send GashaponPanel(Clone) OnButtonMultiShotClicked Container/GashaponPrefab(Clone)", "wait 1", "click ButtonOK", "wait 3");
+			Assert.Contains("CountCoinUi \"100\"", screen);
+			int shown = 0;
+			foreach (int id in LotteryPets)
+				shown += System.Text.RegularExpressions.Regex.Matches(screen, "TextName \"" + ManagerData.GameData.GetCharacter(id).Name + "\"").Count;
+			Assert.Equal(10, shown);
+		}
+
+		[Fact]
+		public void TheShopRefusesAPackThePlayerCantPay()
+		{
+			const string buy = "send ShopPanel(Clone) OnProductIconClicked IconList/Container/IconPrefab_0|wait 1|send ShopGoodsPanel(Clone) OnButtonBuyClicked|wait 2";
+			Run("send InspectPanel OnButtonCoinClicked", "wait 1");
+			for (int i = 0; i < 10; i++)
+				Run((buy + "|send RewardPanel(Clone) OnButtonConfirmClicked|wait 1").Split('|'));
+			string screen = Run(buy.Split('|'));
+			Assert.DoesNotContain("RewardPanel", screen);
+			Assert.Contains("CountCoinUi \"11000\"", screen);
+			Assert.Contains("CountCrystalUi \"0\"", screen);
 		}
 
 		[Fact]
@@ -168,10 +195,10 @@ namespace Game.Tests
 			OpenTheBackpackToSell();
 			const string sell = "send BackpackPanel(Clone) OnButtonSellClicked|wait 1|click ButtonOK|wait 1|click ButtonOK|wait 3|click ButtonOK|wait 1";
 			string screen = Run((Page("BackpackPanel", (int)BackpackPanel.eBackpackPage.Material) + "|" + sell).Split('|'));
-			Assert.Contains("CountCoinUi \"1010\"", screen);
+			Assert.Contains("CountCoinUi \"1005\"", screen);
 			Assert.Equal(4, ManagerSave.Player.FindMaterialCount(1001));
 			screen = Run((Page("BackpackPanel", (int)BackpackPanel.eBackpackPage.Item) + "|" + sell).Split('|'));
-			Assert.Contains("CountCoinUi \"1020\"", screen);
+			Assert.Contains("CountCoinUi \"1015\"", screen);
 			Assert.Equal(2, ManagerSave.Player.FindItemCount(1001));
 		}
 
@@ -366,7 +393,11 @@ namespace Game.Tests
 			string screen = Run("send DockPanel OnButtonDespatchClicked", "wait 2", "send DespatchPanel(Clone) OnSelectCharactorClick CharacterListUi/Container/IconPrefab_0",
 				"send DespatchPanel(Clone) OnButtonStartDespatchClicked", "wait 3");
 			Assert.Contains("DespatchShowPanel", screen);
+			Assert.Contains("DespatchTimeText \"00:30\"", screen);
+			Assert.Contains("FinishDespatchButton [button, off]", screen);
 			Assert.Equal(1, ManagerSave.Player.DespatchInfo[0].Status);
+			// the despatch's 30 minutes pass on the client's clock
+			Util.DateTimeHelper.ServerTime = DateTime.Now.AddMinutes(31);
 			screen = Run("send DespatchShowPanel(Clone) OnButtonCloseClicked", "wait 1", "send DespatchPanel(Clone) OnButtonFinishDespatchClicked", "wait 3",
 				"send DespatchShowPanel(Clone) OnButtonCloseClicked", "wait 3");
 			Assert.Contains("TextCount \"x50\"", screen);

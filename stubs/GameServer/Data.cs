@@ -1,0 +1,34 @@
+// Stand-in for the game server: the game's own data rows (src/Resources/data, embedded), read as the client reads them, for
+// what a trade costs, gives and lasts. Each file is base64 of a BinaryFormatter'd string that holds the JSON.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	static class Data
+	{
+		/// <summary>The row of data file name whose key field is id (e.g. Row("Mix", "ID", 4)); null when there is none.</summary>
+		public static JsonObject Row(string file, string key, int id)
+		{
+			return Read(file).Objs("Datas").FirstOrDefault(r => r.Int(key) == id);
+		}
+		/// <summary>A game parameter's value (Parameter.bytes, e.g. "BuildingCost").</summary>
+		public static int Parameter(string key)
+		{
+			return Read("Parameter").Objs("Parameter").FirstOrDefault(r => r.Str("ParaKey") == key).Int("ParaValue");
+		}
+
+		static JsonObject Read(string file)
+		{
+			using (var stream = typeof(Data).Assembly.GetManifestResourceStream("data/" + file))
+			using (var reader = new BinaryReader(new MemoryStream(Convert.FromBase64String(new StreamReader(stream).ReadToEnd()))))
+			{
+				// the serialization header (17 bytes), then the string record: its type (1 byte), its object id (4) and the string
+				reader.ReadBytes(22);
+				return (JsonObject)JsonNode.Parse(reader.ReadString());
+			}
+		}
+	}
+}
