@@ -22,6 +22,8 @@ namespace GameServer
 		};
 
 		public string Id, Token, Pwd, Guild, LoginTime;
+		/// <summary>The day (yyyy-MM-dd, UTC) of the player's last praise.</summary>
+		public string Praised;
 		public readonly HashSet<string> Accounts = new HashSet<string>(), Friends = new HashSet<string>(), Invites = new HashSet<string>();
 		public JsonObject Save, Wave, Visit;
 		public JsonObject Pvp = Json.Obj(("score", 0), ("battle_count", 0), ("victory", 0), ("streak", 0), ("status", 0));

@@ -45,7 +45,9 @@ namespace GameServer
 				["Info/Info_Flags_Mission"] = (p, b) => Part(p, "flags_mission"),
 				["Info/Info_Flags_Album"] = (p, b) => Part(p, "flags_album"),
 				["Info/Info_Flags_MixTable"] = (p, b) => Part(p, "flags_mixtable"),
-				["Info/Info_NotifyTips"] = (p, b) => Json.Obj(("counter", new JsonObject())),
+				// the dock's badges: who asked to be friends, the mails, the achievements done and not yet taken (status 1)
+				["Info/Info_NotifyTips"] = (p, b) => Json.Obj(("counter", Json.Obj(("friend_ask", p.Invites.Count), ("mail", p.Save.Arr("mails").Count),
+					("achievement", p.Save.Objs("flags_achievement").Count(x => x.Int("status") == 1))))),
 				// eFriendAction: 0 friends, 1 others, 2 who asked
 				["Info/Info_Friends"] = (p, b) => Json.Obj(("list", Cards(b.Int("action") == 0 ? Others(p).Where(q => p.Friends.Contains(q.Id))
 					: b.Int("action") == 2 ? Others(p).Where(q => p.Invites.Contains(q.Id)) : Others(p).Where(q => !p.Friends.Contains(q.Id)), "friend_id"))),
@@ -365,9 +367,20 @@ namespace GameServer
 					p.Info["last_time_reward"] = Json.Now;
 					return Json.Obj(("reward", Trade(p, "activity/timereward", 1).Reward), ("last_time_reward", p.Info.Str("last_time_reward")));
 				},
-				// the praise bar asks the player (player 1), counting from none (game)
-				["register/pipigood"] = (p, b) => Json.Obj(("pipigood", Json.Obj(("game", 0), ("player", 1)))),
-				["register/questionnaire"] = none,
+				// the praise bar: the praises given today (game), and whether this player may give one (player 1): asking gives it, once a day
+				["register/pipigood"] = (p, b) =>
+				{
+					string today = DateTime.UtcNow.ToString("yyyy-MM-dd");
+					int game = players.Count(q => q.Praised == today), player = p.Praised == today ? 0 : 1;
+					p.Praised = today;
+					return Json.Obj(("pipigood", Json.Obj(("game", game), ("player", player))));
+				},
+				// an answered questionnaire's reward comes by mail
+				["register/questionnaire"] = (p, b) =>
+				{
+					Mail(p, "Sys_Questionnaire", "問卷獎勵", content["trades"]?["register/questionnaire"]?["give"]);
+					return null;
+				},
 				["mixtable/upgrade"] = (p, b) =>
 				{
 					JsonObject mix = p.Save.Find("flags_mixtable", "flags_mixtable_id", b.Int("id"));
@@ -569,7 +582,32 @@ namespace GameServer
 				return Error("102");
 			p.Token = Guid.NewGuid().ToString("N");
 			p.LoginTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+			Daily(p);
 			return p.SignIn();
+		}
+
+		/// <summary>The first sign-in of a day (UTC) moves the daily login on one day, back to day 1 after the last day that the trades
+		/// hold ("Login/Login_Signin/" + day), and mails that day's gift.</summary>
+		void Daily(Player p)
+		{
+			long.TryParse(p.Info.Str("player_getdayilytime"), out long last);
+			if (DateTimeOffset.FromUnixTimeMilliseconds(last).UtcDateTime.Date >= DateTime.UtcNow.Date)
+				return;
+			int day = p.Info.Int("player_getdayilynum") + 1;
+			if (content["trades"]?["Login/Login_Signin/" + day] == null)
+				day = 1;
+			p.Info["player_getdayilynum"] = day;
+			p.Info["player_getdayilytime"] = Json.Now;
+			p.Info["player_getdayilydays"] = p.Info.Int("player_getdayilydays") + 1;
+			Mail(p, "Sys_Daily", "每日登入獎勵", content["trades"]?["Login/Login_Signin/" + day]?["give"]);
+		}
+
+		/// <summary>Mails p from a system sender (baseMail's SendId names them) with the gifts given ([kind,id,count] each).</summary>
+		static void Mail(Player p, string sender, string title, JsonNode gifts)
+		{
+			int id = p.Save.Objs("mails").Select(m => m.Int("id")).DefaultIfEmpty(0).Max() + 1;
+			Add(p, "mails", Json.Obj(("id", id), ("title", title), ("content", title), ("annex", gifts.Copy() ?? new JsonArray()), ("args", new JsonArray()),
+				("createtime", Json.Now), ("expiretime", Json.Ms(DateTime.UtcNow.AddYears(1))), ("sender_id", sender)));
 		}
 
 		/// <summary>Charges the "cost" and gives the "give" of trades[key] times over ([kind,id,count] each); with no entry, gives

@@ -78,8 +78,7 @@ namespace Game.Tests
 			string screen = Run("send DockPanel OnButtonMailboxClicked", "wait 2", "send MailBoxPrefab(Clone) OnButtonGotMailClicked", "wait 3");
 			Assert.Contains("TextCount \"x100\"", screen);
 			Assert.Contains("CountCoinUi \"1100\"", screen);
-			Assert.Contains("TakeAllMailButton [button, off]", screen);
-			Assert.Empty(ManagerSave.Player.Mails);
+			Assert.DoesNotContain(ManagerSave.Player.Mails, m => m.MailID == 1);
 		}
 
 		[Fact]
@@ -405,6 +404,16 @@ namespace Game.Tests
 			Assert.Contains("TextExpMaxExp \"1/3\"", screen);
 			Assert.Contains("ImageChecks0", screen);
 			Assert.DoesNotContain("PraisePanel", Run("wait 2"));
+		}
+
+		[Fact]
+		public void TheDaysFirstSignInMailsTheDailyLoginGift()
+		{
+			Assert.Equal(1, ManagerSave.Player.DailyIndex);
+			Assert.Contains("TodayDailyRewardCountText \"X100\"", Run("send DockPanel OnButtonLoginRewardClicked", "wait 2"));
+			string screen = Run("send DockPanel OnButtonMailboxClicked", "wait 2", "send MailBoxPrefab(Clone)#2 OnButtonGotMailClicked", "wait 3");
+			Assert.Contains("CountCoinUi \"1100\"", screen);
+			Assert.DoesNotContain(ManagerSave.Player.Mails, m => m.MailSenderID == "Sys_Daily");
 		}
 
 		[Fact]

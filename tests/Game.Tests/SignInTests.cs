@@ -35,5 +35,21 @@ namespace Game.Tests
 			Assert.False(string.IsNullOrEmpty(UnityEngine.PlayerPrefs.GetString("accountName")));
 			server.Stop();
 		}
+
+		[Fact]
+		public void FacebookStartMakesTheAccountOfItsUserAndSignsItInAgain()
+		{
+			var server = new GameServer.Server();
+			server.Start(0);
+			string data = StartTests.Folder();
+			StartTests.Run(StartTests.Start(server.Address, data), "wait 1", "click FacebookTapStartButton", "wait 3", "type InputMessage Tester", "click ButtonOK", "wait 5");
+			string id = ManagerMain.GameMain.PlayerID;
+			Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("SignInType"));
+
+			string screen = StartTests.Run(StartTests.Start(server.Address, data), "wait 1", "click FacebookTapStartButton", "wait 5", "screen");
+			Assert.Contains("TextName \"Tester\"", screen);
+			Assert.Equal(id, ManagerMain.GameMain.PlayerID);
+			server.Stop();
+		}
 	}
 }

@@ -1,5 +1,8 @@
-// Stand-in for the Facebook SDK (Facebook.Unity): it initialises, and every login is cancelled, so no one is logged in; a share is cancelled too.
+// Stand-in for the Facebook SDK (Facebook.Unity): it initialises; a login logs in one local user, whose id it makes once and
+// keeps in the file FacebookUser under Application.persistentDataPath, so every later login is the same user; a share is cancelled.
 using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
 
 namespace Facebook.Unity
 {
@@ -18,16 +21,16 @@ namespace Facebook.Unity
 
 	public class AccessToken
 	{
-		public static AccessToken CurrentAccessToken { get; private set; }
-		public string UserId { get; private set; }
-		public IEnumerable<string> Permissions { get; private set; }
+		public static AccessToken CurrentAccessToken { get; internal set; }
+		public string UserId { get; internal set; }
+		public IEnumerable<string> Permissions { get; internal set; }
 	}
 
 	public static class FB
 	{
-		class CancelledResult : ILoginResult, IShareResult
+		class Result : ILoginResult, IShareResult
 		{
-			public bool Cancelled { get { return true; } }
+			public bool Cancelled { get; set; }
 		}
 
 		public static bool IsInitialized { get; private set; }
@@ -41,11 +44,15 @@ namespace Facebook.Unity
 		public static void ActivateApp() { }
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
-			callback?.Invoke(new CancelledResult());
+			string file = Path.Combine(Application.persistentDataPath, "FacebookUser");
+			if (!File.Exists(file))
+				File.WriteAllText(file, System.Random.Shared.NextInt64(100000000000000, 1000000000000000).ToString());
+			AccessToken.CurrentAccessToken = new AccessToken { UserId = File.ReadAllText(file), Permissions = permissions ?? new List<string>() };
+			callback?.Invoke(new Result());
 		}
 		public static void ShareLink(System.Uri contentURL = null, string contentTitle = "", string contentDescription = "", System.Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
-			callback?.Invoke(new CancelledResult());
+			callback?.Invoke(new Result { Cancelled = true });
 		}
 	}
 }

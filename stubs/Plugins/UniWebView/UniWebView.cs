@@ -1,4 +1,5 @@
-// Stand-in for UniWebView (v2 API): a web view that shows nothing; a page it loads is reported loaded on the next timer tick. It runs no scripts.
+// Stand-in for UniWebView (v2 API): a web view that shows nothing; a page it loads is reported loaded on the next timer tick. It runs no
+// scripts: one evaluated there answers "true" on the next tick, as if what it looks for were on the page.
 using System;
 using UnityEngine;
 
@@ -45,6 +46,7 @@ namespace UniWebViewNamespace
 			finishedCallback?.Invoke();
 		}
 		public void AddJavaScript(string javaScript) { }
-		public void EvaluatingJavaScript(string javaScript) { }
+		public void EvaluatingJavaScript(string javaScript) { Invoke(nameof(Evaluated), 0f); }
+		void Evaluated() { OnEvalJavaScriptFinished?.Invoke(this, "true"); }
 	}
 }
