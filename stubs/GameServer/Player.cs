@@ -25,6 +25,13 @@ namespace GameServer
 		public readonly HashSet<string> Accounts = new HashSet<string>(), Friends = new HashSet<string>(), Invites = new HashSet<string>();
 		public JsonObject Save, Wave, Visit;
 		public JsonObject Pvp = Json.Obj(("score", 0), ("battle_count", 0), ("victory", 0), ("streak", 0), ("status", 0));
+		/// <summary>When the PvP opponents' refresh is free again (ms).</summary>
+		public string PvpRefreshTime = "0";
+		/// <summary>The closed boxes of the last battle's draw ([kind,id,count] each) and the draws made.</summary>
+		public JsonArray Lottery = new JsonArray();
+		public int Draws;
+		/// <summary>Friends' items for the next battle, as Battle_NewBegin's friend_give (SupportItem).</summary>
+		public JsonArray Support = new JsonArray();
 
 		public JsonObject Info { get { return (JsonObject)Save["playerinfo"]; } }
 		public string Name { get { return Info.Str("player_name"); } }

@@ -12,6 +12,7 @@ namespace GameServer
 	{
 		const int ToyBuffKind = 1; // E_BuffKind.Toy
 		const int Leader = 0, Member = 3; // eGuildMemberClass
+		const int Created = 0, Promoted = 1, Demoted = 2; // eGuildNewsType
 		static readonly HashSet<string> Open = new HashSet<string> { "Login/Login_Hello", "Login/Login_Create", "Login/Login_Signin", "Revision/Revision_FindFastAcc" };
 
 		readonly object gate = new object();
@@ -174,7 +175,16 @@ namespace GameServer
 				["Event/Event_Trigger"] = (p, b) =>
 				{
 					Flag(p, b.Int("eventid"));
-					JsonObject reward = Trade(p, "Event/Event_Trigger/" + b.Int("eventid"), 1).Reward;
+					string key = "Event/Event_Trigger/" + b.Int("eventid");
+					JsonObject reward = Trade(p, key, 1).Reward;
+					// the mission that the event finishes or advances: [id, step, count]
+					if (Entry(key)?["mission"] is JsonArray mission)
+					{
+						JsonObject flag = p.Save.Find("flags_mission", "flags_mission_id", mission[0].Int())
+							?? Add(p, "flags_mission", Json.Obj(("flags_mission_id", mission[0].Int())));
+						flag["flags_mission_step"] = mission[1].Int();
+						flag["flags_mission_count"] = mission[2].Int();
+					}
 					return Json.Obj(("take", new JsonArray()), ("reward", reward), ("characters", reward["characters"].Copy() ?? new JsonArray()),
 						("id", b.Str("eventid")), ("chance", 0), ("used", 0));
 				},
@@ -204,6 +214,10 @@ namespace GameServer
 				["Friend/Friend_Gift"] = (p, b) =>
 				{
 					var to = b.Int("action") == 1 ? p.Friends.ToArray() : b.Arr("list").Select(x => x.Str()).ToArray();
+					// each friend gets the item as the support of their next battle
+					foreach (Player q in to.Select(ById).Where(q => q != null))
+						q.Support.Add(Json.Obj(("player_id", p.Id), ("player_name", p.Name), ("character_id", p.Leader().Int("character_id")),
+							("item_id", b.Int("item_id")), ("count", 1)));
 					return Json.Obj(("list", Json.Array(to.Select(x => (JsonNode)x))), ("item", p.Take(Kind.Item, b.Int("item_id"), to.Length)), ("reward", new JsonObject()));
 				},
 				["Friend/Friend_Visit"] = (p, b) =>
@@ -236,14 +250,20 @@ namespace GameServer
 						p.Visit["flag"] = 1;
 					return Json.Obj(("reward", Trade(p, "Friend/Friend_WhoComingReward", 1).Reward));
 				},
-				["Friend/Friend_Shiny"] = (p, b) => Json.Obj(("reward", new JsonObject())),
+				["Friend/Friend_Shiny"] = (p, b) => Json.Obj(("reward", Trade(p, "Friend/Friend_Shiny", 1).Reward)),
 				// Battle
 				["Battle/Battle_Begin"] = (p, b) => Json.Obj(("reward_count", 0), ("give_info", new JsonArray())),
+				// what the battle drops and the boxes of its victory's draw come from its trade; the friends' support is used up
 				["Battle/Battle_NewBegin"] = (p, b) =>
 				{
 					p.Wave = (JsonObject)b.Copy();
+					JsonNode battle = Entry("Battle/Battle_NewBegin/" + b.Int("battle_id"));
+					p.Lottery = (JsonArray)battle?["lottery"].Copy() ?? new JsonArray();
+					p.Draws = 0;
+					JsonArray support = p.Support;
+					p.Support = new JsonArray();
 					return Json.Obj(("server_time", Json.Now), ("biscuit_time", p.Info.Str("player_biscuit_time")), ("biscuit", p.Info.Int("player_biscuit")),
-						("drop", new JsonArray()), ("lottery", new JsonArray()), ("friend_give", new JsonArray()));
+						("drop", battle?["drop"].Copy() ?? new JsonArray()), ("lottery", p.Lottery.Copy()), ("friend_give", support));
 				},
 				["Battle/Battle_End"] = (p, b) =>
 				{
@@ -252,7 +272,17 @@ namespace GameServer
 					{
 						Win(p, b.Int("battleid"), p.Wave?["wave_info"].Int("Difficulty") ?? 0, b.Arr("battlestar"));
 						Flag(p, b.Int("eventid"));
-						reward = Trade(p, "Battle/Battle_End/" + b.Int("battleid"), 1).Reward;
+						string key = "Battle/Battle_End/" + b.Int("battleid");
+						reward = Trade(p, key, 1).Reward;
+						foreach (JsonNode g in Entry("Battle/Battle_NewBegin/" + b.Int("battleid"))?["drop"]?.AsArray() ?? new JsonArray())
+							p.Change(reward, g[0].Int(), g[1].Int(), g[2].Int());
+						// an activity's battle adds its points to the player's score in the activity: [activity's event id, points]
+						if (Entry(key)?["activity"] is JsonArray activity)
+						{
+							JsonObject score = p.Save.Objs("activity_battle_score").FirstOrDefault(x => x.Str("id") == activity[0].Str())
+								?? Add(p, "activity_battle_score", Json.Obj(("id", activity[0].Str()), ("score", 0)));
+							score["score"] = score.Int("score") + activity[1].Int();
+						}
 					}
 					p.Wave = null;
 					var left = new JsonArray();
@@ -268,7 +298,19 @@ namespace GameServer
 				["Battle/Battle_SetWave"] = (p, b) => { p.Wave = b.Int("type") == 1 ? (JsonObject)b.Copy() : null; return null; },
 				["Battle/Battle_GetWave"] = (p, b) => p.WaveState(),
 				["Battle/Battle_GetBuff"] = (p, b) => Part(p, "buff"),
-				["Battle/Battle_Lottery"] = (p, b) => Json.Obj(("reward", new JsonObject())),
+				// one of the draw's closed boxes at random; after the first, a draw costs what trades["Battle/Battle_Lottery/" + draws made] does
+				["Battle/Battle_Lottery"] = (p, b) =>
+				{
+					var reward = new JsonObject();
+					if (p.Lottery.Count > 0)
+					{
+						Trade(p, "Battle/Battle_Lottery/" + p.Draws++, 1);
+						JsonNode box = p.Lottery[Random.Shared.Next(p.Lottery.Count)];
+						p.Lottery.Remove(box);
+						p.Change(reward, box[0].Int(), box[1].Int(), box[2].Int());
+					}
+					return Json.Obj(("reward", reward));
+				},
 				["Battle/Battle_Lazarus"] = (p, b) =>
 				{
 					Trade(p, "Battle/Battle_Lazarus", 1);
@@ -454,15 +496,38 @@ namespace GameServer
 				},
 				// New calls: PvP
 				["pvp/teamup"] = (p, b) => Keep(p, "pvp_teams", b),
-				["pvp/getinfo"] = (p, b) => Json.Obj(("opp_list", Opponents(p)), ("opp_list_cd", Json.Now), ("score", p.Pvp.Copy()), ("ticket", PvpTicket(p)),
+				["pvp/getinfo"] = (p, b) => Json.Obj(("opp_list", Opponents(p)), ("opp_list_cd", p.PvpRefreshTime), ("score", p.Pvp.Copy()), ("ticket", PvpTicket(p, 0)),
 					("close_time", Json.Ms(DateTime.UtcNow.Date.AddDays(7))), ("rank", Rank(p))),
-				["pvp/rebattlelist"] = (p, b) => Json.Obj(("opp_list", Opponents(p)), ("opp_list_cd", Json.Now), ("crystal", p.Info.Int("player_crystal")), ("score", p.Pvp.Copy())),
-				["pvp/startbattle"] = (p, b) => Json.Obj(("ticket", PvpTicket(p)), ("score", p.Pvp.Copy()), ("rank", Rank(p))),
+				// action 0: free once its time is up, which is then the trade's minutes away; 1: at once, for the trade's cost
+				["pvp/rebattlelist"] = (p, b) =>
+				{
+					if (b.Int("action") == 1)
+						Trade(p, "pvp/rebattlelist", 1);
+					else
+						p.PvpRefreshTime = Json.Ms(DateTime.UtcNow.AddMinutes(Entry("pvp/rebattlelist").Int("minutes")));
+					return Json.Obj(("opp_list", Opponents(p)), ("opp_list_cd", p.PvpRefreshTime), ("crystal", p.Info.Int("player_crystal")), ("score", p.Pvp.Copy()));
+				},
+				// a match takes a ticket and stakes its trade's score, as lost: the client reports only a victory, which gives the score
+				// before the match and the trade's points of pvp/reportbattle
+				["pvp/startbattle"] = (p, b) =>
+				{
+					p.Pvp["bef_score"] = p.Pvp.Int("score");
+					p.Pvp["bef_rank"] = Rank(p);
+					p.Pvp["bef_streak"] = p.Pvp.Int("streak");
+					p.Pvp["score"] = Math.Max(0, p.Pvp.Int("score") + Entry("pvp/startbattle").Int("score"));
+					p.Pvp["streak"] = 0;
+					p.Pvp["battle_count"] = p.Pvp.Int("battle_count") + 1;
+					return Json.Obj(("ticket", PvpTicket(p, 1)), ("score", p.Pvp.Copy()), ("rank", Rank(p)));
+				},
 				["pvp/reportbattle"] = (p, b) =>
 				{
-					p.Pvp["battle_count"] = p.Pvp.Int("battle_count") + 1;
-					p.Pvp["victory"] = p.Pvp.Int("victory") + b.Int("IsVictory");
-					return Json.Obj(("ticket", PvpTicket(p)), ("score", p.Pvp.Copy()), ("rank", Rank(p)));
+					if (b.True("IsVictory"))
+					{
+						p.Pvp["score"] = p.Pvp.Int("bef_score") + Entry("pvp/reportbattle").Int("score");
+						p.Pvp["streak"] = p.Pvp.Int("bef_streak") + 1;
+						p.Pvp["victory"] = p.Pvp.Int("victory") + 1;
+					}
+					return Json.Obj(("ticket", PvpTicket(p, 0)), ("score", p.Pvp.Copy()), ("rank", Rank(p)));
 				},
 				["pvp/top"] = (p, b) => Json.Obj(("pvp_top", Json.Array(players.OrderBy(Rank).Select(q => Json.Obj(("rank", Rank(q)), ("score", q.Pvp.Int("score")),
 					("name", q.Name), ("characters", Json.Ints(q.Leader().Int("character_id"))))))), ("rank", Rank(p)), ("top_size", players.Count)),
@@ -480,6 +545,7 @@ namespace GameServer
 					guilds[p.Guild] = Json.Obj(("cute_id", id), ("cute_name", b.Str("cute_name")), ("flag_type", b.Int("flag_type")), ("flag_color", b.Int("flag_color")),
 						("leader_name", p.Name), ("createtime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")), ("announce_message", ""), ("last_edit_announce_time", ""),
 						("members", Json.Obj((p.Id, Leader))), ("registers", new JsonArray()), ("products", content["guild_products"].Copy()));
+					News(guilds[p.Guild], Created, b.Str("cute_name"));
 					return MyGuild(p);
 				},
 				["guild/searchGuild"] = (p, b) => Json.Obj(("list", Json.Array(guilds.Values.Where(g => g.Str("cute_name").Contains(b.Str("cute_name"))).Select(View)))),
@@ -497,16 +563,25 @@ namespace GameServer
 				["guild/refuseRegister"] = (p, b) => Admit(p, b.Str("register_player_id"), false),
 				["guild/leave"] = (p, b) => Expel(p.Guild, p.Id),
 				["guild/kick"] = (p, b) => Expel(p.Guild, b.Str("kick_player_id")),
-				["guild/editMemberLv"] = (p, b) => { Guild(p.Guild)["members"][b.Str("edit_player_id")] = b.Int("new_lv"); return null; },
+				["guild/editMemberLv"] = (p, b) =>
+				{
+					JsonObject guild = Guild(p.Guild);
+					int old = guild["members"][b.Str("edit_player_id")].Int();
+					guild["members"][b.Str("edit_player_id")] = b.Int("new_lv");
+					News(guild, b.Int("new_lv") < old ? Promoted : Demoted, p.Name, ById(b.Str("edit_player_id"))?.Name, old.ToString(), b.Str("new_lv"));
+					return null;
+				},
 				["guild/resignation"] = (p, b) =>
 				{
 					JsonObject guild = Guild(p.Guild);
+					News(guild, Promoted, p.Name, ById(b.Str("new_player_id"))?.Name, guild["members"][b.Str("new_player_id")].Str(), Leader.ToString());
+					News(guild, Demoted, p.Name, p.Name, Leader.ToString(), Member.ToString());
 					guild["members"][b.Str("new_player_id")] = Leader;
 					guild["members"][p.Id] = Member;
 					guild["leader_name"] = ById(b.Str("new_player_id"))?.Name;
 					return null;
 				},
-				["guild/getNews"] = (p, b) => Json.Obj(("news", new JsonArray())),
+				["guild/getNews"] = (p, b) => Json.Obj(("news", Guild(p.Guild)?.Arr("news").Copy() ?? new JsonArray())),
 				["guild/getProduct"] = (p, b) => Product(p),
 				// a donation (type: GuildItemTableData's id) adds its trade's exp to the product, once a day
 				["guild/donations"] = (p, b) =>
@@ -590,6 +665,8 @@ namespace GameServer
 				reward.Remove("info");
 			return (reward, cost);
 		}
+
+		JsonObject Entry(string key) { return content["trades"]?[key] as JsonObject; }
 
 		/// <summary>Takes the "take" holdings of trades[key] times over ([kind,id,count] each, stacked kinds); tells what is left of each.</summary>
 		JsonArray Takes(Player p, string key, int times)
@@ -679,13 +756,23 @@ namespace GameServer
 			return p.Save.Objs("buff").FirstOrDefault(x => x.Int("buff_kind") == ToyBuffKind && x["buff_effect"].Int("toyplace") == index);
 		}
 
-		JsonNode PvpTicket(Player p)
+		/// <summary>The PvP ticket, used times over, as the client counts it (TicketUI.ClientTicketCount): below the most, one more for
+		/// each recharge since last_time; using one of a full count starts the recharge.</summary>
+		JsonNode PvpTicket(Player p, int used)
 		{
-			int id = content.Int("pvp_ticket");
-			return (p.Save.Find("ticket", "ticket_id", id) ?? Json.Obj(("ticket_id", id), ("ticket_count", 0), ("buy_count", 0), ("cd_finish", "0"), ("last_time", "0"))).Copy();
+			JsonObject rule = (JsonObject)content["pvp_ticket"], ticket = p.Stack(Kind.Ticket, rule.Int("id"), 0);
+			int held = ticket.Int("ticket_count"), most = rule.Int("max");
+			long period = rule.Int("seconds") * 1000L, last = long.Parse(ticket.Str("last_time")), now = long.Parse(Json.Now);
+			long count = held >= most ? held : Math.Min(most, held + (now - last) / period);
+			if (used > 0)
+			{
+				ticket["last_time"] = (count >= most ? now : last + (count - held) * period).ToString();
+				ticket["ticket_count"] = count - used;
+			}
+			return ticket.Copy();
 		}
 		int Rank(Player p) { return 1 + players.Count(x => x.Pvp.Int("score") > p.Pvp.Int("score")); }
-		/// <summary>The other players as PvP opponents (PvpOpponent), each with the PvP team it saved.</summary>
+		/// <summary>The other players who saved a PvP team, as PvP opponents (PvpOpponent), each with that team.</summary>
 		JsonArray Opponents(Player p)
 		{
 			return Json.Array(Others(p).Select(q =>
@@ -693,9 +780,10 @@ namespace GameServer
 				JsonNode team = q.Save["pvp_teams"]?["battle_teams"]?.AsArray().ElementAtOrDefault(q.Save["pvp_teams"].Int("team_index"));
 				var avatars = (team?["members"]?.AsArray() ?? new JsonArray()).Select(m => q.Character(m.Int())).Where(c => c != null).Select(c =>
 					Json.Obj(("ID", c.Int("character_id")), ("Level", c.Int("character_level")), ("EquipID", q.Equip(c.Str("character_equip")).Int("equip_id")),
-						("EquipLevel", q.Equip(c.Str("character_equip")).Int("equip_level")), ("SkillLv", c["character_rank_skill"].Copy()), ("CosplayId", c.Int("cosplay"))));
-				return Json.Obj(("EnemyName", q.Name), ("EnemyId", q.Id), ("EnemyLeaderIdx", team.Int("leader")), ("Rank", Rank(q)), ("AvatarSetting", Json.Array(avatars)));
-			}));
+						("EquipLevel", q.Equip(c.Str("character_equip")).Int("equip_level")), ("SkillLv", c["character_rank_skill"].Copy()), ("CosplayId", c.Int("cosplay")))).ToArray();
+				return avatars.Length == 0 ? null
+					: Json.Obj(("EnemyName", q.Name), ("EnemyId", q.Id), ("EnemyLeaderIdx", team.Int("leader")), ("Rank", Rank(q)), ("AvatarSetting", Json.Array(avatars)));
+			}).Where(o => o != null));
 		}
 
 		// Guilds: a guild keeps its members (player id: member level as eGuildMemberClass numbers it: Leader 0 ... Member 3) and who asked to join.
@@ -708,7 +796,16 @@ namespace GameServer
 			o["member_count"] = ((JsonObject)o["members"]).Count;
 			o.Remove("members");
 			o.Remove("registers");
+			o.Remove("news");
 			return o;
+		}
+		/// <summary>A line of the guild's news, newest first (GuildNews: its type and parm_0..3).</summary>
+		static void News(JsonObject guild, int type, params string[] parms)
+		{
+			JsonObject news = Json.Obj(("type", type));
+			for (int i = 0; i < parms.Length; i++)
+				news["parm_" + i] = parms[i];
+			guild.Arr("news").Insert(0, news);
 		}
 		JsonObject MyGuild(Player p)
 		{

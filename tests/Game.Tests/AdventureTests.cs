@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Player;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UGui;
 using Xunit;
 using ZalviMex;
+using ZalviMex.NetworkData;
 
 namespace Game.Tests
 {
@@ -110,11 +113,16 @@ namespace Game.Tests
 
 		static GameBattleMode Battle { get { return UnityEngine.Object.FindObjectOfType<GameBattleMode>(); } }
 
-		/// <summary>Taps the victory pages' button while it can be pressed, as a player would, and leaves the battle.</summary>
+		/// <summary>Taps the victory pages on as a player would: their button while it can be pressed, a box of the draw and its OK, the
+		/// reward page's OK; and leaves the battle.</summary>
 		static void Leave(Host host)
 		{
 			for (int i = 0; i < 5 && host.Execute("screen").Contains(NextStep); i++)
 				Run(host, "send VictoryUI OnNextStep", "wait 1");
+			if (host.Execute("screen").Contains("DrawingUI"))
+				Run(host, "wait 4", "send DrawingUI/GiftContainer/GiftBoxObject_0 OnBoxClick", "wait 3", "send DrawingUI OnOkClick", "wait 1");
+			if (host.Execute("screen").Contains("RewardUI"))
+				Run(host, "wait 4", "send RewardUI OnOkClick");
 			host.Execute("wait 8");
 		}
 
@@ -206,6 +214,42 @@ namespace Game.Tests
 			Assert.Equal(10, ManagerSave.Player.FindCharacter(11002).TotalExp);
 			Assert.Equal("tsMainEvent", SceneManager.GetActiveScene().name);
 			Assert.Contains("EventPanel(Clone)", host.Execute("screen"));
+			NoErrors();
+		}
+
+		/// <summary>What the park battle's drop and the boxes of its draw may give: coins, yarn, cookies, creative points.</summary>
+		static int Held()
+		{
+			unitPlayer player = ManagerSave.Player;
+			return player.PlayerCoin + player.FindMaterialCount(1001) + player.FindItemCount(1001) + player.PlayerCreative;
+		}
+
+		[Fact]
+		public void TheVictorysDrawOpensABoxAndTheRewardPageShowsItWithTheBattlesDrop()
+		{
+			Host host = OnTheMap();
+			Run(host, "send Event_1(Clone)/Npc2 EventAction", "wait 2");
+			Fight(host);
+			// Battle_NewBegin's lottery: four closed boxes, the first draw free; Battle_End gave the yarn the battle dropped
+			Assert.Equal(6, ManagerSave.Player.FindMaterialCount(1001));
+			Run(host, "send VictoryUI OnNextStep", "wait 5");
+			string screen = host.Execute("screen");
+			Assert.Contains("GiftBoxObject_3", screen);
+			Assert.Contains("CrystalText \"VictoryPanel_DrawFree\"", screen);
+			// Battle_Lottery: one box's gift, given; the next draw costs the first BattleLotteryCrystal
+			int held = Held();
+			Run(host, "send DrawingUI/GiftContainer/GiftBoxObject_0 OnBoxClick", "wait 3");
+			RewardInfo box = UnityEngine.Object.FindObjectOfType<DrawingGiftPage>().OpenBoxList.Single();
+			Assert.Equal(held + box.ChangeValue, Held());
+			Assert.Contains("CrystalText \"10/100\"", host.Execute("screen"));
+			// the reward page: the box opened and what the battle gave: coins, points, each member's exp and the yarn
+			Run(host, "send DrawingUI OnOkClick", "wait 5");
+			screen = host.Execute("screen");
+			Assert.Contains("RewardUI", screen);
+			Assert.Equal(7, Regex.Matches(screen, "GiftBoxObject\\(Clone\\)").Count);
+			Assert.Contains("TextName \"毛線\"", screen);
+			Run(host, "send RewardUI OnOkClick", "wait 8");
+			Assert.Equal("tsMainEvent", SceneManager.GetActiveScene().name);
 			NoErrors();
 		}
 

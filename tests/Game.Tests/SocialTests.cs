@@ -159,6 +159,8 @@ namespace Game.Tests
 		[Fact]
 		public void PvpSavesTheTeamAndListsTheOpponentsAndTheRankBoard()
 		{
+			// an opponent is a player who saved a PvP team by opening PvP
+			Run(SignIn(bob), "send DockPanel OnButtonPvpClicked", "wait 5", "send TalkPanel(Clone)/NormalUI OnClickNext", "wait 1");
 			Host host = SignIn(alice, "Alice");
 			Run(host, "send DockPanel OnButtonPvpClicked", "wait 5", "send TalkPanel(Clone)/NormalUI OnClickNext", "wait 1");
 			Assert.Equal(new[] { 11001, 11002, 11003, 0 }, ManagerSave.Player.PvpTeams.CurrentTeam.members);
