@@ -1,6 +1,8 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction and UnityEvent (no listeners wired in the editor).
+// Stand-in for Unity's UnityEngine.Events: UnityAction and UnityEvent, and the editor's UnityEventTools that wires a listener as the
+// inspector does.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -14,17 +16,26 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		internal readonly List<Delegate> m_Calls = new List<Delegate>();
+		/// <summary>The listeners wired in the editor, each a method of an object; called before those added at run time.</summary>
+		internal readonly List<Delegate> m_PersistentCalls = new List<Delegate>();
 		public void RemoveAllListeners() { m_Calls.Clear(); }
-		/// <summary>Listeners wired in the editor: there are none here.</summary>
-		public int GetPersistentEventCount() { return 0; }
+		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
 		public void SetPersistentListenerState(int index, UnityEventCallState state) { }
 		internal void Raise(params object[] args)
 		{
-			foreach (Delegate call in m_Calls.ToArray())
+			foreach (Delegate call in m_PersistentCalls.Concat(m_Calls).ToArray())
 			{
 				try { call.DynamicInvoke(args); }
 				catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
 			}
+		}
+		/// <summary>A copy's own event (Instantiate): the listeners added at run time stay with their object, the editor's call the copy's objects.</summary>
+		internal UnityEventBase Copy(Func<object, object> remap)
+		{
+			var copy = (UnityEventBase)Activator.CreateInstance(GetType());
+			foreach (Delegate call in m_PersistentCalls)
+				copy.m_PersistentCalls.Add(Delegate.CreateDelegate(call.GetType(), remap(call.Target), call.Method));
+			return copy;
 		}
 	}
 
@@ -50,5 +61,16 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0, T1> call) { m_Calls.Add(call); }
 		public void RemoveListener(UnityAction<T0, T1> call) { m_Calls.Remove(call); }
 		public void Invoke(T0 arg0, T1 arg1) { Raise(arg0, arg1); }
+	}
+}
+
+namespace UnityEditor.Events
+{
+	using UnityEngine.Events;
+
+	public static class UnityEventTools
+	{
+		public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) { unityEvent.m_PersistentCalls.Add(call); }
+		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) { unityEvent.m_PersistentCalls.Add(call); }
 	}
 }

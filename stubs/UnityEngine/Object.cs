@@ -202,8 +202,8 @@ namespace UnityEngine
 					copy.Add(item is Object ? RemapValue(item, map) : item);
 				return copy;
 			}
-			if (value is Events.UnityEventBase)
-				return Activator.CreateInstance(value.GetType()); // a copy's own event: listeners added at run time stay with their object
+			if (value is Events.UnityEventBase unityEvent)
+				return unityEvent.Copy(v => RemapValue(v, map));
 			Type type = value.GetType();
 			if (type.IsClass && !(value is Object) && !(value is string) && !(value is Delegate) && type.IsDefined(typeof(SerializableAttribute), false))
 			{
