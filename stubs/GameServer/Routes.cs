@@ -12,6 +12,7 @@ namespace GameServer
 	{
 		const int ToyBuffKind = 1; // E_BuffKind.Toy
 		const int Leader = 0, Member = 3; // eGuildMemberClass
+		const int EventLottery = 3; // E_EventKind
 		static readonly HashSet<string> Open = new HashSet<string> { "Login/Login_Hello", "Login/Login_Create", "Login/Login_Signin", "Revision/Revision_FindFastAcc" };
 
 		readonly object gate = new object();
@@ -173,10 +174,16 @@ namespace GameServer
 				// Event
 				["Event/Event_Trigger"] = (p, b) =>
 				{
-					Flag(p, b.Int("eventid"));
-					JsonObject reward = Trade(p, "Event/Event_Trigger/" + b.Int("eventid"), 1).Reward;
+					// a lottery names its map and uses one of the map's chances; another event is flagged
+					bool lottery = b.Int("eventkind") == EventLottery;
+					JsonObject map = lottery ? p.Save.Find("map_info", "id", b.Int("eventid")) : null;
+					if (map != null)
+						map["used"] = map.Int("used") + 1;
+					else if (!lottery)
+						Flag(p, b.Int("eventid"));
+					JsonObject reward = Trade(p, "Event/Event_Trigger/" + (lottery ? "lottery/" : "") + b.Int("eventid"), 1).Reward;
 					return Json.Obj(("take", new JsonArray()), ("reward", reward), ("characters", reward["characters"].Copy() ?? new JsonArray()),
-						("id", b.Str("eventid")), ("chance", 0), ("used", 0));
+						("id", b.Str("eventid")), ("chance", map.Int("chance")), ("used", map.Int("used")));
 				},
 				// Friends (type 1: a friend, 2: another player)
 				["Friendly/Friendly_GetBattles"] = (p, b) => Json.Obj(("battleinfo", Json.Array(Others(p).Select(q =>

@@ -2,12 +2,14 @@
 // the adventure map's places, each map's event objects, the parts of the battle panels, the stage map and the PvP team, the
 // battle's mini-games, the tabbed panels' page buttons, the backpack's pages, the friend list's rows, the friend room's
 // decorations, the fragment page's skills and training rises, the staff list's characters, the praise bar's steps, the
-// activity's row templates, the helper list's frame.
+// activity's row templates, the helper list's frame, the pause panel's stars, the pet panel's chat, the team toggles' wiring,
+// the renew bus's listeners, the gacha's row template, the explore effect, the park's door and the explore objects' lottery.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UGui;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -19,8 +21,14 @@ namespace Player
 {
 	public static class Prefabs
 	{
-		/// <summary>The event objects of each map's event group ("event/Event_" + map) with their event ids.</summary>
-		static readonly (string map, string name, string eventId)[] EventObjs = { ("1", "Npc3", "3"), ("1", "Npc2", "101011"), ("1", "Npc4", "101012"), ("1", "Npc5", "101013"), ("1", "Npc6", "101014") };
+		/// <summary>The event objects of each map's event group ("event/Event_" + map) with their event ids and their places along the map
+		/// (the camera starts at 0 and shows 11.36 to either side).</summary>
+		static readonly (string map, string name, string eventId, float x)[] EventObjs = { ("1", "Npc3", "3", 3), ("1", "Npc2", "101011", 14),
+			("1", "Npc4", "101012", -16), ("1", "Npc5", "101013", 26), ("1", "Npc6", "101014", -6), ("2", "Npc1", "4", 4), ("2", "Npc2", "102011", 18) };
+		/// <summary>The lottery event of the explore objects (event/ExpoleEventObject) that each map holds for its day's chances.</summary>
+		const string LotteryEventId = "700001";
+		/// <summary>The park's door (an EventTeleport) and the room it leads to, beyond the park's right end, with the room's half width.</summary>
+		const float DoorX = -28, RoomX = 60, RoomHalfWidth = 5;
 
 		/// <summary>The tabbed panels' pages (InitialData.PageButtonData, one page button each), in the order of their page enums.</summary>
 		static readonly Dictionary<string, Type> Tabs = new Dictionary<string, Type>
@@ -57,6 +65,8 @@ namespace Player
 		static readonly string[] StaffNames = { "CharSam", "CharPet" };
 		/// <summary>The praise bar's steps (PraisePanel.Steps: the praises each step needs).</summary>
 		const int PraiseSteps = 3;
+		/// <summary>The pet panel's chat shows as long as a pet's own chat bubble (PetChatUI.ShowChatSeconds).</summary>
+		const float PetChatSeconds = 3;
 		/// <summary>The mini-games in E_AddFuncType's order, each a prefab beside their panel's.</summary>
 		static readonly Type[] LittleGames = { typeof(LittleGameGiftAttack), typeof(LittleGameTangle), typeof(LittleGameScreamDuck), typeof(LittleGameRoller), typeof(LittleGameChick) };
 
@@ -110,6 +120,9 @@ namespace Player
 				activity.ABChapterUi.ChapterBarPrefab.gameObject.SetActive(false);
 				activity.ABStageUi.StageBarPrefab.gameObject.SetActive(false);
 			}
+			// so is the template of the gacha's rows
+			if (path == GashaponPanel.Name)
+				prefab.GetComponent<GashaponPanel>().GashaponPrefab.gameObject.SetActive(false);
 			if (path == PrepareFriendPanel.Name)
 			{
 				// the "no helper" frame is the helper list's first item
@@ -123,6 +136,11 @@ namespace Player
 				ToggleGroup group = team.ToogleGroup.AddComponent<ToggleGroup>();
 				team.TeamToggles = Scenes.Parts<Toggle>(group, "TeamToggle", TeamsData.BattleTeamCount);
 				team.TeamToggles.ForEach(t => t.group = group);
+				team.TeamToggles.ForEach(t => UnityEventTools.AddPersistentListener(t.onValueChanged, team.OnToggleValueChanged));
+				// the fragments' hint on the page button, and the fragment page's list, follow the renew bus
+				CharacterInfoPanel panel = prefab.GetComponent<CharacterInfoPanel>();
+				Scenes.Listen(panel, E_OwnerKind.CharacterFragment, panel.OnRenewCharacterFragment);
+				Scenes.Listen(panel.FragmentPage, E_OwnerKind.CharacterFragment, panel.FragmentPage.OnRenewFragment);
 				// the fragment page's character: its three talents, and a rise shown for each training action
 				CharacterFragmentInfoUI info = prefab.GetComponent<CharacterInfoPanel>().FragmentPage.InfoUi;
 				info.SkillIconList = Scenes.Parts<SkillIcon>(info, "SkillIcon", 3);
@@ -130,6 +148,20 @@ namespace Player
 			}
 			if (path == BattleVictoryPanel.Name)
 				Slots(prefab.GetComponent<BattleVictoryPanel>().VictoryUI, StarCount);
+			if (path == BattlePausePanel.Name)
+			{
+				// the battle's stars, and the stage's star conditions with their stars
+				BattlePausePanel pause = prefab.GetComponent<BattlePausePanel>();
+				Slots(pause, StarCount);
+				Slots(pause.ConditionUI, StarCount);
+			}
+			if (path == PetInteractivePanel.Name)
+			{
+				// the chat bubble holds its text
+				PetInteractivePanel pet = prefab.GetComponent<PetInteractivePanel>();
+				pet.ShowChatSeconds = PetChatSeconds;
+				pet.TextChat.transform.SetParent(pet.ChatObject.transform, false);
+			}
 			if (path == BattlePreparePanel.Name)
 				Slots(prefab.GetComponent<BattlePreparePanel>().MissionPage.TeamInfo, BattleTeamData.MemberCount);
 			// the mini-games, and their tweens of the kind the editor picked: the tap sign swings, the chick and the duck come in, the duck's scream pops
@@ -184,13 +216,32 @@ namespace Player
 				Slots(praise, PraiseSteps);
 				praise.FocusEffects.ForEach(e => e.DefaultSpeed = Scenes.FocusEffectSpeed);
 			}
+			Scenes.Listeners(prefab);
+			// the effect that flies to the explore count
+			if (path == EventPanel.Name)
+				prefab.GetComponent<EventPanel>().EffectUI.DefaultSpeed = Scenes.FocusEffectSpeed;
 			// an event object finds the scene's parts itself: it holds only its EventObj
 			foreach (var obj in EventObjs.Where(o => path == "event/Event_" + o.map))
+				Place(obj.name, prefab, obj.x).AddComponent<EventObj>().EventIDs.Add(obj.eventId);
+			if (path == "event/ExpoleEventObject")
+				Place("ExpoleEvent", prefab, 0).AddComponent<EventObj>().EventIDs.Add(LotteryEventId);
+			if (path == "event/Event_1")
 			{
-				var go = new GameObject(obj.name);
-				go.transform.SetParent(prefab.transform);
-				go.AddComponent<EventObj>().EventIDs.Add(obj.eventId);
+				// the park's door: a teleport into the room, where the team stands and the camera keeps to the room
+				EventTeleport door = Place("Door", prefab, DoorX).AddComponent<EventTeleport>();
+				door.TeleportId = 1;
+				door.TeleportTraget = door.AvatarTran = Place("Room", prefab, RoomX).transform;
+				door.CameraRange = new Vector2(RoomX - RoomHalfWidth, RoomX + RoomHalfWidth);
 			}
+		}
+
+		/// <summary>An object that the editor placed in a prefab, that far along the map.</summary>
+		static GameObject Place(string name, GameObject prefab, float x)
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(prefab.transform);
+			go.transform.localPosition = new Vector3(x, 0, 0);
+			return go;
 		}
 	}
 }

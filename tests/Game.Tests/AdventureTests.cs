@@ -277,12 +277,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheRaidEntryOpensTheRaidPanelWithItsTicket()
+		public void TheRaidEntryOpensTheRaidPanelWhereItsTicketIsBought()
 		{
 			Host host = InTheMainRoom();
 			Run(host, "send RaidEventEntryUi OnButtonClicked", "wait 1");
 			string screen = host.Execute("screen");
 			Assert.Contains("TextCount \"0/99\"", screen.Substring(screen.IndexOf("RaidEventPanel(Clone)")));
+			// ticket/buy: the count and the top bar's crystals show it at once
+			Run(host, "send RaidEventPanel(Clone)/TicketUi OnBuyTicketClicked", "wait 1", "click ButtonOK", "wait 3");
+			screen = host.Execute("screen");
+			Assert.Contains("TextCount \"1/99\"", screen.Substring(screen.IndexOf("RaidEventPanel(Clone)")));
+			Assert.Contains("CountCrystalUi \"90\"", screen);
 			NoErrors();
 		}
 
@@ -297,6 +302,54 @@ namespace Game.Tests
 			Run(host, "send GameQuestHintPanel(Clone) OnQuestTrackButtonClick QuestTrackerInfoPrefab(Clone)", "wait 8");
 			Assert.Equal("tsMainEvent", SceneManager.GetActiveScene().name);
 			Assert.Equal("城市", ManagerUI.GameUI.ChapterTitlePanel.TitleText.text);
+			NoErrors();
+		}
+
+		static int Hints(string screen, string side) { return screen.Split('\n').Count(l => l.Trim() == side + "HintInfoPrefab(Clone)"); }
+
+		[Fact]
+		public void TheParksDoorTakesTheTeamIntoTheRoomAndBack()
+		{
+			Host host = OnTheMap();
+			// the park's battles off screen are hinted at on their side
+			string screen = host.Execute("screen");
+			Assert.Equal((2, 1), (Hints(screen, "Right"), Hints(screen, "Left")));
+			Run(host, "send Event_1(Clone)/Door TeleportAction", "wait 3");
+			screen = host.Execute("screen");
+			Assert.Contains("EventTeleportPanel(Clone)", screen);
+			Assert.Equal((0, 3), (Hints(screen, "Right"), Hints(screen, "Left")));
+			float room = Host.Find("Room").transform.position.x;
+			Assert.Equal((room, room), (GameObject.Find("EventCharacter").transform.position.x, Camera.main.transform.position.x));
+			Run(host, "send EventTeleportPanel(Clone) OnExitClick", "wait 3");
+			Assert.Equal(Host.Find("Door").transform.position.x, GameObject.Find("EventCharacter").transform.position.x);
+			NoErrors();
+		}
+
+		[Fact]
+		public void AnExploreObjectDrawsTheMapsLottery()
+		{
+			Host host = OnTheMap();
+			Assert.Contains("ExpoleEventText \"0 / 3\"", host.Execute("screen"));
+			Run(host, "send ExpoleEventObject(Clone)/ExpoleEvent EventAction", "wait 3");
+			string screen = host.Execute("screen");
+			Assert.Contains("ExpoleEventText \"1 / 3\"", screen);
+			Assert.Contains("TextCount \"x30\"", screen);
+			Assert.Equal(1030, ManagerSave.Player.PlayerCoin);
+			NoErrors();
+		}
+
+		[Fact]
+		public void ThePauseStopsTheBattleAndResumingGoesOn()
+		{
+			Host host = OnTheMap();
+			Run(host, "send Event_1(Clone)/Npc2 EventAction", "wait 2");
+			Engage(host);
+			Run(host, "click PauseButton", "wait 1");
+			int[] hp = Battle.EnemyFighters.Select(f => f.Hp).ToArray();
+			Run(host, "wait 20");
+			Assert.Equal(hp, Battle.EnemyFighters.Select(f => f.Hp).ToArray());
+			Run(host, "send BattlePausePanel(Clone) OnFightClick");
+			Assert.Contains("BattleVictoryPanel(Clone)", Until(host, NextStep));
 			NoErrors();
 		}
 

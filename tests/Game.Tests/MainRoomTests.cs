@@ -136,6 +136,20 @@ namespace Game.Tests
 			Assert.Contains("CountCoinUi \"1020\"", screen);
 		}
 
+		[Fact]
+		public void APetChatsForAWhile()
+		{
+			string screen = Run("send PetInBase_11001 OnButtonPetClicked", "wait 1", "send PetInteractivePanel(Clone) OnChatClicked", "wait 1");
+			Assert.Matches("ChatObject\n\\s+TextChat \"[^\"]+\"", screen);
+			Assert.DoesNotContain("ChatObject", Run("wait 3"));
+		}
+
+		[Fact]
+		public void TheMascotRemindsOfTheUnreadMail()
+		{
+			Assert.Contains("TextChat \"有新的信件喔！\"", Run("send Chocoremind OnShowButtonClick", "wait 1"));
+		}
+
 		/// <summary>A tabbed panel's page button pressed: its page shown.</summary>
 		static string Page(string panel, int page)
 		{
@@ -254,7 +268,7 @@ namespace Game.Tests
 		public void TheSecondTeamIsChosenGivenAPetAndKept()
 		{
 			string screen = Run("send InspectPanel OnButtonHeadClicked", "wait 2", Page("CharacterInfoPanel", (int)ECharacterInfoPage.TeamUp), "wait 1",
-				"click TeamToggle1", "send BattleTeamPage OnToggleValueChanged true", "send BattleTeamPage OnSlotUiClicked Slots/SlotPrefab_1",
+				"click TeamToggle1", "send BattleTeamPage OnSlotUiClicked Slots/SlotPrefab_1",
 				"send BattleTeamPage OnCharacterIconClicked Container/IconPrefab_1", "wait 1", "send CharacterInfoPanel(Clone) Close", "wait 3");
 			Assert.Equal(1, ManagerSave.Player.PlayerTeams.team_index);
 			Assert.Equal(new List<int> { 11001, 11002, 0, 0 }, ManagerSave.Player.PlayerTeams.CurrentTeam.members);
@@ -307,10 +321,11 @@ namespace Game.Tests
 			string screen = Run("send InspectPanel OnButtonHeadClicked", "wait 2", Page("CharacterInfoPanel", (int)ECharacterInfoPage.Fragment), "wait 1",
 				"send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1", "send FragmentPage OnButtonTrainingClicked", "wait 1", "click ButtonOK", "wait 3");
 			Assert.Contains("TrainingShowPanel", screen);
-			Run("send TrainingShowPanel(Clone) OnButtonCloseClicked", "wait 2");
+			// the fragments used show at once: the list comes back in a new order
+			Assert.Contains("TextRequire \"5/0\"", Run("send TrainingShowPanel(Clone) OnButtonCloseClicked", "wait 2"));
 			Assert.Equal(1, ManagerSave.Player.FindCharacter(11001).Training.CharacterTraining);
 			Assert.DoesNotContain(ManagerSave.Player.CharacterFragments, f => f.character_id == 11001);
-			screen = Run("send ListUi OnIconClicked Container/IconPrefab_1", "send FragmentPage OnButtonSummonClicked", "wait 1", "click ButtonOK", "wait 3",
+			screen = Run("send ListUi OnIconClicked Container/IconPrefab_0", "send FragmentPage OnButtonSummonClicked", "wait 1", "click ButtonOK", "wait 3",
 				"send PetIsComing(Clone) OnClickContinue", "wait 2");
 			Assert.NotNull(ManagerSave.Player.FindCharacter(11005));
 			Assert.Empty(ManagerSave.Player.CharacterFragments);
@@ -324,6 +339,7 @@ namespace Game.Tests
 				"send EquipReinforcePanel(Clone) OnIconClicked EquipReinforcePanel(Clone)/GeneralIconListUi/Container/IconPrefab_0",
 				"send EquipReinforcePanel(Clone) OnButtonConfirmClicked", "wait 3");
 			Assert.Contains("TextCoin \"990\"", screen);
+			Assert.Contains("CountCoinUi \"990\"", screen);
 			Assert.Equal(2, ManagerSave.Player.Equips.Count);
 			screen = Run("send EquipReinforcePanel(Clone) OnButtonCancelClicked", "wait 1", "send EquipReformPanel(Clone) OnButtonEvolutionsClicked", "wait 2",
 				"send EquipEvolutionsPanel(Clone) OnButtonConfirmClicked", "wait 3");

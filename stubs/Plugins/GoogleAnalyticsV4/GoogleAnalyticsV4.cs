@@ -4,6 +4,8 @@ using UnityEngine;
 
 public class GoogleAnalyticsV4 : MonoBehaviour
 {
+	/// <summary>The tracker stays across scenes, as the plug-in's own Awake keeps it.</summary>
+	void Awake() { DontDestroyOnLoad(gameObject); }
 	public void StartSession() { Log("session", "start"); }
 	public void StopSession() { Log("session", "end"); }
 	public void DispatchHits() { }
