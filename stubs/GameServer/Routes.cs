@@ -17,6 +17,7 @@ namespace GameServer
 		static readonly Kind[] CostKinds = { Kind.Coin, Kind.Crystal, Kind.FriendCoin }; // E_CostKind
 		static readonly Dictionary<Kind, string> Rows = new Dictionary<Kind, string> { { Kind.Item, "Items" }, { Kind.Material, "Materials" }, { Kind.ShopItem, "ShopItems" } };
 		const int Created = 0, Promoted = 1, Demoted = 2; // eGuildNewsType
+		const int EventLottery = 3; // E_EventKind
 		static readonly HashSet<string> Open = new HashSet<string> { "Login/Login_Hello", "Login/Login_Create", "Login/Login_Signin", "Revision/Revision_FindFastAcc" };
 
 		readonly object gate = new object();
@@ -195,8 +196,14 @@ namespace GameServer
 				// Event
 				["Event/Event_Trigger"] = (p, b) =>
 				{
-					Flag(p, b.Int("eventid"));
-					string key = "Event/Event_Trigger/" + b.Int("eventid");
+					// a lottery names its map and uses one of the map's chances; another event is flagged
+					bool lottery = b.Int("eventkind") == EventLottery;
+					JsonObject map = lottery ? p.Save.Find("map_info", "id", b.Int("eventid")) : null;
+					if (map != null)
+						map["used"] = map.Int("used") + 1;
+					else if (!lottery)
+						Flag(p, b.Int("eventid"));
+					string key = "Event/Event_Trigger/" + (lottery ? "lottery/" : "") + b.Int("eventid");
 					JsonObject reward = Trade(p, key, 1).Reward;
 					// the mission that the event finishes or advances: [id, step, count]
 					if (Entry(key)?["mission"] is JsonArray mission)
@@ -207,7 +214,7 @@ namespace GameServer
 						flag["flags_mission_count"] = mission[2].Int();
 					}
 					return Json.Obj(("take", new JsonArray()), ("reward", reward), ("characters", reward["characters"].Copy() ?? new JsonArray()),
-						("id", b.Str("eventid")), ("chance", 0), ("used", 0));
+						("id", b.Str("eventid")), ("chance", map.Int("chance")), ("used", map.Int("used")));
 				},
 				// Friends (type 1: a friend, 2: another player)
 				["Friendly/Friendly_GetBattles"] = (p, b) => Json.Obj(("battleinfo", Json.Array(Others(p).Select(q =>
