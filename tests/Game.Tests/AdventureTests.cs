@@ -232,6 +232,7 @@ namespace Game.Tests
 			Fight(host);
 			// Battle_NewBegin's lottery: four closed boxes, the first draw free; Battle_End gave the yarn the battle dropped
 			Assert.Equal(6, ManagerSave.Player.FindMaterialCount(1001));
+			Until(host, "ContinueObject");
 			Run(host, "send VictoryUI OnNextStep", "wait 5");
 			string screen = host.Execute("screen");
 			Assert.Contains("GiftBoxObject_3", screen);
