@@ -104,6 +104,7 @@ namespace UGui
             UIHelper.SetActive(RightRoom, true);
 
             RefreshAlbumNew();
+            RaidEventEntryUi.Refresh();
 
             GetWhoComing();
         }

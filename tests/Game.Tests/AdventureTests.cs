@@ -58,6 +58,11 @@ namespace Game.Tests
 
 		const string NextStep = "NextStepButton [button]";
 
+		/// <summary>From the main room, the character panel's team page, whose first opening gives the team lesson, tapped through.</summary>
+		static readonly string[] TeamLesson = { "send InspectPanel OnButtonHeadClicked", "wait 2",
+			"send CharacterInfoPanel(Clone)/MainBoardUiPrefab OnPageButtonClicked PageButtonRoot/_" + (int)ECharacterInfoPage.TeamUp, "wait 1",
+			"send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 2" };
+
 		/// <summary>The tap-to-go-on panel over a battle lost.</summary>
 		const string LoseTap = "ClickAndNotifyPanel(Clone)";
 
@@ -203,7 +208,7 @@ namespace Game.Tests
 			Assert.Contains("ExpText \"(EXP +10)\"", screen);
 			Assert.Equal(1050, ManagerSave.Player.PlayerCoin);
 			Leave(host);
-			Assert.Equal(10, ManagerSave.Player.FindCharacter(11002).TotalExp);
+			Assert.Equal(10, ManagerSave.Player.FindCharacter(12001).TotalExp);
 			Assert.Equal("tsMainEvent", SceneManager.GetActiveScene().name);
 			Assert.Contains("EventPanel(Clone)", host.Execute("screen"));
 			NoErrors();
@@ -277,9 +282,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheRaidEntryOpensTheRaidPanelWithItsTicket()
+		public void TheRaidEntryShowsOnceTheTeamLessonIsDoneAndOpensTheRaidPanelWithItsTicket()
 		{
-			Host host = InTheMainRoom();
+			string data = StartTests.Folder();
+			Host host = StartTests.FirstRun(server.Address, data: data);
+			Assert.DoesNotContain("RaidEventEntryUi", host.Execute("screen"));
+			// the team lesson, then the day's reward
+			Run(host, TeamLesson);
+			Assert.Contains("DailyLoginRewardPanel(Clone)", host.Execute("screen"));
+			// the next start finds the lessons finished and shows the entry
+			host = StartTests.Start(server.Address, data);
+			Run(host, "wait 1", "click GuestTapStartButton", "wait 5");
+			Assert.Equal(TutorialManager.TutorialFinishedId, PlayerPrefs.GetInt(TutorialManager.GetTutorialKey(E_TutorialFlag.Main)));
+			Assert.DoesNotContain("TutorialPanel(Clone)", host.Execute("screen"));
 			Run(host, "send RaidEventEntryUi OnButtonClicked", "wait 1");
 			string screen = host.Execute("screen");
 			Assert.Contains("TextCount \"0/99\"", screen.Substring(screen.IndexOf("RaidEventPanel(Clone)")));
@@ -351,7 +366,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheTeamLeadersSkillShowsAtTheStartAndRaisesTheTeamsHitPoints()
+		public void TheTeamLeadersSkillShowsAtTheStartAndRaisesTheTeam()
 		{
 			Host host = OnTheMap();
 			Run(host, "send Event_1(Clone)/Npc2 EventAction", "wait 2");
@@ -359,6 +374,18 @@ namespace Game.Tests
 			// the first pet leads with "AddBaseHp" 10%: its hint over each member as the fight starts
 			Assert.Contains("MessageText \"生命+10%\"", Until(host, "生命+10%"));
 			Assert.All(Battle.PlayerFighters.Where(f => !f.IsEmpty), f => Assert.Equal(f.BaseInfo.BaseHP * 110 / 100, f.BaseHp));
+			Run(host, "click SpeedButton", "click AutoButton");
+			Until(host, NextStep);
+			Leave(host);
+			// home, the second slot's pet made leader on the team page: "AddBaseAttack" 10%
+			Run(host, "send EventPanel(Clone) OnOpenMapButtonClicked", "wait 1", "send MapPanel(Clone) OnMapObjectClicked MapObjectRoot/Base", "wait 8");
+			Run(host, TeamLesson);
+			Run(host, "send BattleTeamPage OnSlotLeaderClicked Slots/SlotPrefab_1", "send CharacterInfoPanel(Clone) Close", "wait 3",
+				"send MainGameBasePanel OnButtonAdentureClicked", "wait 1", "send MapPanel(Clone) OnMapObjectClicked MapObjectRoot/1", "wait 8",
+				"send Event_1(Clone)/Npc2 EventAction", "wait 2");
+			Run(host, ToBattle);
+			Assert.Contains("MessageText \"攻擊+10%\"", Until(host, "攻擊+10%"));
+			Assert.All(Battle.PlayerFighters.Where(f => !f.IsEmpty), f => Assert.Equal(f.BaseInfo.BaseAtk * 110 / 100, f.BaseATK));
 			NoErrors();
 		}
 

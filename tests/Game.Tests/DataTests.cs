@@ -56,7 +56,7 @@ namespace Game.Tests
 			Assert.Equal("Announce", AnnounceTableData.GetTableData("1").PanelName);
 			Assert.True(AlbumPetTableData.Exists(11005));
 			Assert.Equal(11004, AlbumEnemyTableData.GetIdList()[0]);
-			Assert.Equal("3", AlbumStoryTableData.DataSource.DataMaps["1"].StoryList);
+			Assert.Equal("101011;101012;101013", AlbumStoryTableData.DataSource.DataMaps["1"].StoryList);
 			Assert.False(SystemSwitchTableData.GetTableData("FacebookShare").Enable);
 			Assert.Equal(1, EventLockerTableData.GetEventId("MixItem"));
 			Assert.Equal(100, GuildItemTableData.GetTableData("1").CostCount);

@@ -254,12 +254,13 @@ namespace Game.Tests
 		public void TheSecondTeamIsChosenGivenAPetAndKept()
 		{
 			string screen = Run("send InspectPanel OnButtonHeadClicked", "wait 2", Page("CharacterInfoPanel", (int)ECharacterInfoPage.TeamUp), "wait 1",
+				"send TutorialPanel(Clone) OnTutorialButtonClicked", "wait 1",
 				"click TeamToggle1", "send BattleTeamPage OnToggleValueChanged true", "send BattleTeamPage OnSlotUiClicked Slots/SlotPrefab_1",
 				"send BattleTeamPage OnCharacterIconClicked Container/IconPrefab_1", "wait 1", "send CharacterInfoPanel(Clone) Close", "wait 3");
 			Assert.Equal(1, ManagerSave.Player.PlayerTeams.team_index);
-			Assert.Equal(new List<int> { 11001, 11002, 0, 0 }, ManagerSave.Player.PlayerTeams.CurrentTeam.members);
-			Assert.Contains("PetInBase_11002", screen);
-			Assert.DoesNotContain("PetInBase_11003", screen);
+			Assert.Equal(new List<int> { 11001, 12001, 0, 0 }, ManagerSave.Player.PlayerTeams.CurrentTeam.members);
+			Assert.Contains("PetInBase_12001", screen);
+			Assert.DoesNotContain("PetInBase_13001", screen);
 		}
 
 		[Fact]

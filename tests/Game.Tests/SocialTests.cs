@@ -95,7 +95,7 @@ namespace Game.Tests
 			string room = Run(host, "screen");
 			room = room.Substring(room.IndexOf("FriendPetRoomPanel"));
 			Assert.Contains("FriendName \"Bob的家\"", room);
-			Assert.Contains("PetInBase_11003", room);
+			Assert.Contains("PetInBase_13001", room);
 
 			host = SignIn(bob);
 			Assert.Contains("PetInBase_Friend_11001", Run(host, "wait 2", "screen"));
@@ -161,7 +161,7 @@ namespace Game.Tests
 		{
 			Host host = SignIn(alice, "Alice");
 			Run(host, "send DockPanel OnButtonPvpClicked", "wait 5", "send TalkPanel(Clone)/NormalUI OnClickNext", "wait 1");
-			Assert.Equal(new[] { 11001, 11002, 11003, 0 }, ManagerSave.Player.PvpTeams.CurrentTeam.members);
+			Assert.Equal(new[] { 11001, 12001, 13001, 0 }, ManagerSave.Player.PvpTeams.CurrentTeam.members);
 			Assert.Contains("NameText \"Bob\"", Run(host, "send PvpPreparePanel(Clone) OnRefreshOpponentClicked", "wait 2", "screen"));
 			string board = Run(host, "send PvpPreparePanel(Clone) OnRankBoardClicked", "wait 3", "screen");
 			Assert.Contains("Name \"Alice\"", board);

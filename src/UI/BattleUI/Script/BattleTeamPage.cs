@@ -48,6 +48,7 @@ public class BattleTeamPage : MonoBehaviour {
         EditorTeamMode = inMode;
         UIHelper.SetActive(ToogleGroup, EditorTeamMode == eEditorTeamMode.Normal);
         UIHelper.SetActive(TeamPvpClip, EditorTeamMode == eEditorTeamMode.PvP);
+        Util.FrameworkManager.GetFramework<TutorialManager>().StartTutorial(E_TutorialFlag.EditTeam);
     }
     #endregion
 

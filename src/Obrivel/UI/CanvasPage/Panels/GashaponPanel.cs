@@ -17,6 +17,11 @@ namespace UGui
         public List<baseLottery> DataList { get; protected set; }
         public List<GashaponUI> GashaponUiList { get; protected set; }
 
+        public override void AfterOpen()
+        {
+            FrameworkManager.GetFramework<TutorialManager>().StartTutorial(E_TutorialFlag.Gacha);
+        }
+
         public void Refresh()
         {
             DataList = GetActiveGashapon();

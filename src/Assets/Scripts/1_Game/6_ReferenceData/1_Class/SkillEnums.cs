@@ -58,7 +58,8 @@ public enum eLeaderSkill
     None, AddBaseHp, AddBaseAttack, AddBaseDefence, ExpUp, BINGO, AddApByExtraHeal, ComboAtkBySameCreature, ComboAtkByTeammate,
     MemberRevive, Savior, UseItemPlusAtk, DefUpByKind, AngrySpeedUpByProperty, CriticalUp, CriticalUpCondition, CriticalDamageUp,
     HealUpByAttacked, HealMoreHp, CantWithoutYou, ShareDamageBySameCreature, AtkTwiceByFullAngry, RecoveryHpRound, RemoveDebuff,
-    ItemCdToZeroBySkill
+    ItemCdToZeroBySkill, ActiveSkillLaunch, AddPropertyAttack, MarkMoreDamage, NormalAttackExtent, NormalAttackLaunch, OverWatch, Pluto,
+    PublicEvidence, SuckBloodByCondition, UseItemLaunch
 }
 
 namespace ZalviMex
