@@ -19,6 +19,8 @@ namespace Player
 		public readonly string Server;
 		public readonly string DataPath;
 		public bool Quit { get; private set; }
+		/// <summary>Starts at the battle scene with its standalone setting on, instead of scene 0.</summary>
+		public bool Standalone;
 		/// <summary>The host whose scenes are loading: one world runs at a time.</summary>
 		static Host s_Current;
 
@@ -32,13 +34,13 @@ namespace Player
 		{
 			Engine.Reset();
 			Application.Quitting = false;
-			ManagerData.IsReady = false; // as in a new process: a second start in one (tests) reads the game data again
+			ManagerData.IsReady = ManagerMain.IsReady = false; // as in a new process: a second start in one (tests) reads the game data again
 			Application.persistentDataPath = DataPath;
 			if (s_Current == null)
 				SceneManager.sceneLoaded += (scene, mode) => Scenes.Fill(scene.name, s_Current);
 			Placeholders.PrefabMade = Prefabs.Fill;
 			s_Current = this;
-			SceneManager.LoadScene(0);
+			SceneManager.LoadScene(Standalone ? "tsMainBattle" : "tsSignIn");
 			Engine.RunFrame();
 		}
 

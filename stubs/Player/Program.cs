@@ -15,7 +15,7 @@ namespace Player
 				else if (args[i] == "--data")
 					data = args[++i];
 			}
-			var host = new Host(server, data);
+			var host = new Host(server, data) { Standalone = Array.IndexOf(args, "--battle") >= 0 };
 			host.Start();
 			string line;
 			while (!host.Quit && (line = Console.ReadLine()) != null)

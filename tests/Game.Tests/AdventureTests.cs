@@ -390,6 +390,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheStandaloneBattleRunsToItsResultWithNoServer()
+		{
+			var host = new Host("http://127.0.0.1:1", StartTests.Folder()) { Standalone = true };
+			host.Start();
+			Run(host, "wait 8", "click SpeedButton", "click AutoButton");
+			Assert.Contains("BattleVictoryPanel(Clone)", Until(host, NextStep));
+			// the result taken: the battle scene again, for another try
+			GameBattleMode battle = Battle;
+			Leave(host);
+			Assert.Equal("tsMainBattle", SceneManager.GetActiveScene().name);
+			Assert.NotSame(battle, Battle);
+			NoErrors();
+		}
+
+		[Fact]
 		public void AnItemUsedInBattleStrikesAndIsReportedUsed()
 		{
 			Host host = OnTheMap();

@@ -124,10 +124,24 @@ namespace ZalviMex
             }
             rewardData.AddField("info", giveInfo);
 
+            //角色經驗: 單機不加經驗, 以目前經驗封裝
+            JSONObject characters = new JSONObject(JSONObject.Type.ARRAY);
+            foreach (unitCharacter character in ManagerSave.Player.Characters)
+            {
+                JSONObject tempCharacter = new JSONObject();
+                tempCharacter.AddField("character_id", character.DataID);
+                tempCharacter.AddField("character_level", character.Level);
+                tempCharacter.AddField("character_exp", character.Exp);
+                tempCharacter.AddField("character_allexp", character.TotalExp);
+                tempCharacter.AddField("character_equip", character.EquipUUID);
+                characters.Add(tempCharacter);
+            }
+
             //封装返回json
             jsonData.AddField("reward_count", givegiftCount);
             jsonData.AddField("give_info", giveInfo);
             jsonData.AddField("reward", rewardData);
+            jsonData.AddField("characters", characters);
             
             return jsonData;
         }
