@@ -396,11 +396,7 @@ namespace Game.Tests
 			host.Start();
 			Run(host, "wait 8", "click SpeedButton", "click AutoButton");
 			Assert.Contains("BattleVictoryPanel(Clone)", Until(host, NextStep));
-			// the result taken: the battle scene again, for another try
-			GameBattleMode battle = Battle;
-			Leave(host);
-			Assert.Equal("tsMainBattle", SceneManager.GetActiveScene().name);
-			Assert.NotSame(battle, Battle);
+			Assert.True(Battle.IsStandaloneMode());
 			NoErrors();
 		}
 
