@@ -88,7 +88,7 @@ namespace ZalviMex
             if (inType == eCameraMovementType.None) return;
 
             int value = (int)inType;
-            if (value >= CameraMovementTranArray.Length) {
+            if (value > CameraMovementTranArray.Length) {
                 Debug.LogWarning("PlayCameraMovement failed: could not find movement setting from given type " + inType);
                 return;
             }

@@ -993,7 +993,7 @@ namespace ZalviMex
                         continue;
                 }
 
-                PlayerFighters[ii].PlaySpecifyAnimation(inAnim, bLoop);
+                PlayerFighters[ii].PlaySpecifyAnimation(inAnim, true);
             }
         }
 
