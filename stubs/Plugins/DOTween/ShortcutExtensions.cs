@@ -65,10 +65,6 @@ namespace DG.Tweening
 		{
 			return Vibrate(t, () => t.localPosition, v => t.localPosition = v, duration, Shake(strength, vibrato));
 		}
-		public static Tweener DOShakeScale(this Transform t, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f)
-		{
-			return t.DOShakeScale(duration, Vector3.one * strength, vibrato, randomness);
-		}
 		public static Tweener DOShakeScale(this Transform t, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f)
 		{
 			return Vibrate(t, () => t.localScale, v => t.localScale = v, duration, Shake(strength, vibrato));

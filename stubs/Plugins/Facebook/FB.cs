@@ -7,10 +7,7 @@ namespace Facebook.Unity
 	public delegate void HideUnityDelegate(bool isUnityShown);
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-	public interface IResult
-	{
-		bool Cancelled { get; }
-	}
+	public interface IResult { }
 
 	public interface ILoginResult : IResult { }
 
@@ -25,10 +22,7 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		class CancelledResult : ILoginResult, IShareResult
-		{
-			public bool Cancelled { get { return true; } }
-		}
+		class CancelledResult : ILoginResult, IShareResult { }
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }

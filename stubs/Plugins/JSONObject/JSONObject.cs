@@ -136,7 +136,6 @@ public class JSONObject
 	public void AddField(string name, string val) { AddField(name, CreateStringObject(val)); }
 	public void AddField(string name, int val) { AddField(name, Number(val)); }
 	public void AddField(string name, long val) { AddField(name, Number(val)); }
-	public void AddField(string name, float val) { AddField(name, Float(val)); }
 	public void AddField(string name, bool val) { AddField(name, new JSONObject { type = Type.BOOL, b = val }); }
 
 	public void SetField(string name, JSONObject obj)
@@ -165,8 +164,6 @@ public class JSONObject
 		n = i = 0;
 		b = false;
 	}
-
-	public JSONObject Copy() { return new JSONObject(ToString()); }
 
 	public override string ToString()
 	{

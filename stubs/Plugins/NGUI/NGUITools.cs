@@ -40,8 +40,6 @@ public class EventDelegate
 {
 	public delegate void Callback();
 	readonly Callback m_Callback;
-
-	public EventDelegate(Callback call) { m_Callback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { m_Callback = (Callback)Delegate.CreateDelegate(typeof(Callback), target, methodName); }
 
 	public void Execute() { m_Callback?.Invoke(); }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	public enum ControlScheme { Mouse, Touch, Controller }
+	public enum ControlScheme { Touch, Controller }
 	/// <summary>The camera of the last touch: none, as no touch reaches NGUI here.</summary>
 	public static Camera currentCamera;
 	public static ControlScheme currentScheme = ControlScheme.Touch;

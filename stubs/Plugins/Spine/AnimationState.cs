@@ -21,7 +21,6 @@ namespace Spine
 			return m_Tracks[trackIndex] = new TrackEntry { Animation = m_Data.FindAnimation(animationName), Loop = loop };
 		}
 		public TrackEntry GetCurrent(int trackIndex) { return trackIndex < m_Tracks.Count ? m_Tracks[trackIndex] : null; }
-		public void ClearTracks() { m_Tracks.Clear(); }
 
 		/// <summary>Moves each track on: the events passed are raised, and Complete each time the animation reaches its end.</summary>
 		public void Update(float delta)

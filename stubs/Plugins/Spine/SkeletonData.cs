@@ -59,7 +59,6 @@ namespace Spine
 	{
 		public EventData Data;
 		public float Time;
-		public int Int;
 		public float Float;
 		public string String;
 	}

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace UniWebViewNamespace
 {
-	public enum UniWebViewTransitionEdge { None, Top, Left, Bottom, Right }
+	public enum UniWebViewTransitionEdge { None }
 
 	public struct UniWebViewEdgeInsets
 	{
