@@ -1,47 +1,12 @@
-// Stand-in for Unity's AnimationCurve and Keyframe: a curve of keys, evaluated by cubic Hermite interpolation as Unity does.
+// Stand-in for Unity's AnimationCurve: the curve an inspector would draw. None is drawn here, so a curve is empty and evaluates to 0,
+// as an empty curve does in Unity.
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
 	[Serializable]
-	public struct Keyframe
-	{
-		public Keyframe(float time, float value, float inTangent = 0f, float outTangent = 0f)
-		{
-			this.time = time;
-			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
-		}
-		public float time { get; set; }
-		public float value { get; set; }
-		public float inTangent { get; set; }
-		public float outTangent { get; set; }
-	}
-
-	[Serializable]
 	public class AnimationCurve
 	{
-		Keyframe[] m_Keys;
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-		public Keyframe[] keys { get { return (Keyframe[])m_Keys.Clone(); } set { m_Keys = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); } }
-
-		public float Evaluate(float time)
-		{
-			if (m_Keys.Length == 0)
-				return 0f;
-			if (time <= m_Keys[0].time)
-				return m_Keys[0].value;
-			for (int i = 1; i < m_Keys.Length; i++)
-			{
-				Keyframe a = m_Keys[i - 1], b = m_Keys[i];
-				if (time > b.time)
-					continue;
-				float dt = b.time - a.time, t = (time - a.time) / dt, t2 = t * t, t3 = t2 * t;
-				return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * dt * a.outTangent + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * dt * b.inTangent;
-			}
-			return m_Keys[m_Keys.Length - 1].value;
-		}
+		public float Evaluate(float time) { return 0f; }
 	}
 }

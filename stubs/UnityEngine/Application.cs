@@ -5,9 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-
-	public enum SystemLanguage { ChineseTraditional = 41, ChineseSimplified = 40, Chinese = 6, English = 10, Japanese = 22, Unknown = 42 }
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public static class Application
 	{
@@ -15,16 +13,7 @@ namespace UnityEngine
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
-		public static string version { get; set; } = "1.0";
-		public static string productName { get; set; } = "Game";
-		public static string identifier { get; set; } = "com.game.client";
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.ChineseTraditional;
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "Cache"); } }
 		/// <summary>Where PlayerPrefs and saves go; the start sets it from --data.</summary>
 		public static string persistentDataPath
@@ -42,7 +31,6 @@ namespace UnityEngine
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		public static void CaptureScreenshot(string filename) { Debug.Log("CaptureScreenshot " + filename); }
-		public static void Quit() { Quitting = true; }
 		/// <summary>Set by Quit; the start ends its run.</summary>
 		public static bool Quitting { get; set; }
 	}
@@ -59,7 +47,6 @@ namespace UnityEngine
 		public static int height { get; set; } = 750;
 		public static float dpi { get { return 326f; } }
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static bool fullScreen { get; set; } = true;
 	}
 
 	public static class SystemInfo
@@ -67,7 +54,6 @@ namespace UnityEngine
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static string deviceModel { get { return "PC"; } }
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static string deviceUniqueIdentifier { get { return "0"; } }
 	}
 
 	/// <summary>The asset bundle cache: a folder under the cache path.</summary>

@@ -23,7 +23,6 @@ namespace UnityEngine
 		public Rect rect { get { return new Rect(0f, 0f, texture.width, texture.height); } }
 		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(texture.width, texture.height, 0f)); } }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { m_Texture = texture, name = texture?.name }; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot); }
 	}
 
 	public class Material : Object
@@ -38,7 +37,6 @@ namespace UnityEngine
 			renderQueue = source.renderQueue;
 			m_Values = new System.Collections.Generic.Dictionary<string, object>(source.m_Values);
 		}
-		public Material(Shader shader) { this.shader = shader; }
 		public Shader shader { get; set; }
 		public Color color { get; set; } = Color.white;
 		public Texture mainTexture { get; set; }
@@ -47,10 +45,8 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { m_Values[name] = value; }
 		public float GetFloat(string name) { return m_Values.TryGetValue(name, out object v) ? (float)v : 0f; }
 		public void SetColor(string name, Color value) { m_Values[name] = value; }
-		public Color GetColor(string name) { return m_Values.TryGetValue(name, out object v) ? (Color)v : Color.white; }
 		public void SetTexture(string name, Texture value) { m_Values[name] = value; }
 		public void SetTextureOffset(string name, Vector2 value) { m_Values[name + "_Offset"] = value; }
-		public bool HasProperty(string name) { return true; }
 	}
 
 	public class Shader : Object

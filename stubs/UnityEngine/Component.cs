@@ -17,24 +17,10 @@ namespace UnityEngine
 		internal Component CloneShell() { return (Component)MemberwiseClone(); }
 
 		public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(m_GameObject.GetComponents<T>()); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return transform.FindInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			return transform.AllInChildren(includeInactive).FirstOrDefault(type.IsInstanceOfType);
-		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.AllInChildren(includeInactive).OfType<T>().ToArray(); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-		{
-			return transform.AllInChildren(includeInactive).Where(type.IsInstanceOfType).ToArray();
-		}
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-		public void GetComponentsInChildren<T>(List<T> result) { GetComponentsInChildren(false, result); }
 		public T GetComponentInParent<T>()
 		{
 			for (Transform t = transform; t != null; t = t.m_Parent)
@@ -43,22 +29,9 @@ namespace UnityEngine
 						return found;
 			return default(T);
 		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			var found = new List<T>();
-			for (Transform t = transform; t != null; t = t.m_Parent)
-				if (includeInactive || t.gameObject.activeInHierarchy)
-					found.AddRange(t.gameObject.m_Components.OfType<T>());
-			return found.ToArray();
-		}
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			m_GameObject.SendMessage(methodName, value, options);
-		}
-		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			m_GameObject.BroadcastMessage(methodName, parameter, options);
 		}
 	}
 
@@ -101,9 +74,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> m_Coroutines = new List<Coroutine>();
 		internal readonly List<Engine.Timer> m_Invokes = new List<Engine.Timer>();
 
-		public bool useGUILayout { get; set; } = true;
-		public static void print(object message) { Debug.Log(message); }
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null)
@@ -124,14 +94,7 @@ namespace UnityEngine
 			object[] args = m.GetParameters().Length == 0 ? null : new[] { value };
 			return StartCoroutine((IEnumerator)m.Invoke(this, args));
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in m_Coroutines.ToArray())
-				if (co.Root == routine)
-					co.Stop();
-		}
 		public void StopCoroutine(string methodName)
 		{
 			foreach (Coroutine co in m_Coroutines.ToArray())

@@ -142,7 +142,6 @@ namespace UnityEngine
 				}
 			}
 		}
-		internal static void AtFrameEnd(Action action) { s_FrameEnd.Add(action); }
 
 		internal static void AddTimer(Timer t) { s_Timers.Add(t); }
 		internal static void Schedule(float due, Action action) { s_Timers.Add(new Timer { Due = due, Action = action }); }

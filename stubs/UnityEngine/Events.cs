@@ -7,16 +7,13 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
-	public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
+	public enum UnityEventCallState { Off, EditorAndRuntime }
 
 	public abstract class UnityEventBase
 	{
 		internal readonly List<Delegate> m_Calls = new List<Delegate>();
 		public void RemoveAllListeners() { m_Calls.Clear(); }
-		/// <summary>Listeners wired in the editor: there are none here.</summary>
-		public int GetPersistentEventCount() { return 0; }
 		public void SetPersistentListenerState(int index, UnityEventCallState state) { }
 		internal void Raise(params object[] args)
 		{
@@ -32,7 +29,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
 		public void Invoke() { Raise(); }
 	}
 
@@ -40,15 +36,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
 		public void Invoke(T0 arg0) { Raise(arg0); }
-	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { m_Calls.Remove(call); }
-		public void Invoke(T0 arg0, T1 arg1) { Raise(arg0, arg1); }
 	}
 }

@@ -6,7 +6,7 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 	}
 
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Input
 	{

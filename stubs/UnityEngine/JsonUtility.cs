@@ -42,13 +42,6 @@ namespace UnityEngine
 				return target;
 			}
 		}
-		public static void FromJsonOverwrite(string json, object objectToOverwrite)
-		{
-			if (string.IsNullOrEmpty(json))
-				return;
-			using (JsonDocument doc = JsonDocument.Parse(json))
-				Populate(objectToOverwrite, doc.RootElement);
-		}
 
 		static IEnumerable<FieldInfo> Fields(Type type)
 		{

@@ -6,23 +6,14 @@ using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public struct Scene
 	{
 		readonly int m_Handle;
 		internal Scene(int handle) { m_Handle = handle; }
-		public int handle { get { return m_Handle; } }
 		public string name { get { return SceneManager.NameOf(m_Handle); } }
 		public int buildIndex { get { return SceneManager.IndexOf(m_Handle); } }
-		public bool isLoaded { get { return SceneManager.IsLoaded(m_Handle); } }
-		public bool IsValid() { return m_Handle > 0; }
-		public int rootCount { get { return Engine.Roots(m_Handle).Count(); } }
-		public GameObject[] GetRootGameObjects() { return Engine.Roots(m_Handle).ToArray(); }
-		public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
-		public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
-		public override bool Equals(object other) { return other is Scene s && s.m_Handle == m_Handle; }
-		public override int GetHashCode() { return m_Handle; }
 	}
 
 	public static class SceneManager
@@ -38,23 +29,10 @@ namespace UnityEngine.SceneManagement
 		public static event UnityAction<Scene> sceneUnloaded;
 		public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-		public static int sceneCount { get { return s_Loaded.Count; } }
-		public static int sceneCountInBuildSettings { get { return BuildList.Length; } }
-
 		internal static string NameOf(int handle) { return handle == Engine.DontDestroyScene ? "DontDestroyOnLoad" : s_Loaded.TryGetValue(handle, out int i) && i >= 0 ? BuildList[i] : string.Empty; }
 		internal static int IndexOf(int handle) { return s_Loaded.TryGetValue(handle, out int i) ? i : -1; }
-		internal static bool IsLoaded(int handle) { return s_Loaded.ContainsKey(handle); }
 
 		public static Scene GetActiveScene() { return new Scene(Engine.ActiveSceneHandle); }
-		public static bool SetActiveScene(Scene scene)
-		{
-			if (!s_Loaded.ContainsKey(scene.handle))
-				return false;
-			Engine.ActiveSceneHandle = scene.handle;
-			return true;
-		}
-		public static Scene GetSceneByName(string name) { return new Scene(s_Loaded.FirstOrDefault(p => p.Value >= 0 && BuildList[p.Value] == name).Key); }
-		public static Scene GetSceneAt(int index) { return new Scene(s_Loaded.Keys.ElementAt(index)); }
 
 		static int BuildIndex(string sceneName)
 		{

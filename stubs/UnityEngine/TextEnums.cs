@@ -1,10 +1,5 @@
-// Stand-in for Unity's text enums and Font.
+// Stand-in for Unity's text enums.
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum HorizontalWrapMode { Wrap, Overflow }
-	public enum VerticalWrapMode { Truncate, Overflow }
-
-	public class Font : Object { }
+	public enum FontStyle { BoldAndItalic }
 }

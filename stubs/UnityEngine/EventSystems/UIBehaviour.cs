@@ -1,8 +1,5 @@
 // Stand-in for Unity's UnityEngine.EventSystems.UIBehaviour, the base of the UI components.
 namespace UnityEngine.EventSystems
 {
-	public abstract class UIBehaviour : MonoBehaviour
-	{
-		public virtual bool IsActive() { return isActiveAndEnabled; }
-	}
+	public abstract class UIBehaviour : MonoBehaviour { }
 }

@@ -10,23 +10,15 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-	public class UnityWebRequest : IDisposable
+	public class UnityWebRequest
 	{
-		public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
-
-		public const string kHttpVerbGET = "GET";
-		public const string kHttpVerbPOST = "POST";
-		public const string kHttpVerbPUT = "PUT";
-		public const string kHttpVerbDELETE = "DELETE";
+		public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
 		static readonly HttpClient s_Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 		readonly Dictionary<string, string> m_RequestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 		Dictionary<string, string> m_ResponseHeaders;
 		UnityWebRequestAsyncOperation m_Operation;
 		CancellationTokenSource m_Cancel;
-
-		public UnityWebRequest() : this(null, kHttpVerbGET) { }
-		public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
 		public UnityWebRequest(string url, string method) : this(url, method, null, null) { }
 		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
 		{
@@ -42,32 +34,12 @@ namespace UnityEngine.Networking
 		public int timeout { get; set; }
 		public UploadHandler uploadHandler { get; set; }
 		public DownloadHandler downloadHandler { get; set; }
-		public bool disposeDownloadHandlerOnDispose { get; set; } = true;
-		public bool disposeUploadHandlerOnDispose { get; set; } = true;
-		public bool isDone { get { return result != Result.InProgress; } }
 		public Result result { get; private set; }
 		public bool isNetworkError { get { return result == Result.ConnectionError; } }
-		public bool isHttpError { get { return result == Result.ProtocolError; } }
 		public string error { get; private set; }
 		public long responseCode { get; private set; }
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
-		public float downloadProgress { get { return isDone ? 1f : 0f; } }
 
 		public void SetRequestHeader(string name, string value) { m_RequestHeaders[name] = value; }
-		public string GetRequestHeader(string name) { return m_RequestHeaders.TryGetValue(name, out string v) ? v : null; }
-		public string GetResponseHeader(string name) { return m_ResponseHeaders != null && m_ResponseHeaders.TryGetValue(name, out string v) ? v : null; }
-		public Dictionary<string, string> GetResponseHeaders() { return m_ResponseHeaders; }
-
-		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
-		public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
-		/// <summary>As in Unity, the string is sent URL-encoded as form data.</summary>
-		public static UnityWebRequest Post(string uri, string postData)
-		{
-			var upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? string.Empty))) { contentType = "application/x-www-form-urlencoded" };
-			return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
-		}
-		public static UnityWebRequest Put(string uri, string bodyData) { return Put(uri, Encoding.UTF8.GetBytes(bodyData ?? string.Empty)); }
-		public static UnityWebRequest Put(string uri, byte[] bodyData) { return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData)); }
 
 		/// <summary>Starts the request; the operation completes on a later frame.</summary>
 		public UnityWebRequestAsyncOperation SendWebRequest()
@@ -81,8 +53,6 @@ namespace UnityEngine.Networking
 			Engine.AddPending(task, () => task.Result());
 			return m_Operation;
 		}
-		public AsyncOperation Send() { return SendWebRequest(); }
-		public void Abort() { m_Cancel?.Cancel(); }
 
 		/// <summary>Does the HTTP exchange off the main thread; returns what sets the outcome, for the main thread to run.</summary>
 		async Task<Action> Run(CancellationToken token)
@@ -131,15 +101,6 @@ namespace UnityEngine.Networking
 			error = message;
 			m_Operation.Complete();
 		}
-
-		public void Dispose()
-		{
-			m_Cancel?.Dispose();
-			if (disposeDownloadHandlerOnDispose)
-				downloadHandler?.Dispose();
-			if (disposeUploadHandlerOnDispose)
-				uploadHandler?.Dispose();
-		}
 	}
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation
@@ -148,11 +109,10 @@ namespace UnityEngine.Networking
 		public UnityWebRequest webRequest { get; }
 	}
 
-	public abstract class UploadHandler : IDisposable
+	public abstract class UploadHandler
 	{
 		public byte[] data { get; protected set; }
 		public string contentType { get; set; }
-		public void Dispose() { }
 	}
 
 	public sealed class UploadHandlerRaw : UploadHandler
@@ -160,18 +120,16 @@ namespace UnityEngine.Networking
 		public UploadHandlerRaw(byte[] data) { this.data = data; }
 	}
 
-	public abstract class DownloadHandler : IDisposable
+	public abstract class DownloadHandler
 	{
 		byte[] m_Data;
 		public bool isDone { get; private set; }
-		public byte[] data { get { return m_Data; } }
 		public string text { get { return m_Data == null ? null : Encoding.UTF8.GetString(m_Data); } }
 		internal void Receive(byte[] body)
 		{
 			m_Data = body;
 			isDone = true;
 		}
-		public void Dispose() { }
 	}
 
 	public sealed class DownloadHandlerBuffer : DownloadHandler { }

@@ -11,7 +11,6 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class OptionData
 		{
-			public OptionData(string text) { this.text = text; }
 			public string text { get; set; }
 		}
 		[Serializable]
@@ -38,11 +37,6 @@ namespace UnityEngine.UI
 		{
 			if (captionText != null)
 				captionText.text = m_Value < options.Count ? options[m_Value].text : string.Empty;
-		}
-		public void AddOptions(List<string> options)
-		{
-			this.options.AddRange(options.ConvertAll(s => new OptionData(s)));
-			RefreshShownValue();
 		}
 	}
 }

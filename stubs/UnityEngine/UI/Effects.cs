@@ -7,7 +7,6 @@ namespace UnityEngine.UI
 	public class Outline : UIBehaviour
 	{
 		public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
-		public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
 	}
 
 	public class RectMask2D : UIBehaviour { }

@@ -30,7 +30,6 @@ namespace UnityEngine.UI
 		public Graphic targetGraphic { get; set; }
 		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 		public virtual bool IsInteractable() { return interactable && isActiveAndEnabled; }
-		public virtual void Select() { }
 	}
 
 	public class Button : Selectable
@@ -95,15 +94,6 @@ namespace UnityEngine.UI
 			foreach (Toggle t in m_Toggles.ToArray())
 				if (t != toggle)
 					t.isOn = false;
-			m_Switching = false;
-		}
-		public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
-		public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
-		public void SetAllTogglesOff()
-		{
-			m_Switching = true;
-			foreach (Toggle t in m_Toggles.ToArray())
-				t.isOn = false;
 			m_Switching = false;
 		}
 	}
