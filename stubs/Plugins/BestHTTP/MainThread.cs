@@ -16,7 +16,7 @@ namespace BestHTTP
 		{
 			if (s_Instance != null)
 				return;
-			var go = new GameObject("BestHTTP") { hideFlags = HideFlags.HideAndDontSave };
+			var go = new GameObject("BestHTTP");
 			s_Instance = go.AddComponent<MainThread>();
 			DontDestroyOnLoad(go);
 		}

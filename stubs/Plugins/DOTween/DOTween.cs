@@ -51,7 +51,7 @@ namespace DG.Tweening
 		{
 			if (s_Runner == null)
 			{
-				var go = new GameObject("[DOTween]") { hideFlags = HideFlags.HideAndDontSave };
+				var go = new GameObject("[DOTween]");
 				UnityEngine.Object.DontDestroyOnLoad(go);
 				s_Runner = go.AddComponent<DOTweenComponent>();
 			}

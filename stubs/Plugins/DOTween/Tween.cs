@@ -20,7 +20,7 @@ namespace DG.Tweening
 		internal int loops = 1;
 		internal LoopType loopType;
 		internal Ease ease;
-		internal bool active = true, playing = true, started, completed, backwards, autoKill = true, relative, unscaled;
+		internal bool active = true, playing = true, started, completed, autoKill = true, relative, unscaled;
 		internal TweenCallback onComplete;
 
 		float FullDuration { get { return duration * Math.Max(loops, 1); } }
@@ -28,7 +28,7 @@ namespace DG.Tweening
 		internal abstract void Startup();
 		internal abstract void Apply(float t);
 
-		/// <summary>Moves the tween on by dt seconds: its delay first, then its loops; at the end it completes (forwards) or stops at its start (backwards).</summary>
+		/// <summary>Moves the tween on by dt seconds: its delay first, then its loops; at the end it completes.</summary>
 		internal void Update(float dt)
 		{
 			if (!playing)
@@ -45,13 +45,8 @@ namespace DG.Tweening
 				started = true;
 				Startup();
 			}
-			elapsed += backwards ? -dt : dt;
-			if (backwards && elapsed <= 0f)
-			{
-				elapsed = 0f;
-				playing = false;
-			}
-			bool done = !backwards && loops >= 0 && elapsed >= FullDuration;
+			elapsed += dt;
+			bool done = loops >= 0 && elapsed >= FullDuration;
 			if (done)
 				elapsed = FullDuration;
 			Goto(elapsed);
@@ -95,26 +90,6 @@ namespace DG.Tweening
 			Finish();
 		}
 		public bool IsPlaying() { return active && playing; }
-		public void Restart()
-		{
-			Rewind();
-			playing = active;
-		}
-		public void Rewind()
-		{
-			if (started)
-				Goto(0f);
-			elapsed = waited = 0f;
-			playing = completed = backwards = false;
-		}
-		internal void PlayTowards(bool forwards)
-		{
-			if (forwards && completed)
-				return;
-			backwards = !forwards;
-			completed = false;
-			playing = true;
-		}
 	}
 
 	public abstract class Tweener : Tween

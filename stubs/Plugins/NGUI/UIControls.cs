@@ -48,15 +48,13 @@ public class UIInput : MonoBehaviour
 public class UIGrid : MonoBehaviour
 {
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public int maxPerLine;
 
 	public List<Transform> GetChildList() { return transform.Cast<Transform>().ToList(); }
 	public void Reposition()
 	{
 		List<Transform> list = GetChildList();
 		for (int i = 0; i < list.Count; i++)
-			list[i].localPosition = maxPerLine > 0 ? new Vector3(cellWidth * (i % maxPerLine), -cellHeight * (i / maxPerLine), 0f) : new Vector3(cellWidth * i, 0f, 0f);
+			list[i].localPosition = new Vector3(cellWidth * i, 0f, 0f);
 	}
 }
 

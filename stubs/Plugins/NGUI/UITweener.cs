@@ -10,29 +10,16 @@ public abstract class UITweener : MonoBehaviour
 
 	public Method method;
 	public Style style;
-	public float delay;
 	public float duration = 1f;
-	public bool ignoreTimeScale = true;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
-	float m_Factor, m_Direction = 1f, m_Wait;
-	bool m_Started;
+	float m_Factor, m_Direction = 1f;
 
 	public float tweenFactor { get { return m_Factor; } set { m_Factor = Mathf.Clamp01(value); } }
 
 	/// <summary>Moves the factor on by one frame; a Once tween disables itself at its end and calls onFinished.</summary>
 	void Update()
 	{
-		float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-		if (!m_Started)
-		{
-			m_Started = true;
-			m_Wait = delay;
-		}
-		if (m_Wait > 0f)
-		{
-			m_Wait -= dt;
-			return;
-		}
+		float dt = Time.unscaledDeltaTime;
 		m_Factor += (duration > 0f ? dt / duration : 1f) * m_Direction;
 		if (style == Style.Loop && m_Factor > 1f)
 			m_Factor -= Mathf.Floor(m_Factor);
@@ -73,7 +60,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 	public void ResetToBeginning()
 	{
-		m_Started = false;
 		m_Factor = m_Direction < 0f ? 1f : 0f;
 		Sample(m_Factor);
 	}
@@ -85,7 +71,6 @@ public abstract class UITweener : MonoBehaviour
 		T comp = go.GetComponents<T>().FirstOrDefault() ?? go.AddComponent<T>();
 		comp.style = Style.Once;
 		comp.duration = duration;
-		comp.m_Started = false;
 		comp.m_Factor = 0f;
 		comp.m_Direction = 1f;
 		comp.enabled = true;

@@ -65,23 +65,17 @@ namespace Spine
 
 	public class Bone
 	{
-		public string Name;
 		public float WorldX, WorldY;
 	}
 
 	public class Skeleton
 	{
 		public readonly SkeletonData Data;
-		public readonly ExposedList<Bone> Bones = new ExposedList<Bone>();
-		public Skin Skin;
 		public bool FlipX;
 
-		public Skeleton(SkeletonData data)
-		{
-			Data = data;
-			Skin = data.skins[0];
-		}
-		public void SetSkin(string skinName) { Skin = Data.FindSkin(skinName); }
-		public Bone FindBone(string boneName) { return Bones.Find(b => b.Name == boneName); }
+		public Skeleton(SkeletonData data) { Data = data; }
+		public void SetSkin(string skinName) { Data.FindSkin(skinName); }
+		/// <summary>None: a blank skeleton has no bones.</summary>
+		public Bone FindBone(string boneName) { return null; }
 	}
 }

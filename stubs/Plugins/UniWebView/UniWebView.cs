@@ -8,8 +8,7 @@ namespace UniWebViewNamespace
 
 	public struct UniWebViewEdgeInsets
 	{
-		public int top, left, bottom, right;
-		public UniWebViewEdgeInsets(int aTop, int aLeft, int aBottom, int aRight) { top = aTop; left = aLeft; bottom = aBottom; right = aRight; }
+		public UniWebViewEdgeInsets(int aTop, int aLeft, int aBottom, int aRight) { }
 	}
 
 	public struct UniWebViewMessage

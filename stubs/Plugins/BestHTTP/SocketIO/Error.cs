@@ -9,12 +9,7 @@ namespace BestHTTP.SocketIO
 	public class Error
 	{
 		public SocketIOErrors Code { get; private set; }
-		public string Message { get; private set; }
 
-		public Error(SocketIOErrors code, string message)
-		{
-			Code = code;
-			Message = message;
-		}
+		public Error(SocketIOErrors code) { Code = code; }
 	}
 }

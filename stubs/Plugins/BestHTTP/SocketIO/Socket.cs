@@ -62,7 +62,7 @@ namespace BestHTTP.SocketIO
 					if (int.TryParse(id, out int ack) && acks.Remove(ack, out var callback))
 						Call(() => callback(this, packet, Parse(packet.Payload)));
 					break;
-				case '4': Raise(SocketIOEventTypes.Error, packet, new Error(SocketIOErrors.User, packet.Payload)); break;
+				case '4': Raise(SocketIOEventTypes.Error, packet, new Error(SocketIOErrors.User)); break;
 			}
 		}
 
@@ -80,7 +80,7 @@ namespace BestHTTP.SocketIO
 			{
 				Debug.LogException(e);
 				if (reportError)
-					Raise(SocketIOEventTypes.Error, null, new Error(SocketIOErrors.User, e.Message));
+					Raise(SocketIOEventTypes.Error, null, new Error(SocketIOErrors.User));
 			}
 		}
 

@@ -32,7 +32,7 @@ namespace BestHTTP.SocketIO
 			var builder = new UriBuilder(uri) { Scheme = uri.Scheme == "https" ? "wss" : "ws", Query = "EIO=3&transport=websocket" };
 			var socket = transport = new WebSocket.WebSocket(builder.Uri);
 			socket.OnMessage = (ws, text) => { if (ws == transport) Receive(text); };
-			socket.OnError = (ws, message) => { if (ws == transport) Socket.Raise(SocketIOEventTypes.Error, new Packet(message), new Error(SocketIOErrors.Internal, message)); };
+			socket.OnError = (ws, message) => { if (ws == transport) Socket.Raise(SocketIOEventTypes.Error, new Packet(message), new Error(SocketIOErrors.Internal)); };
 			socket.OnClosed = ws =>
 			{
 				if (ws != transport)
