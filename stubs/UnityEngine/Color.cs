@@ -42,7 +42,7 @@ namespace UnityEngine
 		public Vector2 size { get { return new Vector2(m_Width, m_Height); } set { m_Width = value.x; m_Height = value.y; } }
 		public Vector2 center { get { return new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f); } }
 		public Vector2 max { get { return new Vector2(xMax, yMax); } }
-		public float xMax { get { return Mathf.Max(m_X, m_X + m_Width); } set { m_Width = value - m_X; } }
-		public float yMax { get { return Mathf.Max(m_Y, m_Y + m_Height); } set { m_Height = value - m_Y; } }
+		public float xMax { get { return Mathf.Max(m_X, m_X + m_Width); } }
+		public float yMax { get { return Mathf.Max(m_Y, m_Y + m_Height); } }
 	}
 }

@@ -137,14 +137,6 @@ namespace UnityEngine
 	{
 		internal bool m_Done;
 		public bool isDone { get { return m_Done; } }
-		public float progress { get; internal set; }
-		public bool allowSceneActivation { get; set; } = true;
-		public event Action<AsyncOperation> completed;
-		internal void Complete()
-		{
-			progress = 1f;
-			m_Done = true;
-			completed?.Invoke(this);
-		}
+		internal void Complete() { m_Done = true; }
 	}
 }

@@ -89,7 +89,7 @@ namespace UnityEngine
 			m_Components.Add(component);
 			// the components it requires come first, each once (two may require each other)
 			foreach (RequireComponent req in type.GetCustomAttributes<RequireComponent>(true))
-				foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				foreach (Type t in new[] { req.m_Type0, req.m_Type1 })
 					if (t != null && !m_Components.Any(t.IsInstanceOfType))
 						AddComponent(t);
 			if (m_Placeholder)

@@ -1,6 +1,5 @@
 // Stand-in for Unity's Quaternion.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {

@@ -26,8 +26,6 @@ namespace UnityEngine.SceneManagement
 		static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> s_Requests = new List<(int, LoadSceneMode, AsyncOperation)>();
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-		public static event UnityAction<Scene> sceneUnloaded;
-		public static event UnityAction<Scene, Scene> activeSceneChanged;
 
 		internal static string NameOf(int handle) { return handle == Engine.DontDestroyScene ? "DontDestroyOnLoad" : s_Loaded.TryGetValue(handle, out int i) && i >= 0 ? BuildList[i] : string.Empty; }
 		internal static int IndexOf(int handle) { return s_Loaded.TryGetValue(handle, out int i) ? i : -1; }
@@ -46,7 +44,7 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { return LoadSceneAsync(BuildIndex(sceneName), mode); }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single)
 		{
-			var op = new AsyncOperation { progress = 0.9f };
+			var op = new AsyncOperation();
 			s_Requests.Add((sceneBuildIndex, mode, op));
 			return op;
 		}
@@ -55,8 +53,6 @@ namespace UnityEngine.SceneManagement
 		{
 			foreach (var request in s_Requests.ToArray())
 			{
-				if (request.op != null && !request.op.allowSceneActivation)
-					continue;
 				s_Requests.Remove(request);
 				Load(request.index, request.mode);
 				request.op?.Complete();
@@ -65,7 +61,6 @@ namespace UnityEngine.SceneManagement
 
 		static void Load(int index, LoadSceneMode mode)
 		{
-			Scene old = GetActiveScene();
 			if (mode == LoadSceneMode.Single)
 			{
 				foreach (GameObject root in Engine.AllRoots())
@@ -76,16 +71,12 @@ namespace UnityEngine.SceneManagement
 					foreach (GameObject root in Engine.Roots(handle))
 						Engine.DestroyNow(root);
 					s_Loaded.Remove(handle);
-					sceneUnloaded?.Invoke(new Scene(handle));
 				}
 			}
 			int newHandle = s_NextHandle++;
 			s_Loaded[newHandle] = index;
 			Engine.ActiveSceneHandle = newHandle;
-			Time.LevelLoaded();
-			var scene = new Scene(newHandle);
-			activeSceneChanged?.Invoke(old, scene);
-			sceneLoaded?.Invoke(scene, mode);
+			sceneLoaded?.Invoke(new Scene(newHandle), mode);
 		}
 
 		internal static void Reset()

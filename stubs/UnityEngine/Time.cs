@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
-		static float s_LevelLoad;
 
 		internal static void Advance()
 		{
@@ -19,10 +18,9 @@ namespace UnityEngine
 			time += deltaTime;
 			unscaledTime += Engine.FrameTime;
 		}
-		internal static void LevelLoaded() { s_LevelLoad = time; }
 		internal static void Reset()
 		{
-			time = unscaledTime = s_LevelLoad = 0f;
+			time = unscaledTime = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 		}

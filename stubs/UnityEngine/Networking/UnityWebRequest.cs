@@ -2,7 +2,6 @@
 // System.Net.Http. The request runs outside the frames; the next frame waits for it and completes it on the main thread.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
@@ -16,9 +15,7 @@ namespace UnityEngine.Networking
 
 		static readonly HttpClient s_Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
 		readonly Dictionary<string, string> m_RequestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-		Dictionary<string, string> m_ResponseHeaders;
 		UnityWebRequestAsyncOperation m_Operation;
-		CancellationTokenSource m_Cancel;
 		public UnityWebRequest(string url, string method) : this(url, method, null, null) { }
 		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
 		{
@@ -30,13 +27,10 @@ namespace UnityEngine.Networking
 
 		public string url { get; set; }
 		public string method { get; set; }
-		/// <summary>Seconds; 0 waits for ever.</summary>
-		public int timeout { get; set; }
 		public UploadHandler uploadHandler { get; set; }
 		public DownloadHandler downloadHandler { get; set; }
 		public Result result { get; private set; }
 		public bool isNetworkError { get { return result == Result.ConnectionError; } }
-		public string error { get; private set; }
 		public long responseCode { get; private set; }
 
 		public void SetRequestHeader(string name, string value) { m_RequestHeaders[name] = value; }
@@ -48,57 +42,42 @@ namespace UnityEngine.Networking
 				throw new InvalidOperationException("UnityWebRequest has already been sent; its field cannot be reused");
 			m_Operation = new UnityWebRequestAsyncOperation(this);
 			result = Result.InProgress;
-			m_Cancel = timeout > 0 ? new CancellationTokenSource(TimeSpan.FromSeconds(timeout)) : new CancellationTokenSource();
-			Task<Action> task = Run(m_Cancel.Token);
+			Task<Action> task = Run();
 			Engine.AddPending(task, () => task.Result());
 			return m_Operation;
 		}
 
 		/// <summary>Does the HTTP exchange off the main thread; returns what sets the outcome, for the main thread to run.</summary>
-		async Task<Action> Run(CancellationToken token)
+		async Task<Action> Run()
 		{
 			try
 			{
 				var message = new HttpRequestMessage(new HttpMethod(method), url);
 				if (uploadHandler != null)
 					message.Content = new ByteArrayContent(uploadHandler.data ?? new byte[0]);
-				if (uploadHandler?.contentType != null && !m_RequestHeaders.ContainsKey("Content-Type"))
-					message.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
 				foreach (var header in m_RequestHeaders)
 					if (!message.Headers.TryAddWithoutValidation(header.Key, header.Value))
 						message.Content?.Headers.TryAddWithoutValidation(header.Key, header.Value);
-				using (HttpResponseMessage response = await s_Client.SendAsync(message, token).ConfigureAwait(false))
+				using (HttpResponseMessage response = await s_Client.SendAsync(message).ConfigureAwait(false))
 				{
-					byte[] body = await response.Content.ReadAsByteArrayAsync(token).ConfigureAwait(false);
-					var headers = response.Headers.Concat(response.Content.Headers)
-						.GroupBy(h => h.Key, StringComparer.OrdinalIgnoreCase)
-						.ToDictionary(g => g.Key, g => string.Join(", ", g.SelectMany(h => h.Value)), StringComparer.OrdinalIgnoreCase);
+					byte[] body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
 					int code = (int)response.StatusCode;
-					string reason = response.ReasonPhrase;
 					return () =>
 					{
 						responseCode = code;
-						m_ResponseHeaders = headers;
 						downloadHandler?.Receive(body);
-						bool ok = code < 400;
-						End(ok ? Result.Success : Result.ProtocolError, ok ? null : "HTTP/1.1 " + code + " " + reason);
+						End(code < 400 ? Result.Success : Result.ProtocolError);
 					};
 				}
 			}
-			catch (OperationCanceledException)
+			catch (Exception)
 			{
-				return () => End(Result.ConnectionError, m_Cancel.IsCancellationRequested && timeout > 0 ? "Request timeout" : "Request aborted");
-			}
-			catch (Exception e)
-			{
-				string message = (e.InnerException ?? e).Message;
-				return () => End(Result.ConnectionError, string.IsNullOrEmpty(message) ? "Cannot connect to destination host" : message);
+				return () => End(Result.ConnectionError);
 			}
 		}
-		void End(Result outcome, string message)
+		void End(Result outcome)
 		{
 			result = outcome;
-			error = message;
 			m_Operation.Complete();
 		}
 	}
@@ -112,7 +91,6 @@ namespace UnityEngine.Networking
 	public abstract class UploadHandler
 	{
 		public byte[] data { get; protected set; }
-		public string contentType { get; set; }
 	}
 
 	public sealed class UploadHandlerRaw : UploadHandler
@@ -123,13 +101,8 @@ namespace UnityEngine.Networking
 	public abstract class DownloadHandler
 	{
 		byte[] m_Data;
-		public bool isDone { get; private set; }
 		public string text { get { return m_Data == null ? null : Encoding.UTF8.GetString(m_Data); } }
-		internal void Receive(byte[] body)
-		{
-			m_Data = body;
-			isDone = true;
-		}
+		internal void Receive(byte[] body) { m_Data = body; }
 	}
 
 	public sealed class DownloadHandlerBuffer : DownloadHandler { }

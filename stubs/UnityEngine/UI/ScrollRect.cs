@@ -14,9 +14,6 @@ namespace UnityEngine.UI
 		Vector2 m_Normalized = new Vector2(0f, 1f);
 		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
 		public RectTransform content { get; set; }
-		public RectTransform viewport { get; set; }
-		public bool horizontal { get; set; } = true;
-		public bool vertical { get; set; } = true;
 
 		public Vector2 normalizedPosition
 		{
@@ -26,17 +23,12 @@ namespace UnityEngine.UI
 				if (m_Normalized == value)
 					return;
 				m_Normalized = value;
-				RectTransform view = viewport ?? transform as RectTransform;
+				RectTransform view = transform as RectTransform;
 				if (content != null && view != null)
 				{
 					// 0 shows the content's left or bottom edge, 1 its right or top edge.
 					Vector2 range = Vector2.Max(Vector2.zero, content.rect.size - view.rect.size);
-					Vector2 p = content.anchoredPosition;
-					if (horizontal)
-						p.x = -range.x * value.x;
-					if (vertical)
-						p.y = range.y * (1f - value.y);
-					content.anchoredPosition = p;
+					content.anchoredPosition = new Vector2(-range.x * value.x, range.y * (1f - value.y));
 				}
 				onValueChanged.Invoke(value);
 			}

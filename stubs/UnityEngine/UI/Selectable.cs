@@ -2,7 +2,6 @@
 // They keep their state and raise their events as Unity does.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -108,22 +107,16 @@ namespace UnityEngine.UI
 		string m_Text = string.Empty;
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-		public Text textComponent { get; set; }
 		public Graphic placeholder { get; set; }
-		public int characterLimit { get; set; }
 		public string text
 		{
 			get { return m_Text; }
 			set
 			{
 				value = value ?? string.Empty;
-				if (characterLimit > 0 && value.Length > characterLimit)
-					value = value.Substring(0, characterLimit);
 				if (m_Text == value)
 					return;
 				m_Text = value;
-				if (textComponent != null)
-					textComponent.text = value;
 				onValueChanged.Invoke(value);
 			}
 		}

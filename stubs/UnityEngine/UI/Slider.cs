@@ -13,15 +13,12 @@ namespace UnityEngine.UI
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 		public float minValue { get; set; }
 		public float maxValue { get; set; } = 1f;
-		public bool wholeNumbers { get; set; }
 		public float value
 		{
 			get { return m_Value; }
 			set
 			{
 				value = Mathf.Clamp(value, minValue, maxValue);
-				if (wholeNumbers)
-					value = Mathf.Round(value);
 				if (m_Value == value)
 					return;
 				m_Value = value;
