@@ -31,7 +31,7 @@ namespace UnityEngine
 
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		public static void CaptureScreenshot(string filename) { Debug.Log("CaptureScreenshot " + filename); }
-		/// <summary>Set by Quit; the start ends its run.</summary>
+		/// <summary>The start ends its run once it is set (Application.Quit would set it; the game never calls it).</summary>
 		public static bool Quitting { get; set; }
 	}
 

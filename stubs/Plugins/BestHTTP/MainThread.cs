@@ -1,5 +1,5 @@
-// Stand-in for BestHTTP: its callbacks run on Unity's main thread. Work done on background tasks posts them here, and a
-// hidden object kept across scenes runs them in its Update, inside the frames.
+// Stand-in for BestHTTP: its callbacks run on Unity's main thread. Work done on background tasks posts them here, and an
+// object kept across scenes runs them in its Update, inside the frames.
 using System;
 using System.Collections.Concurrent;
 using UnityEngine;
