@@ -33,7 +33,6 @@ namespace Player
 		public void Start()
 		{
 			Engine.Reset();
-			Application.Quitting = false;
 			ManagerData.IsReady = ManagerMain.IsReady = false; // as in a new process: a second start in one (tests) reads the game data again
 			Application.persistentDataPath = DataPath;
 			if (s_Current == null)
@@ -75,7 +74,6 @@ namespace Player
 					return "unknown command: " + words[0];
 			}
 			Engine.RunFrame();
-			Quit |= Application.Quitting;
 			return output;
 		}
 

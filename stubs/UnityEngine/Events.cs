@@ -9,9 +9,8 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
-	public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
+	public enum UnityEventCallState { Off, EditorAndRuntime }
 
 	public abstract class UnityEventBase
 	{
@@ -19,7 +18,6 @@ namespace UnityEngine.Events
 		/// <summary>The listeners wired in the editor, each a method of an object; called before those added at run time.</summary>
 		internal readonly List<Delegate> m_PersistentCalls = new List<Delegate>();
 		public void RemoveAllListeners() { m_Calls.Clear(); }
-		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
 		public void SetPersistentListenerState(int index, UnityEventCallState state) { }
 		internal void Raise(params object[] args)
 		{
@@ -43,7 +41,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction call) { m_Calls.Remove(call); }
 		public void Invoke() { Raise(); }
 	}
 
@@ -51,16 +48,7 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
 		public void Invoke(T0 arg0) { Raise(arg0); }
-	}
-
-	[Serializable]
-	public class UnityEvent<T0, T1> : UnityEventBase
-	{
-		public void AddListener(UnityAction<T0, T1> call) { m_Calls.Add(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { m_Calls.Remove(call); }
-		public void Invoke(T0 arg0, T1 arg1) { Raise(arg0, arg1); }
 	}
 }
 

@@ -5,15 +5,12 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoad; } }
 		public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
 		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
-		static float s_LevelLoad;
 
 		internal static void Advance()
 		{
@@ -21,10 +18,9 @@ namespace UnityEngine
 			time += deltaTime;
 			unscaledTime += Engine.FrameTime;
 		}
-		internal static void LevelLoaded() { s_LevelLoad = time; }
 		internal static void Reset()
 		{
-			time = unscaledTime = s_LevelLoad = 0f;
+			time = unscaledTime = 0f;
 			frameCount = 0;
 			timeScale = 1f;
 		}

@@ -1,5 +1,5 @@
-// Stand-in for BestHTTP: its callbacks run on Unity's main thread. Work done on background tasks posts them here, and a
-// hidden object kept across scenes runs them in its Update, inside the frames.
+// Stand-in for BestHTTP: its callbacks run on Unity's main thread. Work done on background tasks posts them here, and an
+// object kept across scenes runs them in its Update, inside the frames.
 using System;
 using System.Collections.Concurrent;
 using UnityEngine;
@@ -16,7 +16,7 @@ namespace BestHTTP
 		{
 			if (s_Instance != null)
 				return;
-			var go = new GameObject("BestHTTP") { hideFlags = HideFlags.HideAndDontSave };
+			var go = new GameObject("BestHTTP");
 			s_Instance = go.AddComponent<MainThread>();
 			DontDestroyOnLoad(go);
 		}

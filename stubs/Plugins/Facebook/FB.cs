@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK (Facebook.Unity): it initialises; a login logs in one local user, whose id it makes once and
-// keeps in the file FacebookUser under Application.persistentDataPath, so every later login is the same user; a share is cancelled.
+// keeps in the file FacebookUser under Application.persistentDataPath, so every later login is the same user; a share is not made.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -10,10 +10,7 @@ namespace Facebook.Unity
 	public delegate void HideUnityDelegate(bool isUnityShown);
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-	public interface IResult
-	{
-		bool Cancelled { get; }
-	}
+	public interface IResult { }
 
 	public interface ILoginResult : IResult { }
 
@@ -28,10 +25,7 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		class Result : ILoginResult, IShareResult
-		{
-			public bool Cancelled { get; set; }
-		}
+		class Result : ILoginResult, IShareResult { }
 
 		public static bool IsInitialized { get; private set; }
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
@@ -52,7 +46,7 @@ namespace Facebook.Unity
 		}
 		public static void ShareLink(System.Uri contentURL = null, string contentTitle = "", string contentDescription = "", System.Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
-			callback?.Invoke(new Result { Cancelled = true });
+			callback?.Invoke(new Result());
 		}
 	}
 }

@@ -5,12 +5,11 @@ using UnityEngine;
 
 namespace UniWebViewNamespace
 {
-	public enum UniWebViewTransitionEdge { None, Top, Left, Bottom, Right }
+	public enum UniWebViewTransitionEdge { None }
 
 	public struct UniWebViewEdgeInsets
 	{
-		public int top, left, bottom, right;
-		public UniWebViewEdgeInsets(int aTop, int aLeft, int aBottom, int aRight) { top = aTop; left = aLeft; bottom = aBottom; right = aRight; }
+		public UniWebViewEdgeInsets(int aTop, int aLeft, int aBottom, int aRight) { }
 	}
 
 	public struct UniWebViewMessage

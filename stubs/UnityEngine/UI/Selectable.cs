@@ -2,7 +2,6 @@
 // They keep their state and raise their events as Unity does.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -30,7 +29,6 @@ namespace UnityEngine.UI
 		public Graphic targetGraphic { get; set; }
 		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 		public virtual bool IsInteractable() { return interactable && isActiveAndEnabled; }
-		public virtual void Select() { }
 	}
 
 	public class Button : Selectable
@@ -97,15 +95,6 @@ namespace UnityEngine.UI
 					t.isOn = false;
 			m_Switching = false;
 		}
-		public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
-		public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
-		public void SetAllTogglesOff()
-		{
-			m_Switching = true;
-			foreach (Toggle t in m_Toggles.ToArray())
-				t.isOn = false;
-			m_Switching = false;
-		}
 	}
 
 	public class InputField : Selectable
@@ -118,22 +107,16 @@ namespace UnityEngine.UI
 		string m_Text = string.Empty;
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-		public Text textComponent { get; set; }
 		public Graphic placeholder { get; set; }
-		public int characterLimit { get; set; }
 		public string text
 		{
 			get { return m_Text; }
 			set
 			{
 				value = value ?? string.Empty;
-				if (characterLimit > 0 && value.Length > characterLimit)
-					value = value.Substring(0, characterLimit);
 				if (m_Text == value)
 					return;
 				m_Text = value;
-				if (textComponent != null)
-					textComponent.text = value;
 				onValueChanged.Invoke(value);
 			}
 		}
