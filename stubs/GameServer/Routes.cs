@@ -488,10 +488,13 @@ namespace GameServer
 				},
 				["ticket/buy"] = (p, b) =>
 				{
-					JsonObject cost = Trade(p, "ticket/buy/" + b.Int("id"), 1, Kind.Ticket, b.Int("id")).Cost;
+					// the price of this buy in the row's BuyTable (from the buy count on), as the client's unitTicket.NowPrice
+					JsonObject row = Data.Row("Ticket", "Id", b.Int("id"));
+					int bought = p.Save.Find("ticket", "ticket_id", b.Int("id")).Int("buy_count") + 1;
+					int price = row.Objs("BuyTable").Where(t => bought >= t.Int("Count")).Select(t => t.Int("Price")).LastOrDefault();
+					JsonObject cost = Trade(p, One(CostKinds[row.Int("PriceType")], 0, price), One(Kind.Ticket, b.Int("id"), 1), 1).Cost;
 					JsonObject ticket = p.Save.Find("ticket", "ticket_id", b.Int("id"));
-					if (ticket != null)
-						ticket["buy_count"] = ticket.Int("buy_count") + 1;
+					ticket["buy_count"] = bought;
 					return Json.Obj(("ticket", ticket.Copy()), ("cost", cost));
 				},
 				// a ticket draws once from its row's lottery (Ticket.bytes LotteryId)
@@ -560,13 +563,13 @@ namespace GameServer
 				["pvp/teamup"] = (p, b) => Keep(p, "pvp_teams", b),
 				["pvp/getinfo"] = (p, b) => Json.Obj(("opp_list", Opponents(p)), ("opp_list_cd", p.PvpRefreshTime), ("score", p.Pvp.Copy()), ("ticket", PvpTicket(p, 0)),
 					("close_time", Json.Ms(DateTime.UtcNow.Date.AddDays(7))), ("rank", Rank(p))),
-				// action 0: free once its time is up, which is then the trade's minutes away; 1: at once, for the trade's cost
+				// action 0: free once its time is up, which is then PvpRefreshOpponentTime minutes away; 1: at once, for PvpRefreshOpponentCost crystals
 				["pvp/rebattlelist"] = (p, b) =>
 				{
 					if (b.Int("action") == 1)
-						Trade(p, "pvp/rebattlelist", 1);
+						Trade(p, One(Kind.Crystal, 0, Data.Parameter("PvpRefreshOpponentCost")), null, 1);
 					else
-						p.PvpRefreshTime = Json.Ms(DateTime.UtcNow.AddMinutes(Entry("pvp/rebattlelist").Int("minutes")));
+						p.PvpRefreshTime = Json.Ms(DateTime.UtcNow.AddMinutes(Data.Parameter("PvpRefreshOpponentTime")));
 					return Json.Obj(("opp_list", Opponents(p)), ("opp_list_cd", p.PvpRefreshTime), ("crystal", p.Info.Int("player_crystal")), ("score", p.Pvp.Copy()));
 				},
 				// a match takes a ticket and stakes its trade's score, as lost: the client reports only a victory, which gives the score
@@ -890,13 +893,13 @@ namespace GameServer
 			return p.Save.Objs("buff").FirstOrDefault(x => x.Int("buff_kind") == ToyBuffKind && x["buff_effect"].Int("toyplace") == index);
 		}
 
-		/// <summary>The PvP ticket, used times over, as the client counts it (TicketUI.ClientTicketCount): below the most, one more for
-		/// each recharge since last_time; using one of a full count starts the recharge.</summary>
+		/// <summary>The PvP ticket, used times over, as the client counts it (TicketUI.ClientTicketCount): below its row's MaxCount, one
+		/// more for each RechargeSec since last_time; using one of a full count starts the recharge.</summary>
 		JsonNode PvpTicket(Player p, int used)
 		{
-			JsonObject rule = (JsonObject)content["pvp_ticket"], ticket = p.Stack(Kind.Ticket, rule.Int("id"), 0);
-			int held = ticket.Int("ticket_count"), most = rule.Int("max");
-			long period = rule.Int("seconds") * 1000L, last = long.Parse(ticket.Str("last_time")), now = long.Parse(Json.Now);
+			JsonObject row = Data.Row("Ticket", "Id", content.Int("pvp_ticket")), ticket = p.Stack(Kind.Ticket, row.Int("Id"), 0);
+			int held = ticket.Int("ticket_count"), most = row.Int("MaxCount");
+			long period = row.Int("RechargeSec") * 1000L, last = long.Parse(ticket.Str("last_time")), now = long.Parse(Json.Now);
 			long count = held >= most ? held : Math.Min(most, held + (now - last) / period);
 			if (used > 0)
 			{
