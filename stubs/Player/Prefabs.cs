@@ -3,7 +3,8 @@
 // battle's mini-games, the tabbed panels' page buttons, the backpack's pages, the friend list's rows, the friend room's
 // decorations, the fragment page's skills and training rises, the staff list's characters, the praise bar's steps, the
 // activity's row templates, the helper list's frame, the pause panel's stars, the pet panel's chat, the team toggles' wiring,
-// the renew bus's listeners, the gacha's row template, the explore effect, the park's door and the explore objects' lottery.
+// the renew bus's listeners, the gacha's row template, the explore effect, the park's door, the teleport panel's exit text and the
+// explore objects' lottery.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -233,6 +234,9 @@ namespace Player
 				door.TeleportTraget = door.AvatarTran = Place("Room", prefab, RoomX).transform;
 				door.CameraRange = new Vector2(RoomX - RoomHalfWidth, RoomX + RoomHalfWidth);
 			}
+			// the teleport panel's exit text where a door names none
+			if (path == EventTeleportPanel.Name)
+				prefab.GetComponent<EventTeleportPanel>().DefaultExitText = "EventTeleportPanel_ExitText";
 		}
 
 		/// <summary>An object that the editor placed in a prefab, that far along the map.</summary>

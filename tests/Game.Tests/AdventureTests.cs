@@ -382,6 +382,11 @@ namespace Game.Tests
 			Assert.Equal((room, room), (GameObject.Find("EventCharacter").transform.position.x, Camera.main.transform.position.x));
 			Run(host, "send EventTeleportPanel(Clone) OnExitClick", "wait 3");
 			Assert.Equal(Host.Find("Door").transform.position.x, GameObject.Find("EventCharacter").transform.position.x);
+			// a hint tapped moves the camera to its battle
+			const string hint = "RightHintContainer/RightHintInfoPrefab(Clone)";
+			float battle = Host.Find(hint).GetComponent<GeneralEventHintInfo>().EventObjectPos.x;
+			Run(host, "send EventPanel(Clone) OnGotoEventHint " + hint, "wait 6");
+			Assert.Equal(battle, Camera.main.transform.position.x, 0.2f);
 			NoErrors();
 		}
 
