@@ -723,7 +723,8 @@ namespace GameServer
 		}
 
 		/// <summary>The first sign-in of a day (UTC) moves the daily login on one day, back to day 1 after the last day that the trades
-		/// hold ("Login/Login_Signin/" + day), and mails that day's gift.</summary>
+		/// hold ("Login/Login_Signin/" + day), and mails that day's gift. The time kept is the day's (the client keeps it, shown, in
+		/// whole seconds and shows the week again only for a later one).</summary>
 		void Daily(Player p)
 		{
 			long.TryParse(p.Info.Str("player_getdayilytime"), out long last);
@@ -733,7 +734,7 @@ namespace GameServer
 			if (content["trades"]?["Login/Login_Signin/" + day] == null)
 				day = 1;
 			p.Info["player_getdayilynum"] = day;
-			p.Info["player_getdayilytime"] = Json.Now;
+			p.Info["player_getdayilytime"] = Json.Ms(DateTime.UtcNow.Date);
 			p.Info["player_getdayilydays"] = p.Info.Int("player_getdayilydays") + 1;
 			Mail(p, "Sys_Daily", "每日登入獎勵", content["trades"]?["Login/Login_Signin/" + day]?["give"]);
 		}

@@ -340,6 +340,8 @@ namespace Game.Tests
 			Run(host, "wait 1", "click GuestTapStartButton", "wait 5");
 			Assert.Equal(TutorialManager.TutorialFinishedId, PlayerPrefs.GetInt(TutorialManager.GetTutorialKey(E_TutorialFlag.Main)));
 			Assert.DoesNotContain("TutorialPanel(Clone)", host.Execute("screen"));
+			// the day's reward was shown today
+			Assert.DoesNotContain("DailyLoginRewardPanel(Clone)", host.Execute("screen"));
 			Run(host, "send RaidEventEntryUi OnButtonClicked", "wait 1");
 			string screen = host.Execute("screen");
 			Assert.Contains("TextCount \"0/99\"", screen.Substring(screen.IndexOf("RaidEventPanel(Clone)")));
