@@ -1,6 +1,7 @@
 // Stand-in for the game server: the game's own data rows (src/Resources/data, embedded), read as the client reads them, for
 // what a trade costs, gives and lasts. Each file is base64 of a BinaryFormatter'd string that holds the JSON.
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -20,15 +21,21 @@ namespace GameServer
 			return Read("Parameter").Objs("Parameter").FirstOrDefault(r => r.Str("ParaKey") == key).Int("ParaValue");
 		}
 
+		/// <summary>Each file read once: the rows are only read, never changed.</summary>
+		static readonly ConcurrentDictionary<string, JsonObject> Files = new ConcurrentDictionary<string, JsonObject>();
+
 		static JsonObject Read(string file)
 		{
-			using (var stream = typeof(Data).Assembly.GetManifestResourceStream("data/" + file))
-			using (var reader = new BinaryReader(new MemoryStream(Convert.FromBase64String(new StreamReader(stream).ReadToEnd()))))
+			return Files.GetOrAdd(file, f =>
 			{
-				// the serialization header (17 bytes), then the string record: its type (1 byte), its object id (4) and the string
-				reader.ReadBytes(22);
-				return (JsonObject)JsonNode.Parse(reader.ReadString());
-			}
+				using (var stream = typeof(Data).Assembly.GetManifestResourceStream("data/" + f))
+				using (var reader = new BinaryReader(new MemoryStream(Convert.FromBase64String(new StreamReader(stream).ReadToEnd()))))
+				{
+					// the serialization header (17 bytes), then the string record: its type (1 byte), its object id (4) and the string
+					reader.ReadBytes(22);
+					return (JsonObject)JsonNode.Parse(reader.ReadString());
+				}
+			});
 		}
 	}
 }

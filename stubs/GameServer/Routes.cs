@@ -451,7 +451,7 @@ namespace GameServer
 				// an answered questionnaire's reward comes by mail
 				["register/questionnaire"] = (p, b) =>
 				{
-					Mail(p, "Sys_Questionnaire", "問卷獎勵", content["trades"]?["register/questionnaire"]?["give"]);
+					Mail(p, "Sys_Questionnaire", "問卷獎勵", Entry("register/questionnaire")?["give"]);
 					return null;
 				},
 				// a recipe's next level costs its level's row (Mix.bytes LevelDatas): creative points and a material
@@ -656,7 +656,7 @@ namespace GameServer
 					JsonObject guild = Guild(p.Guild), product = guild.Find("products", "product_id", b.Int("id"));
 					if (product == null)
 						guild.Arr("products").Add(product = Json.Obj(("product_id", b.Int("id")), ("product_lv", 0), ("product_exp", 0)));
-					product["product_exp"] = product.Int("product_exp") + (content["trades"]?[key]).Int("exp");
+					product["product_exp"] = product.Int("product_exp") + Entry(key).Int("exp");
 					p.Info["re_product_time"] = Json.Tomorrow;
 					return Product(p);
 				},
@@ -731,12 +731,12 @@ namespace GameServer
 			if (DateTimeOffset.FromUnixTimeMilliseconds(last).UtcDateTime.Date >= DateTime.UtcNow.Date)
 				return;
 			int day = p.Info.Int("player_getdayilynum") + 1;
-			if (content["trades"]?["Login/Login_Signin/" + day] == null)
+			if (Entry("Login/Login_Signin/" + day) == null)
 				day = 1;
 			p.Info["player_getdayilynum"] = day;
 			p.Info["player_getdayilytime"] = Json.Ms(DateTime.UtcNow.Date);
 			p.Info["player_getdayilydays"] = p.Info.Int("player_getdayilydays") + 1;
-			Mail(p, "Sys_Daily", "每日登入獎勵", content["trades"]?["Login/Login_Signin/" + day]?["give"]);
+			Mail(p, "Sys_Daily", "每日登入獎勵", Entry("Login/Login_Signin/" + day)?["give"]);
 		}
 
 		/// <summary>Mails p from a system sender (baseMail's SendId names them) with the gifts given ([kind,id,count] each).</summary>
@@ -750,7 +750,7 @@ namespace GameServer
 		/// <summary>Charges the "cost" and gives the "give" of trades[key] times over; with no entry, gives kind id x1.</summary>
 		(JsonObject Reward, JsonObject Cost) Trade(Player p, string key, int times, Kind kind = Kind.None, int id = 0)
 		{
-			JsonObject entry = content["trades"]?[key] as JsonObject;
+			JsonObject entry = Entry(key);
 			return Trade(p, entry?["cost"]?.AsArray(), entry?["give"]?.AsArray() ?? (kind == Kind.None ? null : One(kind, id, 1)), times);
 		}
 		/// <summary>Charges cost and gives give ([kind,id,count] each) times over; a cost the player can't pay refuses the call.
@@ -777,7 +777,7 @@ namespace GameServer
 		/// <summary>Takes the "take" holdings of trades[key] times over ([kind,id,count] each, stacked kinds); tells what is left of each.</summary>
 		JsonArray Takes(Player p, string key, int times)
 		{
-			return Json.Array((content["trades"]?[key]?["take"]?.AsArray() ?? new JsonArray()).Select(t => p.Take((Kind)t[0].Int(), t[1].Int(), t[2].Int() * times)));
+			return Json.Array((Entry(key)?["take"]?.AsArray() ?? new JsonArray()).Select(t => p.Take((Kind)t[0].Int(), t[1].Int(), t[2].Int() * times)));
 		}
 
 		/// <summary>Adds exp to an equip: its level as the client's GlowClassBar counts it along its grow class's exp list
@@ -993,7 +993,7 @@ namespace GameServer
 		IEnumerable<(int Id, JsonArray Give)> Today(JsonObject guild)
 		{
 			return guild.Objs("products").Where(x => x.Int("product_lv") > 0)
-				.Select(x => (x.Int("product_id"), content["trades"]?["Guild/Guild_Reward/" + x.Int("product_id")]?["give"] as JsonArray)).Where(t => t.Item2 != null);
+				.Select(x => (x.Int("product_id"), Entry("Guild/Guild_Reward/" + x.Int("product_id"))?["give"] as JsonArray)).Where(t => t.Item2 != null);
 		}
 	}
 }
