@@ -103,7 +103,7 @@ namespace GameServer
 				to.Arr(list).Add((Save.Find(list, "id", id) ?? Add(list, Json.Obj(("id", id)))).Copy());
 			}
 		}
-		JsonObject Add(string list, JsonObject record)
+		public JsonObject Add(string list, JsonObject record)
 		{
 			Save.Arr(list).Add(record);
 			return record;

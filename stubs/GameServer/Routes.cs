@@ -73,7 +73,7 @@ namespace GameServer
 				["SyncMapInfo/Info_SyncEnterMap"] = (p, b) =>
 				{
 					p.Save["map"] = b.Str("id");
-					var map = p.Save.Find("map_info", "id", b.Int("id")) ?? Add(p, "map_info", Json.Obj(("id", b.Str("id")), ("chance", 0), ("used", 0)));
+					var map = p.Save.Find("map_info", "id", b.Int("id")) ?? p.Add("map_info", Json.Obj(("id", b.Str("id")), ("chance", 0), ("used", 0)));
 					return (JsonObject)map.Copy();
 				},
 				// Item
@@ -155,7 +155,7 @@ namespace GameServer
 				["Revision/Revision_Achievement"] = (p, b) =>
 				{
 					int id = b.Int("achievement_id");
-					var achievement = p.Save.Find("flags_achievement", "id", id) ?? Add(p, "flags_achievement", Json.Obj(("id", id), ("count", 0), ("status", 0)));
+					var achievement = p.Save.Find("flags_achievement", "id", id) ?? p.Add("flags_achievement", Json.Obj(("id", id), ("count", 0), ("status", 0)));
 					achievement["count"] = b.Int("achievement_value");
 					var reply = (JsonObject)achievement.Copy();
 					reply["flags_achievement_id"] = id;
@@ -209,7 +209,7 @@ namespace GameServer
 					if (Entry(key)?["mission"] is JsonArray mission)
 					{
 						JsonObject flag = p.Save.Find("flags_mission", "flags_mission_id", mission[0].Int())
-							?? Add(p, "flags_mission", Json.Obj(("flags_mission_id", mission[0].Int())));
+							?? p.Add("flags_mission", Json.Obj(("flags_mission_id", mission[0].Int())));
 						flag["flags_mission_step"] = mission[1].Int();
 						flag["flags_mission_count"] = mission[2].Int();
 					}
@@ -242,11 +242,12 @@ namespace GameServer
 				["Friend/Friend_Gift"] = (p, b) =>
 				{
 					var to = b.Int("action") == 1 ? p.Friends.ToArray() : b.Arr("list").Select(x => x.Str()).ToArray();
+					JsonObject item = p.Take(Kind.Item, b.Int("item_id"), to.Length);
 					// each friend gets the item as the support of their next battle
 					foreach (Player q in to.Select(ById).Where(q => q != null))
 						q.Support.Add(Json.Obj(("player_id", p.Id), ("player_name", p.Name), ("character_id", p.Leader().Int("character_id")),
 							("item_id", b.Int("item_id")), ("count", 1)));
-					return Json.Obj(("list", Json.Array(to.Select(x => (JsonNode)x))), ("item", p.Take(Kind.Item, b.Int("item_id"), to.Length)), ("reward", new JsonObject()));
+					return Json.Obj(("list", Json.Array(to.Select(x => (JsonNode)x))), ("item", item), ("reward", new JsonObject()));
 				},
 				["Friend/Friend_Visit"] = (p, b) =>
 				{
@@ -308,7 +309,7 @@ namespace GameServer
 						if (Entry(key)?["activity"] is JsonArray activity)
 						{
 							JsonObject score = p.Save.Objs("activity_battle_score").FirstOrDefault(x => x.Str("id") == activity[0].Str())
-								?? Add(p, "activity_battle_score", Json.Obj(("id", activity[0].Str()), ("score", 0)));
+								?? p.Add("activity_battle_score", Json.Obj(("id", activity[0].Str()), ("score", 0)));
 							score["score"] = score.Int("score") + activity[1].Int();
 						}
 					}
@@ -332,7 +333,8 @@ namespace GameServer
 					var reward = new JsonObject();
 					if (p.Lottery.Count > 0)
 					{
-						Trade(p, "Battle/Battle_Lottery/" + p.Draws++, 1);
+						Trade(p, "Battle/Battle_Lottery/" + p.Draws, 1);
+						p.Draws++;
 						JsonNode box = p.Lottery[Random.Shared.Next(p.Lottery.Count)];
 						p.Lottery.Remove(box);
 						p.Change(reward, box[0].Int(), box[1].Int(), box[2].Int());
@@ -348,7 +350,7 @@ namespace GameServer
 				["battle/getNewStarReward"] = (p, b) =>
 				{
 					if (!p.Save.Objs("star_reward").Any(x => x.Int("id") == b.Int("id") && x.Int("type") == b.Int("type")))
-						Add(p, "star_reward", Json.Obj(("id", b.Int("id")), ("type", b.Int("type"))));
+						p.Add("star_reward", Json.Obj(("id", b.Int("id")), ("type", b.Int("type"))));
 					return Json.Obj(("reward", Trade(p, "battle/getNewStarReward/" + b.Int("id"), 1).Reward));
 				},
 				// the sweeps used today (battle_sweep_count) until battle_sweep_time; the coins won come as "coin", which the client adds to the reward
@@ -367,7 +369,7 @@ namespace GameServer
 				["Album/Album_Report"] = (p, b) =>
 				{
 					if (!p.Save.Objs("flags_album").Any(x => x.Int("kind") == b.Int("kind") && x.Int("id") == b.Int("id")))
-						Add(p, "flags_album", Json.Obj(("kind", b.Int("kind")), ("id", b.Int("id"))));
+						p.Add("flags_album", Json.Obj(("kind", b.Int("kind")), ("id", b.Int("id"))));
 					return Json.Obj(("reward", Trade(p, "Album/Album_Report/" + b.Int("id"), 1).Reward));
 				},
 				// a despatch (status 0 free, 1 out) ends after its row's Minutes (Despatch.bytes)
@@ -404,7 +406,7 @@ namespace GameServer
 						layout[index] = b.Str("id");
 					JsonObject toy = Toy(p, index), item = p.Save.Objs("shopitems").FirstOrDefault(x => x.Str("shopitem_uuid") == b.Str("id"));
 					p.Save.Arr("buff").Remove(toy);
-					toy = item == null ? null : Add(p, "buff", Json.Obj(("buff_kind", ToyBuffKind), ("buff_type", 2),
+					toy = item == null ? null : p.Add("buff", Json.Obj(("buff_kind", ToyBuffKind), ("buff_type", 2),
 						("buff_effect", Json.Obj(("time", Json.Now), ("value", 0), ("shopitem_id", item.Int("shopitem_id")), ("toyplace", index)))));
 					return Json.Obj(("first", first), ("buff", toy.Copy()), ("index", index));
 				},
@@ -417,7 +419,7 @@ namespace GameServer
 					JsonObject row = Data.Row("ShopItems", "ID", id);
 					Trade(p, One(Kind.Coin, 0, row.Int("RechargeCoin")), null, 1);
 					p.Save.Arr("buff").Remove(Toy(p, index));
-					JsonObject toy = Add(p, "buff", Json.Obj(("buff_kind", ToyBuffKind), ("buff_type", 2), ("buff_effect", Json.Obj(
+					JsonObject toy = p.Add("buff", Json.Obj(("buff_kind", ToyBuffKind), ("buff_type", 2), ("buff_effect", Json.Obj(
 						("time", Json.Ms(DateTime.UtcNow.AddSeconds(row.Int("ShopTime")))), ("value", 0), ("shopitem_id", id), ("toyplace", index)))));
 					return Json.Obj(("buff", toy.Copy()), ("coin", p.Info.Int("player_coin")), ("index", index));
 				},
@@ -482,7 +484,7 @@ namespace GameServer
 				{
 					JsonObject product = Data.Row("Shop", "Id", b.Int("id"));
 					JsonObject reward = Trade(p, One(CostKinds[product.Int("CostKind")], 0, product.Int("Price")), Json.Array(product.Objs("Goods").Select(g => Gift(g["Gift"]))), 1).Reward;
-					JsonObject record = p.Save.Find("shop_record", "id", b.Int("id")) ?? Add(p, "shop_record", Json.Obj(("id", b.Int("id")), ("count", 0), ("time", "0")));
+					JsonObject record = p.Save.Find("shop_record", "id", b.Int("id")) ?? p.Add("shop_record", Json.Obj(("id", b.Int("id")), ("count", 0), ("time", "0")));
 					record["count"] = record.Int("count") + 1;
 					return Json.Obj(("reward", reward), ("record", record.Copy()));
 				},
@@ -693,11 +695,6 @@ namespace GameServer
 		IEnumerable<Player> Others(Player p) { return players.Where(x => x != p); }
 		static JsonArray Cards(IEnumerable<Player> list, string idKey) { return Json.Array(list.Select(q => q.Card(idKey))); }
 		static JsonObject Part(Player p, params string[] keys) { return Json.Obj(keys.Select(k => (k, p.Save[k].Copy())).ToArray()); }
-		static JsonObject Add(Player p, string list, JsonObject record)
-		{
-			p.Save.Arr(list).Add(record);
-			return record;
-		}
 
 		/// <summary>A new player: the starting content of NewPlayer.json under the name given; an account already made is kept.</summary>
 		Player Create(string account, string name)
@@ -743,7 +740,7 @@ namespace GameServer
 		static void Mail(Player p, string sender, string title, JsonNode gifts)
 		{
 			int id = p.Save.Objs("mails").Select(m => m.Int("id")).DefaultIfEmpty(0).Max() + 1;
-			Add(p, "mails", Json.Obj(("id", id), ("title", title), ("content", title), ("annex", gifts.Copy() ?? new JsonArray()), ("args", new JsonArray()),
+			p.Add("mails", Json.Obj(("id", id), ("title", title), ("content", title), ("annex", gifts.Copy() ?? new JsonArray()), ("args", new JsonArray()),
 				("createtime", Json.Now), ("expiretime", Json.Ms(DateTime.UtcNow.AddYears(1))), ("sender_id", sender)));
 		}
 
@@ -858,12 +855,12 @@ namespace GameServer
 		static void Flag(Player p, int eventId)
 		{
 			if (eventId > 0 && p.Save.Find("flags_event", "flags_event_id", eventId) == null)
-				Add(p, "flags_event", Json.Obj(("flags_event_id", eventId)));
+				p.Add("flags_event", Json.Obj(("flags_event_id", eventId)));
 		}
 		static void Win(Player p, int battle, int difficulty, JsonArray stars)
 		{
 			JsonObject flag = p.Save.Objs("flags_battle").FirstOrDefault(x => x.Int("flags_battle_id") == battle && x.Int("type") == difficulty)
-				?? Add(p, "flags_battle", Json.Obj(("flags_battle_id", battle), ("type", difficulty), ("flags_battle_star", "000")));
+				?? p.Add("flags_battle", Json.Obj(("flags_battle_id", battle), ("type", difficulty), ("flags_battle_star", "000")));
 			string old = flag.Str("flags_battle_star").PadRight(3, '0');
 			flag["flags_battle_star"] = new string(Enumerable.Range(0, 3).Select(i => old[i] == '1' || stars.ElementAtOrDefault(i).Int() != 0 ? '1' : '0').ToArray());
 		}
@@ -882,7 +879,7 @@ namespace GameServer
 
 		static JsonNode Despatch(Player p, int id, int status, JsonNode pets, string finish)
 		{
-			JsonObject despatch = p.Save.Find("despatch", "id", id) ?? Add(p, "despatch", Json.Obj(("id", id)));
+			JsonObject despatch = p.Save.Find("despatch", "id", id) ?? p.Add("despatch", Json.Obj(("id", id)));
 			despatch["status"] = status;
 			despatch["pets"] = pets;
 			despatch["finish_time"] = finish;
