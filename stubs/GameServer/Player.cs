@@ -32,6 +32,8 @@ namespace GameServer
 		/// <summary>The closed boxes of the last battle's draw ([kind,id,count] each) and the draws made.</summary>
 		public JsonArray Lottery = new JsonArray();
 		public int Draws;
+		/// <summary>The team of the battle begun (Battle_NewBegin's team_id), whose members its win gives exp.</summary>
+		public int Team;
 		/// <summary>Friends' items for the next battle, as Battle_NewBegin's friend_give (SupportItem).</summary>
 		public JsonArray Support = new JsonArray();
 

@@ -17,7 +17,8 @@ namespace GameServer
 		static readonly Kind[] CostKinds = { Kind.Coin, Kind.Crystal, Kind.FriendCoin }; // E_CostKind
 		static readonly Dictionary<Kind, string> Rows = new Dictionary<Kind, string> { { Kind.Item, "Items" }, { Kind.Material, "Materials" }, { Kind.ShopItem, "ShopItems" } };
 		const int Created = 0, Promoted = 1, Demoted = 2; // eGuildNewsType
-		const int EventLottery = 3; // E_EventKind
+		const int Activity = 2, EventLottery = 3; // E_EventKind
+		static readonly int[] Gifted = { EventLottery, 9, 10 }; // E_EventKind's EventLottery, Gift and Reciprocation: the events that give their Gift
 		static readonly HashSet<string> Open = new HashSet<string> { "Login/Login_Hello", "Login/Login_Create", "Login/Login_Signin", "Revision/Revision_FindFastAcc" };
 
 		readonly object gate = new object();
@@ -43,7 +44,17 @@ namespace GameServer
 				["Info/Info_PlayierInfo"] = (p, b) => p.SignIn(),
 				["Info/Info_Mails"] = (p, b) => Part(p, "mails"),
 				["Info/Info_CheckBiscuit"] = (p, b) => Json.Obj(("server_time", Json.Now), ("biscuit_time", p.Info.Str("player_biscuit_time")), ("biscuit", p.Info.Int("player_biscuit"))),
-				["Info/Info_CheckLotteryAmount"] = (p, b) => Json.Obj(("server_time", Json.Now), ("re_time", Json.Tomorrow), ("map_info", p.Save.Arr("map_info").Copy())),
+				// each map's explore chances of the day (Map.bytes' EventLotteryCountMin to Max), drawn again once re_time has passed
+				["Info/Info_CheckLotteryAmount"] = (p, b) =>
+				{
+					if (long.Parse(p.Info.Str("player_eventlotteryscleartime")) <= long.Parse(Json.Now))
+					{
+						p.Save["map_info"] = Json.Array(Data.Rows("Map").Select(m => Json.Obj(("id", m.Str("Id")),
+							("chance", Random.Shared.Next(m.Int("EventLotteryCountMin"), m.Int("EventLotteryCountMax") + 1)), ("used", 0))));
+						p.Info["player_eventlotteryscleartime"] = Json.Tomorrow;
+					}
+					return Json.Obj(("server_time", Json.Now), ("re_time", p.Info.Str("player_eventlotteryscleartime")), ("map_info", p.Save.Arr("map_info").Copy()));
+				},
 				["Info/Info_AllFlags"] = (p, b) => Part(p, "flags_album", "flags_event", "flags_battle", "flags_achievement", "flags_mission", "flags_mixtable"),
 				["Info/Info_FlagEvent"] = (p, b) => Part(p, "flags_event"),
 				["Info/Info_FlagBattle"] = (p, b) => Part(p, "flags_battle"),
@@ -196,24 +207,27 @@ namespace GameServer
 				// Event
 				["Event/Event_Trigger"] = (p, b) =>
 				{
-					// a lottery names its map and uses one of the map's chances; another event is flagged
+					// a lottery names its map and uses one of the map's chances, for one of the lottery events (Events.bytes) by their Chances;
+					// another event is flagged, and one that hands in a mission (MarkFinishedMissionID) takes what the mission's Task names
+					// (Missions.bytes) and finishes it
 					bool lottery = b.Int("eventkind") == EventLottery;
 					JsonObject map = lottery ? p.Save.Find("map_info", "id", b.Int("eventid")) : null;
+					JsonObject row = lottery ? Pick(Data.Rows("Events").Where(e => e.Int("Kind") == EventLottery), "Chances") : Data.Row("Events", "ID", b.Int("eventid"));
 					if (map != null)
 						map["used"] = map.Int("used") + 1;
 					else if (!lottery)
 						Flag(p, b.Int("eventid"));
-					string key = "Event/Event_Trigger/" + (lottery ? "lottery/" : "") + b.Int("eventid");
-					JsonObject reward = Trade(p, key, 1).Reward;
-					// the mission that the event finishes or advances: [id, step, count]
-					if (Entry(key)?["mission"] is JsonArray mission)
+					var take = new JsonArray();
+					if (Data.Row("Missions", "ID", row.Int("MarkFinishedMissionID")) is JsonObject mission)
 					{
-						JsonObject flag = p.Save.Find("flags_mission", "flags_mission_id", mission[0].Int())
-							?? p.Add("flags_mission", Json.Obj(("flags_mission_id", mission[0].Int())));
-						flag["flags_mission_step"] = mission[1].Int();
-						flag["flags_mission_count"] = mission[2].Int();
+						take = Json.Array(mission.Objs("Task").Select(t => p.Take((Kind)t.Int("Kind"), t.Int("DataID"), t.Int("CheckValue"))));
+						JsonObject flag = p.Save.Find("flags_mission", "flags_mission_id", mission.Int("ID"))
+							?? p.Add("flags_mission", Json.Obj(("flags_mission_id", mission.Int("ID"))));
+						flag["flags_mission_step"] = 1;
+						flag["flags_mission_count"] = mission.Int("MissionRequestCount");
 					}
-					return Json.Obj(("take", new JsonArray()), ("reward", reward), ("characters", reward["characters"].Copy() ?? new JsonArray()),
+					JsonObject reward = Trade(p, null, Gifted.Contains(row.Int("Kind")) ? new JsonArray(Gift(row["Gift"])) : null, 1).Reward;
+					return Json.Obj(("take", take), ("reward", reward), ("characters", reward["characters"].Copy() ?? new JsonArray()),
 						("id", b.Str("eventid")), ("chance", map.Int("chance")), ("used", map.Int("used")));
 				},
 				// Friends (type 1: a friend, 2: another player)
@@ -282,35 +296,47 @@ namespace GameServer
 				["Friend/Friend_Shiny"] = (p, b) => Json.Obj(("reward", Trade(p, "Friend/Friend_Shiny", 1).Reward)),
 				// Battle
 				["Battle/Battle_Begin"] = (p, b) => Json.Obj(("reward_count", 0), ("give_info", new JsonArray())),
-				// what the battle drops and the boxes of its victory's draw come from its trade; the friends' support is used up
+				// the battle's row at the difficulty begun (NewBattle.bytes) costs its Biscuit; it drops its GiftList's gifts that have a
+				// chance, and each of its Lotterys (Lottery.bytes) draws a closed box of its victory's draw; the friends' support is used up
 				["Battle/Battle_NewBegin"] = (p, b) =>
 				{
+					JsonObject level = Level(b.Int("battle_id"), b.Int("battle_type"));
+					JsonNode ticket = Pay(p, level);
 					p.Wave = (JsonObject)b.Copy();
-					JsonNode battle = Entry("Battle/Battle_NewBegin/" + b.Int("battle_id"));
-					p.Lottery = (JsonArray)battle?["lottery"].Copy() ?? new JsonArray();
+					p.Team = b.Int("team_id");
+					p.Lottery = Json.Array(level.Arr("Lotterys").Select(id => Draw(Data.Row("Lottery", "ID", id.Int()), 1)[0].Copy()));
 					p.Draws = 0;
 					JsonArray support = p.Support;
 					p.Support = new JsonArray();
-					return Json.Obj(("server_time", Json.Now), ("biscuit_time", p.Info.Str("player_biscuit_time")), ("biscuit", p.Info.Int("player_biscuit")),
-						("drop", battle?["drop"].Copy() ?? new JsonArray()), ("lottery", p.Lottery.Copy()), ("friend_give", support));
+					JsonObject reply = Json.Obj(("server_time", Json.Now), ("biscuit_time", p.Info.Str("player_biscuit_time")), ("biscuit", p.Info.Int("player_biscuit")),
+						("drop", Json.Array(Drop(level))), ("lottery", p.Lottery.Copy()), ("friend_give", support));
+					if (ticket != null)
+						reply["ticket"] = ticket;
+					return reply;
 				},
+				// a win gives the row's Coin and CreativePoint, its Exp to each member of the team that fought, and its drop
 				["Battle/Battle_End"] = (p, b) =>
 				{
 					var reward = new JsonObject();
 					if (b.True("battlewin"))
 					{
-						Win(p, b.Int("battleid"), p.Wave?["wave_info"].Int("Difficulty") ?? 0, b.Arr("battlestar"));
+						int difficulty = p.Wave?["wave_info"].Int("Difficulty") ?? 0;
+						JsonObject level = Level(b.Int("battleid"), difficulty);
+						Win(p, b.Int("battleid"), difficulty, b.Arr("battlestar"));
 						Flag(p, b.Int("eventid"));
-						string key = "Battle/Battle_End/" + b.Int("battleid");
-						reward = Trade(p, key, 1).Reward;
-						foreach (JsonNode g in Entry("Battle/Battle_NewBegin/" + b.Int("battleid"))?["drop"]?.AsArray() ?? new JsonArray())
-							p.Change(reward, g[0].Int(), g[1].Int(), g[2].Int());
-						// an activity's battle adds its points to the player's score in the activity: [activity's event id, points]
-						if (Entry(key)?["activity"] is JsonArray activity)
+						JsonNode team = p.Teams?["battle_teams"]?.AsArray().ElementAtOrDefault(p.Team);
+						var exp = (team?["members"]?.AsArray() ?? new JsonArray()).Where(m => m.Int() != 0).Select(m => Json.Ints((int)Kind.Exp, m.Int(), level.Int("Exp")));
+						reward = Trade(p, null, Json.Array(Gains(level).Concat(exp).Concat(Drop(level))), 1).Reward;
+						// an activity's battle (Events.bytes) adds between its row's ActivityBattleWinScoreMin and Max to the player's score in
+						// the activity, which its chapter's first stage names
+						JsonObject stage = Data.Row("Events", "ID", b.Int("eventid"));
+						JsonObject root = Data.Rows("Events").FirstOrDefault(e => e.Int("Kind") == Activity && e.True("bActivityBattle")
+							&& e.Str("CharterIndex") == stage.Str("CharterIndex") && e.Str("StageIndex") == "1");
+						if (stage.Int("Kind") == Activity && root != null)
 						{
-							JsonObject score = p.Save.Objs("activity_battle_score").FirstOrDefault(x => x.Str("id") == activity[0].Str())
-								?? p.Add("activity_battle_score", Json.Obj(("id", activity[0].Str()), ("score", 0)));
-							score["score"] = score.Int("score") + activity[1].Int();
+							JsonObject score = p.Save.Objs("activity_battle_score").FirstOrDefault(x => x.Int("id") == root.Int("ID"))
+								?? p.Add("activity_battle_score", Json.Obj(("id", root.Str("ID")), ("score", 0)));
+							score["score"] = score.Int("score") + Random.Shared.Next(level.Int("ActivityBattleWinScoreMin"), level.Int("ActivityBattleWinScoreMax") + 1);
 						}
 					}
 					p.Wave = null;
@@ -327,13 +353,14 @@ namespace GameServer
 				["Battle/Battle_SetWave"] = (p, b) => { p.Wave = b.Int("type") == 1 ? (JsonObject)b.Copy() : null; return null; },
 				["Battle/Battle_GetWave"] = (p, b) => p.WaveState(),
 				["Battle/Battle_GetBuff"] = (p, b) => Part(p, "buff"),
-				// one of the draw's closed boxes at random; after the first, a draw costs what trades["Battle/Battle_Lottery/" + draws made] does
+				// one of the draw's closed boxes at random; the first is free, the next cost Parameter's BattleLotteryCrystal + draws made
 				["Battle/Battle_Lottery"] = (p, b) =>
 				{
 					var reward = new JsonObject();
 					if (p.Lottery.Count > 0)
 					{
-						Trade(p, "Battle/Battle_Lottery/" + p.Draws, 1);
+						if (p.Draws > 0)
+							Trade(p, One(Kind.Crystal, 0, Data.Parameter("BattleLotteryCrystal" + p.Draws)), null, 1);
 						p.Draws++;
 						JsonNode box = p.Lottery[Random.Shared.Next(p.Lottery.Count)];
 						p.Lottery.Remove(box);
@@ -353,16 +380,18 @@ namespace GameServer
 						p.Add("star_reward", Json.Obj(("id", b.Int("id")), ("type", b.Int("type"))));
 					return Json.Obj(("reward", Trade(p, "battle/getNewStarReward/" + b.Int("id"), 1).Reward));
 				},
-				// the sweeps used today (battle_sweep_count) until battle_sweep_time; the coins won come as "coin", which the client adds to the reward
+				// a sweep costs the stage's row its Biscuit and gives its Coin, CreativePoint and drop, as a win does; the sweeps used today
+				// (battle_sweep_count) until battle_sweep_time; the coins won come as "coin", which the client adds to the reward
 				["battle/sweep"] = (p, b) =>
 				{
-					JsonObject reward = Trade(p, "battle/sweep/" + b.Int("battleid"), 1).Reward;
+					JsonObject level = Level(b.Int("battleid"), b.Int("type"));
+					Pay(p, level);
+					JsonObject reward = Trade(p, null, Json.Array(Gains(level).Concat(Drop(level))), 1).Reward;
 					int coin = Given(reward, Kind.Coin);
 					foreach (JsonNode g in reward.Arr("info").Where(g => g[0].Int() == (int)Kind.Coin).ToArray())
 						reward.Arr("info").Remove(g);
 					p.Info["battle_sweep_count"] = p.Info.Int("battle_sweep_count") + 1;
 					p.Info["battle_sweep_time"] = Json.Tomorrow;
-					p.Info["player_biscuit_time"] = Json.Now;
 					return Json.Obj(("biscuit", p.Info.Int("player_biscuit")), ("biscuit_time", p.Info.Str("player_biscuit_time")), ("battle_sweep_time", Json.Tomorrow),
 						("battle_sweep_count", p.Info.Int("battle_sweep_count")), ("coin", coin), ("reward", reward));
 				},
@@ -563,7 +592,7 @@ namespace GameServer
 				},
 				// New calls: PvP
 				["pvp/teamup"] = (p, b) => Keep(p, "pvp_teams", b),
-				["pvp/getinfo"] = (p, b) => Json.Obj(("opp_list", Opponents(p)), ("opp_list_cd", p.PvpRefreshTime), ("score", p.Pvp.Copy()), ("ticket", PvpTicket(p, 0)),
+				["pvp/getinfo"] = (p, b) => Json.Obj(("opp_list", Opponents(p)), ("opp_list_cd", p.PvpRefreshTime), ("score", p.Pvp.Copy()), ("ticket", Ticket(p, content.Int("pvp_ticket"), 0)),
 					("close_time", Json.Ms(DateTime.UtcNow.Date.AddDays(7))), ("rank", Rank(p))),
 				// action 0: free once its time is up, which is then PvpRefreshOpponentTime minutes away; 1: at once, for PvpRefreshOpponentCost crystals
 				["pvp/rebattlelist"] = (p, b) =>
@@ -578,13 +607,14 @@ namespace GameServer
 				// before the match and the trade's points of pvp/reportbattle
 				["pvp/startbattle"] = (p, b) =>
 				{
+					JsonNode ticket = Ticket(p, content.Int("pvp_ticket"), 1);
 					p.Pvp["bef_score"] = p.Pvp.Int("score");
 					p.Pvp["bef_rank"] = Rank(p);
 					p.Pvp["bef_streak"] = p.Pvp.Int("streak");
 					p.Pvp["score"] = Math.Max(0, p.Pvp.Int("score") + Entry("pvp/startbattle").Int("score"));
 					p.Pvp["streak"] = 0;
 					p.Pvp["battle_count"] = p.Pvp.Int("battle_count") + 1;
-					return Json.Obj(("ticket", PvpTicket(p, 1)), ("score", p.Pvp.Copy()), ("rank", Rank(p)));
+					return Json.Obj(("ticket", ticket), ("score", p.Pvp.Copy()), ("rank", Rank(p)));
 				},
 				["pvp/reportbattle"] = (p, b) =>
 				{
@@ -594,7 +624,7 @@ namespace GameServer
 						p.Pvp["streak"] = p.Pvp.Int("bef_streak") + 1;
 						p.Pvp["victory"] = p.Pvp.Int("victory") + 1;
 					}
-					return Json.Obj(("ticket", PvpTicket(p, 0)), ("score", p.Pvp.Copy()), ("rank", Rank(p)));
+					return Json.Obj(("ticket", Ticket(p, content.Int("pvp_ticket"), 0)), ("score", p.Pvp.Copy()), ("rank", Rank(p)));
 				},
 				["pvp/top"] = (p, b) => Json.Obj(("pvp_top", Json.Array(players.OrderBy(Rank).Select(q => Json.Obj(("rank", Rank(q)), ("score", q.Pvp.Int("score")),
 					("name", q.Name), ("characters", Json.Ints(q.Leader().Int("character_id"))))))), ("rank", Rank(p)), ("top_size", players.Count)),
@@ -611,7 +641,7 @@ namespace GameServer
 					p.Guild = id.ToString();
 					guilds[p.Guild] = Json.Obj(("cute_id", id), ("cute_name", b.Str("cute_name")), ("flag_type", b.Int("flag_type")), ("flag_color", b.Int("flag_color")),
 						("leader_name", p.Name), ("createtime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")), ("announce_message", ""), ("last_edit_announce_time", ""),
-						("members", Json.Obj((p.Id, Leader))), ("registers", new JsonArray()), ("products", content["guild_products"].Copy()));
+						("members", Json.Obj((p.Id, Leader))), ("donations", new JsonObject()), ("registers", new JsonArray()), ("products", content["guild_products"].Copy()));
 					News(guilds[p.Guild], Created, b.Str("cute_name"));
 					return MyGuild(p);
 				},
@@ -650,15 +680,17 @@ namespace GameServer
 				},
 				["guild/getNews"] = (p, b) => Json.Obj(("news", Guild(p.Guild)?.Arr("news").Copy() ?? new JsonArray())),
 				["guild/getProduct"] = (p, b) => Product(p),
-				// a donation (type: GuildItemTableData's id) adds its trade's exp to the product, once a day
+				// a donation (type: the Id of Tables/GuildItemTableData.csv) costs its CostCount in its CostType and adds its Exp to the
+				// product, once a day; the guild counts each member's donations
 				["guild/donations"] = (p, b) =>
 				{
-					string key = "guild/donations/" + b.Int("type");
-					Trade(p, key, 1);
+					JsonObject row = Data.Table("GuildItemTableData", b.Int("type"));
+					Trade(p, One(CostKinds[row.Int("CostType")], 0, row.Int("CostCount")), null, 1);
 					JsonObject guild = Guild(p.Guild), product = guild.Find("products", "product_id", b.Int("id"));
 					if (product == null)
 						guild.Arr("products").Add(product = Json.Obj(("product_id", b.Int("id")), ("product_lv", 0), ("product_exp", 0)));
-					product["product_exp"] = product.Int("product_exp") + Entry(key).Int("exp");
+					product["product_exp"] = product.Int("product_exp") + row.Int("Exp");
+					guild["donations"][p.Id] = guild["donations"].Int(p.Id) + 1;
 					p.Info["re_product_time"] = Json.Tomorrow;
 					return Product(p);
 				},
@@ -705,6 +737,8 @@ namespace GameServer
 			p = new Player { Id = (nextId++).ToString(), Save = (JsonObject)content["player"].Copy() };
 			p.Accounts.Add(account);
 			p.Info["player_name"] = name;
+			foreach (JsonObject mail in p.Save.Objs("mails"))
+				mail["createtime"] = Json.Now;
 			players.Add(p);
 			return p;
 		}
@@ -719,21 +753,20 @@ namespace GameServer
 			return p.SignIn();
 		}
 
-		/// <summary>The first sign-in of a day (UTC) moves the daily login on one day, back to day 1 after the last day that the trades
-		/// hold ("Login/Login_Signin/" + day), and mails that day's gift. The time kept is the day's (the client keeps it, shown, in
-		/// whole seconds and shows the week again only for a later one).</summary>
-		void Daily(Player p)
+		/// <summary>The first sign-in of a day (UTC) moves the daily login on one day, back to day 1 after the last of Dailys.bytes' GiftList,
+		/// and mails that day's gift. The time kept is the day's (the client keeps it, shown, in whole seconds and shows the week again
+		/// only for a later one).</summary>
+		static void Daily(Player p)
 		{
 			long.TryParse(p.Info.Str("player_getdayilytime"), out long last);
 			if (DateTimeOffset.FromUnixTimeMilliseconds(last).UtcDateTime.Date >= DateTime.UtcNow.Date)
 				return;
-			int day = p.Info.Int("player_getdayilynum") + 1;
-			if (Entry("Login/Login_Signin/" + day) == null)
-				day = 1;
+			JsonArray gifts = Data.File("Dailys").Arr("GiftList");
+			int day = p.Info.Int("player_getdayilynum") % gifts.Count + 1;
 			p.Info["player_getdayilynum"] = day;
 			p.Info["player_getdayilytime"] = Json.Ms(DateTime.UtcNow.Date);
 			p.Info["player_getdayilydays"] = p.Info.Int("player_getdayilydays") + 1;
-			Mail(p, "Sys_Daily", "每日登入獎勵", Entry("Login/Login_Signin/" + day)?["give"]);
+			Mail(p, "Sys_Daily", "每日登入獎勵", new JsonArray(Gift(gifts[day - 1])));
 		}
 
 		/// <summary>Mails p from a system sender (baseMail's SendId names them) with the gifts given ([kind,id,count] each).</summary>
@@ -796,6 +829,41 @@ namespace GameServer
 			equip["equip_level"] = Math.Min(level, row.Int("MaxLevel"));
 		}
 		static JsonArray One(Kind kind, int id, int count) { return new JsonArray(Json.Ints((int)kind, id, count)); }
+		/// <summary>A battle's row at a difficulty (NewBattle.bytes' LevelInfo).</summary>
+		static JsonObject Level(int battle, int difficulty)
+		{
+			return Data.Row("NewBattle", "Id", battle)?.Objs("LevelInfo").FirstOrDefault(l => l.Int("eDifficulty") == difficulty) ?? new JsonObject();
+		}
+		/// <summary>What a battle's row gives for a win: its Coin and CreativePoint.</summary>
+		static IEnumerable<JsonNode> Gains(JsonObject level)
+		{
+			return new[] { Json.Ints((int)Kind.Coin, 0, level.Int("Coin")), Json.Ints((int)Kind.CreativePoint, 0, level.Int("CreativePoint")) }.Where(g => g[2].Int() > 0);
+		}
+		/// <summary>What a battle drops: its row's GiftList gifts that have a chance (as the client's BattleStandaloneSetting counts them).</summary>
+		static IEnumerable<JsonNode> Drop(JsonObject level)
+		{
+			return level.Objs("GiftList").Where(g => g.Int("Chances") > 0).Select(Gift);
+		}
+		/// <summary>Charges a battle's row its Biscuit: in its TicketId's tickets when it has one (the ticket is returned), else in biscuits.</summary>
+		static JsonNode Pay(Player p, JsonObject level)
+		{
+			if (level.Int("TicketId") > 0)
+				return Ticket(p, level.Int("TicketId"), level.Int("Biscuit"));
+			Biscuits(p, level.Int("Biscuit"));
+			return null;
+		}
+		/// <summary>Takes count biscuits as the client counts them (BiscuitUI.ClientBiscuitCount): below the most (Parameter.bytes' Biscuit rows:
+		/// the last one past the first whose battle is won, else the first), one more for each BiscuitRecoveryTimer seconds since
+		/// player_biscuit_time; taking from a full count starts the recovery.</summary>
+		static void Biscuits(Player p, int count)
+		{
+			JsonObject[] rows = Data.File("Parameter").Objs("Biscuit").ToArray();
+			int held = p.Info.Int("player_biscuit"), most = (rows.Skip(1).LastOrDefault(r => p.Save.Find("flags_battle", "flags_battle_id", r.Int("BattleID")) != null) ?? rows[0]).Int("Biscuit");
+			long period = Data.Parameter("BiscuitRecoveryTimer") * 1000L, last = long.Parse(p.Info.Str("player_biscuit_time")), now = long.Parse(Json.Now);
+			long have = held >= most ? held : Math.Min(most, held + (now - last) / period);
+			p.Info["player_biscuit_time"] = (have >= most ? now : last + (have - held) * period).ToString();
+			p.Change(new JsonObject(), (int)Kind.Biscuit, 0, (int)have - held - count, false);
+		}
 		/// <summary>A data row's gift (GiftKind, GiftID, GiftCount) as [kind,id,count].</summary>
 		static JsonArray Gift(JsonNode gift) { return Json.Ints(gift.Int("GiftKind"), gift.Int("GiftID"), gift.Int("GiftCount")); }
 		/// <summary>count draws of a lottery row: each a table by its Chance, then one of its gifts by their Chances.</summary>
@@ -891,14 +959,17 @@ namespace GameServer
 			return p.Save.Objs("buff").FirstOrDefault(x => x.Int("buff_kind") == ToyBuffKind && x["buff_effect"].Int("toyplace") == index);
 		}
 
-		/// <summary>The PvP ticket, used times over, as the client counts it (TicketUI.ClientTicketCount): below its row's MaxCount, one
-		/// more for each RechargeSec since last_time; using one of a full count starts the recharge.</summary>
-		JsonNode PvpTicket(Player p, int used)
+		/// <summary>A ticket (the PvP ticket, a battle's), used times over, as the client counts it (TicketUI.ClientTicketCount): below its
+		/// row's MaxCount, one more for each RechargeSec since last_time; using one of a full count starts the recharge; using more
+		/// than there are is refused.</summary>
+		static JsonNode Ticket(Player p, int id, int used)
 		{
-			JsonObject row = Data.Row("Ticket", "Id", content.Int("pvp_ticket")), ticket = p.Stack(Kind.Ticket, row.Int("Id"), 0);
+			JsonObject row = Data.Row("Ticket", "Id", id), ticket = p.Stack(Kind.Ticket, id, 0);
 			int held = ticket.Int("ticket_count"), most = row.Int("MaxCount");
 			long period = row.Int("RechargeSec") * 1000L, last = long.Parse(ticket.Str("last_time")), now = long.Parse(Json.Now);
 			long count = held >= most ? held : Math.Min(most, held + (now - last) / period);
+			if (count < used)
+				throw new Refused();
 			if (used > 0)
 			{
 				ticket["last_time"] = (count >= most ? now : last + (count - held) * period).ToString();
@@ -931,6 +1002,7 @@ namespace GameServer
 			o["member_count"] = ((JsonObject)o["members"]).Count;
 			o.Remove("members");
 			o.Remove("registers");
+			o.Remove("donations");
 			o.Remove("news");
 			return o;
 		}
@@ -956,7 +1028,7 @@ namespace GameServer
 			{
 				JsonObject card = q.Card("player_id");
 				card["member_lv"] = members?[q.Id].Int() ?? 0;
-				card["donation"] = 0;
+				card["donation"] = guild["donations"].Int(q.Id);
 				return card;
 			}));
 		}

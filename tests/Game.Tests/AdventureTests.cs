@@ -206,8 +206,9 @@ namespace Game.Tests
 			Host host = OnTheMap();
 			Run(host, "send Event_1(Clone)/Npc2 EventAction", "wait 2");
 			Assert.Contains("BattleVictoryPanel(Clone)", Fight(host));
-			// Battle_End answered: the battle's flag, and the event's flag that the server keeps; the rewards of its trade: coins,
-			// creative points and each member's exp
+			// Battle_NewBegin charged the battle's row its five biscuits; Battle_End answered: the battle's flag, and the event's flag
+			// that the server keeps; the row's rewards: coins, creative points and each member's exp
+			Assert.Equal(45, ManagerSave.Player.PlayerBiscuit);
 			Assert.True(ManagerSave.Flags.HasBattleFlag(100002, eBattleDifficulty.Easy));
 			Assert.True(ManagerSave.Flags.ChcekEvent(101011));
 			host.Execute("wait 2");
@@ -284,13 +285,12 @@ namespace Game.Tests
 			ToTheStageMenu(host);
 			host.Execute("send MBStageUi OnButtonMainBattleStageUIClicked StageEntryPrefab_3");
 			Assert.Contains("SweepCount \"今日可掃蕩10次\"", host.Execute("screen"));
-			// battle/sweep: the biscuits and the sweep its trade costs, its coins and cookie
+			// battle/sweep: the stage's row costs its biscuits, as its battle did, and gives its coins and creative point
 			Run(host, "send MBStageUi OnButtonSweepClicked", "wait 1", "click ButtonOK", "wait 3");
 			string screen = host.Execute("screen");
 			Assert.Contains("SweepCount \"今日可掃蕩9次\"", screen);
-			Assert.Contains("TextBiscuit \"45/50\"", screen);
-			Assert.Equal(1100, ManagerSave.Player.PlayerCoin);
-			Assert.Equal(4, ManagerSave.Player.FindItemCount(1001));
+			Assert.Contains("TextBiscuit \"40/50\"", screen);
+			Assert.Equal((1100, 12), (ManagerSave.Player.PlayerCoin, ManagerSave.Player.PlayerCreative));
 			// battle/getNewStarReward: the chapter's three stars are worth ten crystals, once
 			Run(host, "send MBStageUi OnButtonGetStarRewardClicked", "wait 2");
 			Assert.Equal(110, ManagerSave.Player.PlayerCrystal);
@@ -396,12 +396,15 @@ namespace Game.Tests
 		public void AnExploreObjectDrawsTheMapsLottery()
 		{
 			Host host = OnTheMap();
-			Assert.Contains("ExpoleEventText \"0 / 3\"", host.Execute("screen"));
+			// the day's chances: between the park's EventLotteryCountMin and Max; the lottery event's gift: 100 coins
+			int chances = ManagerSave.Player.GetMaxEventLotteryCount("1");
+			Assert.InRange(chances, 1, 3);
+			Assert.Contains("ExpoleEventText \"0 / " + chances + "\"", host.Execute("screen"));
 			Run(host, "send ExpoleEventObject(Clone)/ExpoleEvent EventAction", "wait 3");
 			string screen = host.Execute("screen");
-			Assert.Contains("ExpoleEventText \"1 / 3\"", screen);
-			Assert.Contains("TextCount \"x30\"", screen);
-			Assert.Equal(1030, ManagerSave.Player.PlayerCoin);
+			Assert.Contains("ExpoleEventText \"1 / " + chances + "\"", screen);
+			Assert.Contains("TextCount \"x100\"", screen);
+			Assert.Equal(1100, ManagerSave.Player.PlayerCoin);
 			NoErrors();
 		}
 
@@ -425,6 +428,10 @@ namespace Game.Tests
 		{
 			Host host = OnTheMap();
 			Run(host, "send Event_1(Clone)/Npc6 EventAction", "wait 2", "send QuestResultPanel(Clone) OnButtonCloseClicked", "wait 1");
+			// the mission's task took three of the five yarn; the event's gift: 100 coins
+			Assert.Equal(2, ManagerSave.Player.FindMaterialCount(1001));
+			Assert.Contains("TextCount \"x100\"", host.Execute("screen"));
+			Run(host, "send RewardPanel(Clone) OnButtonConfirmClicked", "wait 1");
 			Assert.Contains("MapOpenInfoText \"<color=#FF0000>海岸\\n</color> 開放了！\"", host.Execute("screen"));
 			NoErrors();
 		}

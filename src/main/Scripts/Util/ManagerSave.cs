@@ -626,7 +626,7 @@ public class ManagerSave : MonoBehaviour {
             for (int i = 0; i < _json["take"].Count; i++)
             {
                 int surplusNum = _json["take"][i]["surplusNum"].IntNum;
-                material = playerSave.FindMaterial(_json["take"][i]["uuid"].str);
+                material = playerSave.FindMaterial(_json["take"][i]["id"].IntNum);
                 if (material != null)
                 {
                     if (surplusNum == 0)
