@@ -180,12 +180,13 @@ namespace GameServer
 					Trade(p, One(Kind.CreativePoint, 0, skill.Int("Cp")), One(Kind.MixList, skill.Int("MixId"), 1), 1);
 					return Json.Obj(("id", skill.Int("MixId")), ("cp", p.Info.Int("player_creative_points")));
 				},
+				// an achievement's Gift (Achievement.bytes)
 				["Revision/Revision_GetAchiGift"] = (p, b) =>
 				{
 					JsonObject achievement = p.Save.Find("flags_achievement", "id", b.Int("achiid"));
 					if (achievement != null)
 						achievement["status"] = 2;
-					return Json.Obj(("reward", Trade(p, "Revision/Revision_GetAchiGift/" + b.Int("achiid"), 1).Reward));
+					return Json.Obj(("reward", Trade(p, null, new JsonArray(Gift(Data.Row("Achievement", "ID", b.Int("achiid"))["Gift"])), 1).Reward));
 				},
 				// each sold one gives its row's Price (Items.bytes, Materials.bytes ...) in coins
 				["Revision/Revision_Sell"] = (p, b) =>
@@ -291,9 +292,9 @@ namespace GameServer
 				{
 					if (p.Visit != null)
 						p.Visit["flag"] = 1;
-					return Json.Obj(("reward", Trade(p, "Friend/Friend_WhoComingReward", 1).Reward));
+					return Json.Obj(("reward", Trade(p, "Friend/Friend_WhoComingReward").Reward));
 				},
-				["Friend/Friend_Shiny"] = (p, b) => Json.Obj(("reward", Trade(p, "Friend/Friend_Shiny", 1).Reward)),
+				["Friend/Friend_Shiny"] = (p, b) => Json.Obj(("reward", Trade(p, "Friend/Friend_Shiny").Reward)),
 				// Battle
 				["Battle/Battle_Begin"] = (p, b) => Json.Obj(("reward_count", 0), ("give_info", new JsonArray())),
 				// the battle's row at the difficulty begun (NewBattle.bytes) costs its Biscuit; it drops its GiftList's gifts that have a
@@ -368,9 +369,10 @@ namespace GameServer
 					}
 					return Json.Obj(("reward", reward));
 				},
+				// a continue costs Parameter's CrystalToContinue crystals
 				["Battle/Battle_Lazarus"] = (p, b) =>
 				{
-					Trade(p, "Battle/Battle_Lazarus", 1);
+					Trade(p, One(Kind.Crystal, 0, Data.Parameter("CrystalToContinue")), null, 1);
 					p.Wave = (JsonObject)b.Copy();
 					return null;
 				},
@@ -378,7 +380,9 @@ namespace GameServer
 				{
 					if (!p.Save.Objs("star_reward").Any(x => x.Int("id") == b.Int("id") && x.Int("type") == b.Int("type")))
 						p.Add("star_reward", Json.Obj(("id", b.Int("id")), ("type", b.Int("type"))));
-					return Json.Obj(("reward", Trade(p, "battle/getNewStarReward/" + b.Int("id"), 1).Reward));
+					// the chapter's row (NewStarReward.bytes) gives its GiftList of the difficulty
+					JsonObject gifts = Data.Row("NewStarReward", "ID", b.Int("id")).Arr("GiftList").ElementAtOrDefault(b.Int("type")) as JsonObject;
+					return Json.Obj(("reward", Trade(p, null, Json.Array(gifts?.Objs("GiftList").Select(Gift) ?? Enumerable.Empty<JsonArray>()), 1).Reward));
 				},
 				// a sweep costs the stage's row its Biscuit and gives its Coin, CreativePoint and drop, as a win does; the sweeps used today
 				// (battle_sweep_count) until battle_sweep_time; the coins won come as "coin", which the client adds to the reward
@@ -395,25 +399,25 @@ namespace GameServer
 					return Json.Obj(("biscuit", p.Info.Int("player_biscuit")), ("biscuit_time", p.Info.Str("player_biscuit_time")), ("battle_sweep_time", Json.Tomorrow),
 						("battle_sweep_count", p.Info.Int("battle_sweep_count")), ("coin", coin), ("reward", reward));
 				},
+				// a combo's GiftList (AlbumTeam.bytes)
 				["Album/Album_Report"] = (p, b) =>
 				{
 					if (!p.Save.Objs("flags_album").Any(x => x.Int("kind") == b.Int("kind") && x.Int("id") == b.Int("id")))
 						p.Add("flags_album", Json.Obj(("kind", b.Int("kind")), ("id", b.Int("id"))));
-					return Json.Obj(("reward", Trade(p, "Album/Album_Report/" + b.Int("id"), 1).Reward));
+					return Json.Obj(("reward", Trade(p, null, Json.Array(Data.Row("AlbumTeam", "ID", b.Int("id")).Objs("GiftList").Select(Gift)), 1).Reward));
 				},
 				// a despatch (status 0 free, 1 out) ends after its row's Minutes (Despatch.bytes)
 				["Despatch/Despatch_Get"] = (p, b) => Json.Obj(("list", p.Save.Arr("despatch").Copy())),
 				["Despatch/Despatch_Setting"] = (p, b) => Json.Obj(("despatch", Despatch(p, b.Int("id"), 1, b["pets"].Copy(),
 					Json.Ms(DateTime.UtcNow.AddMinutes(Data.Row("Despatch", "Id", b.Int("id")).Int("Minutes")))))),
 				["Despatch/Despatch_Report"] = (p, b) => Json.Obj(("status", 1), ("despatch", Despatch(p, b.Int("id"), 0, new JsonArray(), "0")),
-					("reward", Trade(p, "Despatch/Despatch_Report/" + b.Int("id"), 1).Reward), ("pets", new JsonArray())),
+					("reward", Trade(p, "Despatch/Despatch_Report/" + b.Int("id")).Reward), ("pets", new JsonArray())),
 				// the guild's products give each member their day's reward once a day
 				["Guild/Guild_Reward"] = (p, b) =>
 				{
 					var reward = new JsonObject();
 					foreach (var product in Today(Guild(p.Guild)))
-						foreach (JsonNode g in product.Give)
-							p.Change(reward, g[0].Int(), g[1].Int(), g[2].Int());
+						p.Change(reward, (int)Kind.Item, product.Item, product.Count);
 					p.Info["re_reward_time"] = Json.Tomorrow;
 					return Json.Obj(("reward", reward), ("re_reward_time", Json.Tomorrow));
 				},
@@ -469,7 +473,7 @@ namespace GameServer
 				["activity/timereward"] = (p, b) =>
 				{
 					p.Info["last_time_reward"] = Json.Now;
-					return Json.Obj(("reward", Trade(p, "activity/timereward", 1).Reward), ("last_time_reward", p.Info.Str("last_time_reward")));
+					return Json.Obj(("reward", Trade(p, "activity/timereward").Reward), ("last_time_reward", p.Info.Str("last_time_reward")));
 				},
 				// the praise bar: the praises given today (game), and whether this player may give one (player 1): asking gives it, once a day
 				["register/pipigood"] = (p, b) =>
@@ -560,14 +564,16 @@ namespace GameServer
 					return Json.Obj(("reward", reward), ("CostKind", lottery.Int("CostType")), ("cost_coin", byTicket ? 0 : price), ("ticket", ticket));
 				},
 				// New calls: characters
-				["revision/makeBadge"] = (p, b) => Json.Obj(("destroy", Takes(p, "revision/makeBadge/" + b.Int("id"), 1)),
-					("reward", Trade(p, "revision/makeBadge/" + b.Int("id"), 1, Kind.Character, b.Int("id")).Reward)),
+				// a character (Characters.bytes) is summoned for its SummonCount fragments and trained for its TrainingCount
+				["revision/makeBadge"] = (p, b) => Json.Obj(("destroy", new JsonArray(p.Take(Kind.CharacterFragment, b.Int("id"), Data.Row("Characters", "ID", b.Int("id")).Int("SummonCount")))),
+					("reward", Trade(p, null, One(Kind.Character, b.Int("id"), 1), 1).Reward)),
 				["character/teaching"] = (p, b) =>
 				{
 					JsonObject character = p.Character(b.Int("id"));
 					if (character != null)
 						character["character_rank_lv"] = character.Int("character_rank_lv") + 1;
-					return Json.Obj(("character", character.Copy()), ("action", 0), ("destroy", Takes(p, "character/teaching/" + b.Int("id"), 1)));
+					return Json.Obj(("character", character.Copy()), ("action", 0),
+						("destroy", new JsonArray(p.Take(Kind.CharacterFragment, b.Int("id"), Data.Row("Characters", "ID", b.Int("id")).Int("TrainingCount")))));
 				},
 				["character/interactive"] = (p, b) =>
 				{
@@ -582,7 +588,7 @@ namespace GameServer
 					return Json.Obj(("action", action), ("amount", spent["player"][0][1].Copy()), ("time", Json.Now), ("retime", Json.Tomorrow),
 						("character_id", b.Int("character_id")), ("character_mood", character.Int("character_mood")), ("character_lv", character.Int("character_level")),
 						("character_totalexp", character.Int("character_allexp")), ("character_exp", character.Int("character_exp")),
-						("reward", Trade(p, "character/interactive/" + action, 1).Reward));
+						("reward", Trade(p, "character/interactive/" + action).Reward));
 				},
 				["character/makeUP"] = (p, b) =>
 				{
@@ -637,7 +643,7 @@ namespace GameServer
 				["guild/founded"] = (p, b) =>
 				{
 					int id = guilds.Count + 1;
-					Trade(p, "guild/founded", 1);
+					Trade(p, One(Kind.Crystal, 0, Data.Parameter("CreateGuildCost")), null, 1);
 					p.Guild = id.ToString();
 					guilds[p.Guild] = Json.Obj(("cute_id", id), ("cute_name", b.Str("cute_name")), ("flag_type", b.Int("flag_type")), ("flag_color", b.Int("flag_color")),
 						("leader_name", p.Name), ("createtime", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")), ("announce_message", ""), ("last_edit_announce_time", ""),
@@ -777,11 +783,10 @@ namespace GameServer
 				("createtime", Json.Now), ("expiretime", Json.Ms(DateTime.UtcNow.AddYears(1))), ("sender_id", sender)));
 		}
 
-		/// <summary>Charges the "cost" and gives the "give" of trades[key] times over; with no entry, gives kind id x1.</summary>
-		(JsonObject Reward, JsonObject Cost) Trade(Player p, string key, int times, Kind kind = Kind.None, int id = 0)
+		/// <summary>Gives the "give" of trades[key].</summary>
+		(JsonObject Reward, JsonObject Cost) Trade(Player p, string key)
 		{
-			JsonObject entry = Entry(key);
-			return Trade(p, entry?["cost"]?.AsArray(), entry?["give"]?.AsArray() ?? (kind == Kind.None ? null : One(kind, id, 1)), times);
+			return Trade(p, null, Entry(key)?["give"]?.AsArray(), 1);
 		}
 		/// <summary>Charges cost and gives give ([kind,id,count] each) times over; a cost the player can't pay refuses the call.
 		/// Reward: what was given, with every changed currency; Cost: the charged currencies as CostData.</summary>
@@ -803,12 +808,6 @@ namespace GameServer
 		}
 
 		JsonObject Entry(string key) { return content["trades"]?[key] as JsonObject; }
-
-		/// <summary>Takes the "take" holdings of trades[key] times over ([kind,id,count] each, stacked kinds); tells what is left of each.</summary>
-		JsonArray Takes(Player p, string key, int times)
-		{
-			return Json.Array((Entry(key)?["take"]?.AsArray() ?? new JsonArray()).Select(t => p.Take((Kind)t[0].Int(), t[1].Int(), t[2].Int() * times)));
-		}
 
 		/// <summary>Adds exp to an equip: its level as the client's GlowClassBar counts it along its grow class's exp list
 		/// (Classes.bytes), up to its MaxLevel.</summary>
@@ -1054,15 +1053,18 @@ namespace GameServer
 		{
 			JsonObject guild = Guild(p.Guild);
 			return Json.Obj(("product_list", guild.Arr("products").Copy()),
-				("today_list", Json.Array(Today(guild).Select(t => Json.Obj(("id", t.Id), ("count", t.Give.Sum(g => g[2].Int())))))),
+				("today_list", Json.Array(Today(guild).Select(t => Json.Obj(("id", t.Id), ("count", t.Count))))),
 				("re_reward_time", p.Info.Str("re_reward_time")), ("re_product_time", p.Info.Str("re_product_time")),
 				("crystal", p.Info.Int("player_crystal")), ("coin", p.Info.Int("player_coin")));
 		}
-		/// <summary>What each product of the guild that has a level gives a day: trades["Guild/Guild_Reward/" + product].give.</summary>
-		IEnumerable<(int Id, JsonArray Give)> Today(JsonObject guild)
+		/// <summary>What each product of the guild that has a level gives a day: its GuildItem.bytes row's item, its level's Count of it.</summary>
+		static IEnumerable<(int Id, int Item, int Count)> Today(JsonObject guild)
 		{
-			return guild.Objs("products").Where(x => x.Int("product_lv") > 0)
-				.Select(x => (x.Int("product_id"), Entry("Guild/Guild_Reward/" + x.Int("product_id"))?["give"] as JsonArray)).Where(t => t.Item2 != null);
+			return guild.Objs("products").Where(x => x.Int("product_lv") > 0).Select(x =>
+			{
+				JsonObject row = Data.Row("GuildItem", "Id", x.Int("product_id"));
+				return (x.Int("product_id"), row.Int("ItemId"), row.Arr("LevelInfo").ElementAtOrDefault(x.Int("product_lv") - 1).Int("Count"));
+			});
 		}
 	}
 }
