@@ -411,7 +411,7 @@ namespace GameServer
 				["Despatch/Despatch_Setting"] = (p, b) => Json.Obj(("despatch", Despatch(p, b.Int("id"), 1, b["pets"].Copy(),
 					Json.Ms(DateTime.UtcNow.AddMinutes(Data.Row("Despatch", "Id", b.Int("id")).Int("Minutes")))))),
 				["Despatch/Despatch_Report"] = (p, b) => Json.Obj(("status", 1), ("despatch", Despatch(p, b.Int("id"), 0, new JsonArray(), "0")),
-					("reward", Trade(p, "Despatch/Despatch_Report/" + b.Int("id")).Reward), ("pets", new JsonArray())),
+					("reward", Trade(p, "Despatch/Despatch_Report").Reward), ("pets", new JsonArray())),
 				// the guild's products give each member their day's reward once a day
 				["Guild/Guild_Reward"] = (p, b) =>
 				{
