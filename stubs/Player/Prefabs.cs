@@ -3,8 +3,8 @@
 // battle's mini-games, the tabbed panels' page buttons, the backpack's pages, the friend list's rows, the friend room's
 // decorations, the fragment page's skills and training rises, the staff list's characters, the praise bar's steps, the
 // activity's row templates, the helper list's frame, the pause panel's stars, the pet panel's chat, the team toggles' wiring,
-// the renew bus's listeners, the gacha's row template, the explore effect, the park's door, the teleport panel's exit text and the
-// explore objects' lottery.
+// the renew bus's listeners, the gacha's row template, the focus effects' speed, the quest tracker's empty text, the park's door,
+// the teleport panel's exit text and the explore objects' lottery.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -156,6 +156,13 @@ namespace Player
 				Slots(pause, StarCount);
 				Slots(pause.ConditionUI, StarCount);
 			}
+			if (path == GameQuestHintPanel.Name)
+			{
+				// the tracker page's empty text is the panel's, which the panel words and the page shows
+				GameQuestHintPanel hint = prefab.GetComponent<GameQuestHintPanel>();
+				Object.DestroyImmediate(hint.TrackPage.EmptyInfoText.gameObject);
+				hint.TrackPage.EmptyInfoText = hint.EmptyInfoText;
+			}
 			if (path == PetInteractivePanel.Name)
 			{
 				// the chat bubble holds its text
@@ -215,12 +222,11 @@ namespace Player
 				PraisePanel praise = prefab.GetComponent<PraisePanel>();
 				praise.Steps = Enumerable.Range(1, PraiseSteps).ToList();
 				Slots(praise, PraiseSteps);
-				praise.FocusEffects.ForEach(e => e.DefaultSpeed = Scenes.FocusEffectSpeed);
 			}
 			Scenes.Listeners(prefab);
-			// the effect that flies to the explore count
-			if (path == EventPanel.Name)
-				prefab.GetComponent<EventPanel>().EffectUI.DefaultSpeed = Scenes.FocusEffectSpeed;
+			// each focus effect flies at its speed (the explore count's, the victory's stars', the gifts' ...)
+			foreach (FocusEffectUI effect in prefab.GetComponentsInChildren<FocusEffectUI>(true))
+				effect.DefaultSpeed = Scenes.FocusEffectSpeed;
 			// an event object finds the scene's parts itself: it holds only its EventObj
 			foreach (var obj in EventObjs.Where(o => path == "event/Event_" + o.map))
 				Place(obj.name, prefab, obj.x).AddComponent<EventObj>().EventIDs.Add(obj.eventId);

@@ -214,6 +214,7 @@ namespace Game.Tests
 			string screen = host.Execute("screen");
 			Assert.Contains("CountUI \"50\"", screen);
 			Assert.Contains("ExpText \"(EXP +10)\"", screen);
+			Assert.Contains("CtartCount \"3\"", screen);
 			Assert.Equal(1050, ManagerSave.Player.PlayerCoin);
 			Leave(host);
 			Assert.Equal(10, ManagerSave.Player.FindCharacter(12001).TotalExp);
@@ -361,6 +362,7 @@ namespace Game.Tests
 			string screen = host.Execute("screen");
 			Assert.Contains("QuestTitle \"小花的毛線\"", screen);
 			Assert.Contains("ProcessStepText \"0 / 3\"", screen);
+			Assert.DoesNotContain("EmptyInfoText", screen);
 			Run(host, "send GameQuestHintPanel(Clone) OnQuestTrackButtonClick QuestTrackerInfoPrefab(Clone)", "wait 8");
 			Assert.Equal("tsMainEvent", SceneManager.GetActiveScene().name);
 			Assert.Equal("城市", ManagerUI.GameUI.ChapterTitlePanel.TitleText.text);
@@ -490,7 +492,8 @@ namespace Game.Tests
 				"send Event_1(Clone)/Npc2 EventAction", "wait 2");
 			Run(host, ToBattle);
 			Assert.Contains("MessageText \"攻擊+10%\"", Until(host, "攻擊+10%"));
-			Assert.All(Battle.PlayerFighters.Where(f => !f.IsEmpty), f => Assert.Equal(f.BaseInfo.BaseAtk * 110 / 100, f.BaseATK));
+			// the attack each member strikes with (its equip's added), the first slot's too: set up under this leader's skill, not the last battle's
+			Assert.All(Battle.PlayerFighters.Where(f => !f.IsEmpty), f => Assert.Equal(f.BaseInfo.BaseAtk * 110 / 100 + f.EquipInfo.FinalAtk, f.Atk));
 			NoErrors();
 		}
 
@@ -501,7 +504,12 @@ namespace Game.Tests
 			host.Start();
 			Run(host, "wait 8", "click SpeedButton", "click AutoButton");
 			Assert.Contains("BattleVictoryPanel(Clone)", Until(host, NextStep));
+			// the result taken: the battle alone again, for another try, its speed switched back off for the next test
+			GameBattleMode battle = Battle;
+			Leave(host);
+			Assert.NotSame(battle, Battle);
 			Assert.True(Battle.IsStandaloneMode());
+			host.Execute("click SpeedButton");
 			NoErrors();
 		}
 

@@ -63,7 +63,12 @@ namespace Game.Tests
 			Assert.Contains("CountCoinUi \"100\"", screen);
 			int shown = 0;
 			foreach (int id in LotteryPets)
-				shown += System.Text.RegularExpressions.Regex.Matches(screen, "TextName \"" + ManagerData.GameData.GetCharacter(id).Name + "\"").Count;
+			{
+				int drawn = System.Text.RegularExpressions.Regex.Matches(screen, "TextName \"" + ManagerData.GameData.GetCharacter(id).Name + "\"").Count;
+				// each pet drawn is held
+				Assert.True(drawn == 0 || ManagerSave.Player.FindCharacter(id) != null);
+				shown += drawn;
+			}
 			Assert.Equal(10, shown);
 		}
 

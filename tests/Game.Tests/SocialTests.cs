@@ -53,6 +53,8 @@ namespace Game.Tests
 			Assert.Contains("TextPlayerName \"Alice\"", Run(host, "screen"));
 			Run(host, "send NoticeFriendPage/FriendInfoContainer/GeneralFriendPrefab(Clone) OnButtonDetailClick", "wait 2");
 			Assert.Equal("Alice", ManagerSave.Player.GetPlayerFriends().Find(f => f.PlayerID != null).PlayerName);
+			// no invitation left: the dock's badge goes, its count with it
+			Assert.DoesNotContain("NotifyTextCount3", Run(host, "send FriendInfoPanel(Clone) Close", "wait 2", "screen"));
 			return SignIn(alice);
 		}
 

@@ -276,6 +276,9 @@ namespace ZalviMex
 
             int NormalCount = TeamList.Count;
 
+            PlayerLeaderData = ManagerSave.Player.FindCharacter(TeamList[TeamLeaderID]).LeaderData;
+            Singleton<LeaderSkillSingleton>.Instance.Init(PlayerLeaderData);
+
             #region PlayerData
             for (int ii = 0; ii < PlayerFighters.Count; ++ii)
             {
@@ -308,12 +311,6 @@ namespace ZalviMex
 
                 if(MyEquip == null)
                     MyEquip = MyCharacter.Equip;
-
-                if(ii == TeamLeaderID)
-                {
-                    PlayerLeaderData = MyCharacter.LeaderData;
-                    Singleton<LeaderSkillSingleton>.Instance.Init(PlayerLeaderData);
-                }
 
                 PlayerFighters[ii].IsTeamLeader = (ii == TeamLeaderID);
                 PlayerFighters[ii].SetInfo(MyCharacter, MyEquip);
