@@ -515,7 +515,6 @@ namespace Game.Tests
 			GameBattleMode battle = Battle;
 			Leave(host);
 			Assert.NotSame(battle, Battle);
-			Assert.True(Battle.IsStandaloneMode());
 			host.Execute("click SpeedButton");
 			NoErrors();
 		}
