@@ -331,9 +331,8 @@ namespace GameServer
 						// an activity's battle (Events.bytes) adds between its row's ActivityBattleWinScoreMin and Max to the player's score in
 						// the activity, which its chapter's first stage names
 						JsonObject stage = Data.Row("Events", "ID", b.Int("eventid"));
-						JsonObject root = Data.Rows("Events").FirstOrDefault(e => e.Int("Kind") == Activity && e.True("bActivityBattle")
-							&& e.Str("CharterIndex") == stage.Str("CharterIndex") && e.Str("StageIndex") == "1");
-						if (stage.Int("Kind") == Activity && root != null)
+						if (stage.Int("Kind") == Activity && Data.Rows("Events").FirstOrDefault(e => e.Int("Kind") == Activity && e.True("bActivityBattle")
+							&& e.Str("CharterIndex") == stage.Str("CharterIndex") && e.Str("StageIndex") == "1") is JsonObject root)
 						{
 							JsonObject score = p.Save.Objs("activity_battle_score").FirstOrDefault(x => x.Int("id") == root.Int("ID"))
 								?? p.Add("activity_battle_score", Json.Obj(("id", root.Str("ID")), ("score", 0)));
@@ -858,10 +857,17 @@ namespace GameServer
 		{
 			JsonObject[] rows = Data.File("Parameter").Objs("Biscuit").ToArray();
 			int held = p.Info.Int("player_biscuit"), most = (rows.Skip(1).LastOrDefault(r => p.Save.Find("flags_battle", "flags_battle_id", r.Int("BattleID")) != null) ?? rows[0]).Int("Biscuit");
-			long period = Data.Parameter("BiscuitRecoveryTimer") * 1000L, last = long.Parse(p.Info.Str("player_biscuit_time")), now = long.Parse(Json.Now);
-			long have = held >= most ? held : Math.Min(most, held + (now - last) / period);
-			p.Info["player_biscuit_time"] = (have >= most ? now : last + (have - held) * period).ToString();
-			p.Change(new JsonObject(), (int)Kind.Biscuit, 0, (int)have - held - count, false);
+			var (have, last) = Recharge(held, most, Data.Parameter("BiscuitRecoveryTimer"), p.Info.Str("player_biscuit_time"));
+			p.Info["player_biscuit_time"] = last;
+			p.Change(new JsonObject(), (int)Kind.Biscuit, 0, have - held - count, false);
+		}
+		/// <summary>What gains one each period seconds since last (ms) while below most, as the client counts biscuits and tickets: the
+		/// count now, and the time the next one is counted from (now once full, else last moved on by the ones gained).</summary>
+		static (int Count, string Last) Recharge(int held, int most, int period, string last)
+		{
+			long since = long.Parse(last), now = long.Parse(Json.Now);
+			int count = held >= most ? held : (int)Math.Min(most, held + (now - since) / (period * 1000L));
+			return (count, (count >= most ? now : since + (count - held) * period * 1000L).ToString());
 		}
 		/// <summary>A data row's gift (GiftKind, GiftID, GiftCount) as [kind,id,count].</summary>
 		static JsonArray Gift(JsonNode gift) { return Json.Ints(gift.Int("GiftKind"), gift.Int("GiftID"), gift.Int("GiftCount")); }
@@ -964,14 +970,12 @@ namespace GameServer
 		static JsonNode Ticket(Player p, int id, int used)
 		{
 			JsonObject row = Data.Row("Ticket", "Id", id), ticket = p.Stack(Kind.Ticket, id, 0);
-			int held = ticket.Int("ticket_count"), most = row.Int("MaxCount");
-			long period = row.Int("RechargeSec") * 1000L, last = long.Parse(ticket.Str("last_time")), now = long.Parse(Json.Now);
-			long count = held >= most ? held : Math.Min(most, held + (now - last) / period);
+			var (count, last) = Recharge(ticket.Int("ticket_count"), row.Int("MaxCount"), row.Int("RechargeSec"), ticket.Str("last_time"));
 			if (count < used)
 				throw new Refused();
 			if (used > 0)
 			{
-				ticket["last_time"] = (count >= most ? now : last + (count - held) * period).ToString();
+				ticket["last_time"] = last;
 				ticket["ticket_count"] = count - used;
 			}
 			return ticket.Copy();
