@@ -276,7 +276,7 @@ namespace ZalviMex
 
             int NormalCount = TeamList.Count;
 
-            PlayerLeaderData = ManagerSave.Player.FindCharacter(TeamList[TeamLeaderID]).LeaderData;
+            PlayerLeaderData = ManagerSave.Player.FindCharacter(BattleTeam.LeaderId).LeaderData;
             Singleton<LeaderSkillSingleton>.Instance.Init(PlayerLeaderData);
 
             #region PlayerData
