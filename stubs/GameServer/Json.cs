@@ -53,5 +53,7 @@ namespace GameServer
 		public static string Ms(DateTime time) { return new DateTimeOffset(time.ToUniversalTime()).ToUnixTimeMilliseconds().ToString(); }
 		public static string Now { get { return Ms(DateTime.UtcNow); } }
 		public static string Tomorrow { get { return Ms(DateTime.UtcNow.Date.AddDays(1)); } }
+		/// <summary>The day (yyyy-MM-dd, UTC).</summary>
+		public static string Today { get { return DateTime.UtcNow.ToString("yyyy-MM-dd"); } }
 	}
 }

@@ -24,6 +24,8 @@ namespace GameServer
 		public string Id, Token, Pwd, Guild, LoginTime;
 		/// <summary>The day (yyyy-MM-dd, UTC) of the player's last praise.</summary>
 		public string Praised;
+		/// <summary>The day (yyyy-MM-dd, UTC) each friend (by id) was last given a gift.</summary>
+		public readonly Dictionary<string, string> GiftDays = new Dictionary<string, string>();
 		public readonly HashSet<string> Accounts = new HashSet<string>(), Friends = new HashSet<string>(), Invites = new HashSet<string>();
 		public JsonObject Save, Wave, Visit;
 		public JsonObject Pvp = Json.Obj(("score", 0), ("battle_count", 0), ("victory", 0), ("streak", 0), ("status", 0));
@@ -32,6 +34,8 @@ namespace GameServer
 		/// <summary>The closed boxes of the last battle's draw ([kind,id,count] each) and the draws made.</summary>
 		public JsonArray Lottery = new JsonArray();
 		public int Draws;
+		/// <summary>What the battle begun drops ([kind,id,count] each).</summary>
+		public JsonArray Drop = new JsonArray();
 		/// <summary>The team of the battle begun (Battle_NewBegin's team_id), whose members its win gives exp.</summary>
 		public int Team;
 		/// <summary>Friends' items for the next battle, as Battle_NewBegin's friend_give (SupportItem).</summary>
@@ -52,10 +56,14 @@ namespace GameServer
 				o["state"] = WaveState();
 			return o;
 		}
+		/// <summary>The battle to resume (state 0) with what its begin drew: its closed boxes and its drop.</summary>
 		public JsonObject WaveState()
 		{
 			var o = Wave == null ? new JsonObject() : (JsonObject)Wave.Copy();
 			o["state"] = Wave == null ? 1 : 0;
+			o["battle_lottery"] = Json.Array(Lottery.Select(box => Json.Obj(("lotterykind", box[0].Copy()), ("lotteryid", box[1].Copy()), ("lotterycount", box[2].Copy()))));
+			o["give_info"] = Drop.Copy();
+			o["reward_count"] = Drop.Count;
 			return o;
 		}
 
@@ -120,8 +128,8 @@ namespace GameServer
 			if (record == null)
 			{
 				record = Add(list, Json.Obj((prefix + "_id", id), (prefix + "_count", 0)));
-				if (kind == Kind.ShopItem)
-					record["shopitem_uuid"] = Guid.NewGuid().ToString("N");
+				if (kind == Kind.ShopItem || kind == Kind.Material)
+					record[prefix + "_uuid"] = Guid.NewGuid().ToString("N");
 				if (kind == Kind.Ticket)
 				{
 					record["buy_count"] = 0;

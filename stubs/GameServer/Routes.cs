@@ -17,7 +17,9 @@ namespace GameServer
 		static readonly Kind[] CostKinds = { Kind.Coin, Kind.Crystal, Kind.FriendCoin }; // E_CostKind
 		static readonly Dictionary<Kind, string> Rows = new Dictionary<Kind, string> { { Kind.Item, "Items" }, { Kind.Material, "Materials" }, { Kind.ShopItem, "ShopItems" } };
 		const int Created = 0, Promoted = 1, Demoted = 2; // eGuildNewsType
-		const int Activity = 2, EventLottery = 3; // E_EventKind
+		const int Battle = 0, Activity = 2, EventLottery = 3; // E_EventKind
+		const int WinMainBattle = 5, InteractiveFitCount = 17; // E_AchievementKind
+		const int TimerReward = 1; // ActivityType
 		static readonly int[] Gifted = { EventLottery, 9, 10 }; // E_EventKind's EventLottery, Gift and Reciprocation: the events that give their Gift
 		static readonly HashSet<string> Open = new HashSet<string> { "Login/Login_Hello", "Login/Login_Create", "Login/Login_Signin", "Revision/Revision_FindFastAcc" };
 
@@ -65,9 +67,16 @@ namespace GameServer
 				// the dock's badges: who asked to be friends, the mails, the achievements done and not yet taken (status 1)
 				["Info/Info_NotifyTips"] = (p, b) => Json.Obj(("counter", Json.Obj(("friend_ask", p.Invites.Count), ("mail", p.Save.Arr("mails").Count),
 					("achievement", p.Save.Objs("flags_achievement").Count(x => x.Int("status") == 1))))),
-				// eFriendAction: 0 friends, 1 others, 2 who asked
-				["Info/Info_Friends"] = (p, b) => Json.Obj(("list", Cards(b.Int("action") == 0 ? Others(p).Where(q => p.Friends.Contains(q.Id))
-					: b.Int("action") == 2 ? Others(p).Where(q => p.Invites.Contains(q.Id)) : Others(p).Where(q => !p.Friends.Contains(q.Id)), "friend_id"))),
+				// eFriendAction: 0 friends (give_flag 1: given a gift today), 1 others, 2 who asked
+				["Info/Info_Friends"] = (p, b) =>
+				{
+					JsonArray list = Cards(b.Int("action") == 0 ? Others(p).Where(q => p.Friends.Contains(q.Id))
+						: b.Int("action") == 2 ? Others(p).Where(q => p.Invites.Contains(q.Id)) : Others(p).Where(q => !p.Friends.Contains(q.Id)), "friend_id");
+					if (b.Int("action") == 0)
+						foreach (JsonObject card in list.OfType<JsonObject>())
+							card["give_flag"] = p.GiftDays.GetValueOrDefault(card.Str("friend_id")) == Json.Today ? 1 : 0;
+					return Json.Obj(("list", list));
+				},
 				// the players by their score in that activity, from rank start, size of them
 				["ActivityRankInfo/Info_ActivityRank"] = (p, b) =>
 				{
@@ -183,9 +192,11 @@ namespace GameServer
 				// an achievement's Gift (Achievement.bytes)
 				["Revision/Revision_GetAchiGift"] = (p, b) =>
 				{
+					// only a done one (status 1) that is not yet taken
 					JsonObject achievement = p.Save.Find("flags_achievement", "id", b.Int("achiid"));
-					if (achievement != null)
-						achievement["status"] = 2;
+					if (achievement.Int("status") != 1)
+						throw new Refused();
+					achievement["status"] = 2;
 					return Json.Obj(("reward", Trade(p, null, new JsonArray(Gift(Data.Row("Achievement", "ID", b.Int("achiid"))["Gift"])), 1).Reward));
 				},
 				// each sold one gives its row's Price (Items.bytes, Materials.bytes ...) in coins
@@ -258,6 +269,10 @@ namespace GameServer
 				{
 					var to = b.Int("action") == 1 ? p.Friends.ToArray() : b.Arr("list").Select(x => x.Str()).ToArray();
 					JsonObject item = p.Take(Kind.Item, b.Int("item_id"), to.Length);
+					// each friend is given to for the day, which the client keeps until player_friend_give_time
+					foreach (string id in to)
+						p.GiftDays[id] = Json.Today;
+					p.Info["player_friend_give_time"] = Json.Tomorrow;
 					// each friend gets the item as the support of their next battle
 					foreach (Player q in to.Select(ById).Where(q => q != null))
 						q.Support.Add(Json.Obj(("player_id", p.Id), ("player_name", p.Name), ("character_id", p.Leader().Int("character_id")),
@@ -307,10 +322,11 @@ namespace GameServer
 					p.Team = b.Int("team_id");
 					p.Lottery = Json.Array(level.Arr("Lotterys").Select(id => Draw(Data.Row("Lottery", "ID", id.Int()), 1)[0].Copy()));
 					p.Draws = 0;
+					p.Drop = Json.Array(Drop(level));
 					JsonArray support = p.Support;
 					p.Support = new JsonArray();
 					JsonObject reply = Json.Obj(("server_time", Json.Now), ("biscuit_time", p.Info.Str("player_biscuit_time")), ("biscuit", p.Info.Int("player_biscuit")),
-						("drop", Json.Array(Drop(level))), ("lottery", p.Lottery.Copy()), ("friend_give", support));
+						("drop", p.Drop.Copy()), ("lottery", p.Lottery.Copy()), ("friend_give", support));
 					if (ticket != null)
 						reply["ticket"] = ticket;
 					return reply;
@@ -325,12 +341,14 @@ namespace GameServer
 						JsonObject level = Level(b.Int("battleid"), difficulty);
 						Win(p, b.Int("battleid"), difficulty, b.Arr("battlestar"));
 						Flag(p, b.Int("eventid"));
+						JsonObject stage = Data.Row("Events", "ID", b.Int("eventid"));
+						if (stage != null && stage.Int("Kind") == Battle)
+							Achieve(p, WinMainBattle);
 						JsonNode team = p.Teams?["battle_teams"]?.AsArray().ElementAtOrDefault(p.Team);
 						var exp = (team?["members"]?.AsArray() ?? new JsonArray()).Where(m => m.Int() != 0).Select(m => Json.Ints((int)Kind.Exp, m.Int(), level.Int("Exp")));
 						reward = Trade(p, null, Json.Array(Gains(level).Concat(exp).Concat(Drop(level))), 1).Reward;
 						// an activity's battle (Events.bytes) adds between its row's ActivityBattleWinScoreMin and Max to the player's score in
 						// the activity, which its chapter's first stage names
-						JsonObject stage = Data.Row("Events", "ID", b.Int("eventid"));
 						if (stage.Int("Kind") == Activity && Data.Rows("Events").FirstOrDefault(e => e.Int("Kind") == Activity && e.True("bActivityBattle")
 							&& e.Str("CharterIndex") == stage.Str("CharterIndex") && e.Str("StageIndex") == "1") is JsonObject root)
 						{
@@ -469,15 +487,21 @@ namespace GameServer
 					Trade(p, null, One(Kind.Coin, 0, Data.Row("ShopItems", "ID", toy?["buff_effect"].Int("shopitem_id") ?? 0).Int("ShopValue")), 1);
 					return Json.Obj(("index", b.Int("index")), ("flag", b.Int("flag")), ("crystal", p.Info.Int("player_crystal")), ("type", 1), ("amount", p.Info.Int("player_coin")));
 				},
+				// the timed reward pays the Rewards of the Activity.bytes row whose StarTime to EndTime (of today) holds now, as the client's
+				// TimerRewardUI finds it
 				["activity/timereward"] = (p, b) =>
 				{
+					DateTime now = DateTime.Now;
+					JsonObject row = Data.Rows("Activity").FirstOrDefault(a => a.Int("ActivityType") == TimerReward
+						&& DateTime.Parse(a.Str("StarTime")) <= now && now <= DateTime.Parse(a.Str("EndTime")));
 					p.Info["last_time_reward"] = Json.Now;
-					return Json.Obj(("reward", Trade(p, "activity/timereward").Reward), ("last_time_reward", p.Info.Str("last_time_reward")));
+					return Json.Obj(("reward", Trade(p, null, Json.Array(row?.Objs("Rewards").Select(Gift) ?? Enumerable.Empty<JsonArray>()), 1).Reward),
+						("last_time_reward", p.Info.Str("last_time_reward")));
 				},
 				// the praise bar: the praises given today (game), and whether this player may give one (player 1): asking gives it, once a day
 				["register/pipigood"] = (p, b) =>
 				{
-					string today = DateTime.UtcNow.ToString("yyyy-MM-dd");
+					string today = Json.Today;
 					int game = players.Count(q => q.Praised == today), player = p.Praised == today ? 0 : 1;
 					p.Praised = today;
 					return Json.Obj(("pipigood", Json.Obj(("game", game), ("player", player))));
@@ -582,6 +606,8 @@ namespace GameServer
 					p.Change(spent, (int)kind, 0, -1, false);
 					if (kind == Kind.WalkCount)
 						p.Info["player_interactive_walk_cd"] = Json.Now;
+					if (kind == Kind.FeedCount)
+						Achieve(p, InteractiveFitCount);
 					JsonObject character = p.Character(b.Int("character_id")) ?? new JsonObject();
 					character["character_mood"] = character.Int("character_mood") + b.Int("score");
 					return Json.Obj(("action", action), ("amount", spent["player"][0][1].Copy()), ("time", Json.Now), ("retime", Json.Tomorrow),
@@ -695,6 +721,14 @@ namespace GameServer
 					if (product == null)
 						guild.Arr("products").Add(product = Json.Obj(("product_id", b.Int("id")), ("product_lv", 0), ("product_exp", 0)));
 					product["product_exp"] = product.Int("product_exp") + row.Int("Exp");
+					// while below its GuildItem.bytes row's last level, the exp that reaches the level's RequireDonate takes the product up a
+					// level, as the client's InvestPanel counts it
+					JsonArray levels = Data.Row("GuildItem", "Id", b.Int("id")).Arr("LevelInfo");
+					while (product.Int("product_lv") < levels.Count && product.Int("product_exp") >= levels[product.Int("product_lv")].Int("RequireDonate"))
+					{
+						product["product_exp"] = product.Int("product_exp") - levels[product.Int("product_lv")].Int("RequireDonate");
+						product["product_lv"] = product.Int("product_lv") + 1;
+					}
 					guild["donations"][p.Id] = guild["donations"].Int(p.Id) + 1;
 					p.Info["re_product_time"] = Json.Tomorrow;
 					return Product(p);
@@ -771,6 +805,12 @@ namespace GameServer
 			p.Info["player_getdayilynum"] = day;
 			p.Info["player_getdayilytime"] = Json.Ms(DateTime.UtcNow.Date);
 			p.Info["player_getdayilydays"] = p.Info.Int("player_getdayilydays") + 1;
+			// the day's achievements start again
+			foreach (JsonObject flag in p.Save.Objs("flags_achievement").Where(f => Data.Row("Achievement", "ID", f.Int("id")).True("bDaily")))
+			{
+				flag["count"] = 0;
+				flag["status"] = 0;
+			}
 			Mail(p, "Sys_Daily", "每日登入獎勵", new JsonArray(Gift(gifts[day - 1])));
 		}
 
@@ -929,6 +969,20 @@ namespace GameServer
 		{
 			if (eventId > 0 && p.Save.Find("flags_event", "flags_event_id", eventId) == null)
 				p.Add("flags_event", Json.Obj(("flags_event_id", eventId)));
+		}
+		/// <summary>A call that does an achievement's kind (E_AchievementKind) counts once towards each Achievement.bytes row of that kind
+		/// not yet done; reaching the row's MaxValue makes it done (status 1), its Gift to be taken.</summary>
+		static void Achieve(Player p, int kind)
+		{
+			foreach (JsonObject row in Data.Rows("Achievement").Where(r => r.Int("AchievementKind") == kind))
+			{
+				JsonObject flag = p.Save.Find("flags_achievement", "id", row.Int("ID")) ?? p.Add("flags_achievement", Json.Obj(("id", row.Int("ID")), ("count", 0), ("status", 0)));
+				if (flag.Int("status") != 0)
+					continue;
+				flag["count"] = flag.Int("count") + 1;
+				if (flag.Int("count") >= row.Int("MaxValue"))
+					flag["status"] = 1;
+			}
 		}
 		static void Win(Player p, int battle, int difficulty, JsonArray stars)
 		{

@@ -3,7 +3,7 @@
 // battle's mini-games, the tabbed panels' page buttons, the backpack's pages, the friend list's rows, the friend room's
 // decorations, the fragment page's skills and training rises, the staff list's characters, the praise bar's steps, the
 // activity's row templates, the helper list's frame, the pause panel's stars, the pet panel's chat, the team toggles' wiring,
-// the renew bus's listeners, the gacha's row template, the focus effects' speed, the quest tracker's empty text, the park's door,
+// the renew bus's listeners, the gacha's row template, the focus effects' speed, the quest tracker's empty text and row template, the park's door,
 // the teleport panel's exit text and the explore objects' lottery.
 using System;
 using System.Collections.Generic;
@@ -162,6 +162,8 @@ namespace Player
 				GameQuestHintPanel hint = prefab.GetComponent<GameQuestHintPanel>();
 				Object.DestroyImmediate(hint.TrackPage.EmptyInfoText.gameObject);
 				hint.TrackPage.EmptyInfoText = hint.EmptyInfoText;
+				// and the tracker's row template, as the activity's and the gacha's, is kept switched off
+				hint.TrackPage.QuestTrackerInfoPrefab.gameObject.SetActive(false);
 			}
 			if (path == PetInteractivePanel.Name)
 			{

@@ -273,6 +273,14 @@ namespace Game.Tests
 			Assert.Contains("BattleVictoryPanel(Clone)", Fight(host, false));
 			Leave(host);
 			Assert.Equal("tsMainGame", SceneManager.GetActiveScene().name);
+			// the first win made 初次勝利 done, its badge on: its gift is taken once
+			Assert.Contains("NotifyTextCount0 \"1\"", host.Execute("screen"));
+			int coins = ManagerSave.Player.PlayerCoin;
+			const string take = "send AchievementInfoPanel(Clone) OnGotAchievementButtonClick AchievementPrefab(Clone)";
+			Run(host, "send DockPanel OnButtonAchievemntClicked", "wait 2", take, "wait 3");
+			Assert.Equal(coins + 100, ManagerSave.Player.PlayerCoin);
+			Run(host, "send RewardPanel(Clone) OnButtonConfirmClicked", take, "wait 3");
+			Assert.Equal(coins + 100, ManagerSave.Player.PlayerCoin);
 			NoErrors();
 		}
 
@@ -363,6 +371,8 @@ namespace Game.Tests
 			Assert.Contains("QuestTitle \"小花的毛線\"", screen);
 			Assert.Contains("ProcessStepText \"0 / 3\"", screen);
 			Assert.DoesNotContain("EmptyInfoText", screen);
+			// only the quest's row: the row template stays off
+			Assert.DoesNotContain("QuestTrackerInfoPrefab\n", screen);
 			Run(host, "send GameQuestHintPanel(Clone) OnQuestTrackButtonClick QuestTrackerInfoPrefab(Clone)", "wait 8");
 			Assert.Equal("tsMainEvent", SceneManager.GetActiveScene().name);
 			Assert.Equal("城市", ManagerUI.GameUI.ChapterTitlePanel.TitleText.text);
@@ -452,6 +462,23 @@ namespace Game.Tests
 			Run(host, "send PrepareFriendPanel(Clone) OnConfirmClick", "wait 8");
 			Assert.Equal("Bob", ManagerTempInfo.Temp.NewBattleCache.FriendCache.PlayerName);
 			Assert.Contains(Battle.PlayerFighters, f => f.IsFriend && !f.IsEmpty);
+			NoErrors();
+		}
+
+		[Fact]
+		public void ABattleLeftMidwayIsResumedAtTheNextSignInAndItsWinReachesTheDraw()
+		{
+			string data = StartTests.Folder();
+			Host host = StartTests.FirstRun(server.Address, data: data);
+			Run(host, "send MainGameBasePanel OnButtonAdentureClicked", "wait 1", "send MapPanel(Clone) OnMapObjectClicked MapObjectRoot/1", "wait 8",
+				"send Event_1(Clone)/Npc2 EventAction", "wait 2");
+			Engage(host);
+			// the game quits; the next start asks to go on with the battle
+			host = StartTests.Start(server.Address, data);
+			Run(host, "wait 1", "click GuestTapStartButton", "wait 5", "click ButtonOK");
+			Until(host, "ContinueObject");
+			Run(host, "send VictoryUI OnNextStep", "wait 5");
+			Assert.Contains("GiftBoxObject_3", host.Execute("screen"));
 			NoErrors();
 		}
 

@@ -114,15 +114,14 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AchievementGiftAndTheDailyListsGoTo()
+		public void TheAchievementListsStartUndoneAndGoTo()
 		{
-			string screen = Run("send DockPanel OnButtonAchievemntClicked", "wait 2",
-				"send AchievementInfoPanel(Clone) OnGotAchievementButtonClick AchievementPrefab(Clone)", "wait 3");
-			Assert.Contains("CountCoinUi \"1100\"", screen);
-			Assert.Equal(2, ManagerSave.Flags.GetAchievement(1).Status);
+			// a new player has won nothing yet: 初次勝利 is not done, its badge off
+			Assert.DoesNotContain("NotifyImage0", Run());
+			string screen = Run("send DockPanel OnButtonAchievemntClicked", "wait 2");
+			Assert.Contains("ProcessStepText \"0 / 1\"", screen);
 
-			screen = Run("send RewardPanel(Clone) OnButtonConfirmClicked", "send AchievementInfoPanel(Clone) OnCloseButtonClicked",
-				"send DockPanel OnButtonDailyAchievemntClicked", "wait 2");
+			screen = Run("send AchievementInfoPanel(Clone) OnCloseButtonClicked", "send DockPanel OnButtonDailyAchievemntClicked", "wait 2");
 			Assert.Contains("AchievementTitle \"餵食夥伴\"", screen);
 			screen = Run("send DailyInfoPanel(Clone) OnGotoButtonClick DailyPrefab(Clone)", "wait 3");
 			Assert.DoesNotContain("DailyInfoPanel", screen);
@@ -165,6 +164,11 @@ namespace Game.Tests
 			screen = Run("send WalkShowPanel(Clone) OnButtonCloseClicked", "wait 3");
 			Assert.Contains("TextCount \"x20\"", screen);
 			Assert.Contains("CountCoinUi \"1020\"", screen);
+			// the feeding finished the day's 餵食夥伴: its gift is taken once
+			const string take = "send DailyInfoPanel(Clone) OnGotDailyButtonClick DailyPrefab(Clone)";
+			Assert.Contains("ProcessStepText \"1 / 1\"", Run("send RewardPanel(Clone) OnButtonConfirmClicked", "send DockPanel OnButtonDailyAchievemntClicked", "wait 2"));
+			Assert.Contains("CountCoinUi \"1070\"", Run(take, "wait 3"));
+			Assert.Contains("CountCoinUi \"1070\"", Run("send RewardPanel(Clone) OnButtonConfirmClicked", take, "wait 3"));
 		}
 
 		[Fact]
@@ -424,6 +428,7 @@ namespace Game.Tests
 			Assert.Contains("TextCount \"x50\"", screen);
 			Assert.Contains("CountCoinUi \"1050\"", screen);
 			Assert.Equal(0, ManagerSave.Player.DespatchInfo[0].Status);
+			Assert.DoesNotContain("DespatchNotify", screen);
 		}
 
 		[Fact]

@@ -70,6 +70,9 @@ namespace Game.Tests
 			Assert.Equal(2, ManagerSave.Player.Items.Find(i => i.DataID == 1001).OwnerCount);
 			Assert.Equal(1, ManagerSave.Player.GetFriend(bobId).Supped);
 			Assert.Contains("ButtonSupper [button, off]", Run(host, "screen"));
+			// the server keeps the day's gift: after a restart Bob is still given to
+			host = SignIn(alice);
+			Assert.Contains("ButtonSupper [button, off]", Run(host, "send DockPanel OnButtonFriendsClicked", "wait 2", "screen"));
 
 			Run(host, "send MyFriendPage/FriendInfoContainer/GeneralFriendPrefab(Clone) OnButtonDeleteClick", "wait 1", "click ButtonOK", "wait 2");
 			Assert.Equal(0, ManagerSave.Player.PlayerFriendsAmount);
@@ -156,6 +159,14 @@ namespace Game.Tests
 			Assert.Contains("RewardPanel", screen);
 			Assert.Contains("RewardButton [button, off]", screen);
 			Assert.Equal(4, ManagerSave.Player.FindItemCount(1001));
+			// the next day's donation reaches the level's 20: the product is level 2, and its day's reward its Count, 2
+			Util.DateTimeHelper.ServerTime = DateTime.Now.AddDays(1);
+			screen = Run(host, "send RewardPanel(Clone) OnButtonConfirmClicked", "send GuildHomePanel(Clone) SetDefaultPage 2", "wait 2",
+				"send ItemPage OnButtonInvestClicked", "wait 1", "screen");
+			Assert.Contains("ChangeLevelText \"+1\"", screen);
+			Run(host, "send InvestPanel(Clone) OnButtonOKClicked", "wait 2", "send ItemPage OnButtonGetTodayRewardClicked", "wait 2");
+			Assert.Equal(2, ManagerSave.Player.GetProductLevel(1));
+			Assert.Equal(6, ManagerSave.Player.FindItemCount(1001));
 		}
 
 		[Fact]

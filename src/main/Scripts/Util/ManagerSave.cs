@@ -257,6 +257,7 @@ public class ManagerSave : MonoBehaviour {
         for (int i = 0; i < _json["materials"].Count; i++) {
             material = new unitMaterial();
             material.Material_SetInfo(_json["materials"][i]["material_id"].IntNum);
+            material.UUID = _json["materials"][i]["material_uuid"].str;
             material.Count = _json["materials"][i]["material_count"].IntNum;
             playerSave.Materials.Add(material);
         }
@@ -626,7 +627,7 @@ public class ManagerSave : MonoBehaviour {
             for (int i = 0; i < _json["take"].Count; i++)
             {
                 int surplusNum = _json["take"][i]["surplusNum"].IntNum;
-                material = playerSave.FindMaterial(_json["take"][i]["id"].IntNum);
+                material = playerSave.FindMaterial(_json["take"][i]["uuid"].str);
                 if (material != null)
                 {
                     if (surplusNum == 0)
