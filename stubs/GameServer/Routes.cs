@@ -720,15 +720,14 @@ namespace GameServer
 					JsonObject guild = Guild(p.Guild), product = guild.Find("products", "product_id", b.Int("id"));
 					if (product == null)
 						guild.Arr("products").Add(product = Json.Obj(("product_id", b.Int("id")), ("product_lv", 0), ("product_exp", 0)));
-					product["product_exp"] = product.Int("product_exp") + row.Int("Exp");
 					// while below its GuildItem.bytes row's last level, the exp that reaches the level's RequireDonate takes the product up a
 					// level, as the client's InvestPanel counts it
 					JsonArray levels = Data.Row("GuildItem", "Id", b.Int("id")).Arr("LevelInfo");
-					while (product.Int("product_lv") < levels.Count && product.Int("product_exp") >= levels[product.Int("product_lv")].Int("RequireDonate"))
-					{
-						product["product_exp"] = product.Int("product_exp") - levels[product.Int("product_lv")].Int("RequireDonate");
-						product["product_lv"] = product.Int("product_lv") + 1;
-					}
+					int level = product.Int("product_lv"), exp = product.Int("product_exp") + row.Int("Exp");
+					for (; level < levels.Count && exp >= levels[level].Int("RequireDonate"); level++)
+						exp -= levels[level].Int("RequireDonate");
+					product["product_lv"] = level;
+					product["product_exp"] = exp;
 					guild["donations"][p.Id] = guild["donations"].Int(p.Id) + 1;
 					p.Info["re_product_time"] = Json.Tomorrow;
 					return Product(p);
