@@ -2,8 +2,8 @@
 // the adventure map's places, each map's event objects, the parts of the battle panels, the stage map and the PvP team, the
 // battle's mini-games, the tabbed panels' page buttons, the backpack's pages, the friend list's rows, the friend room's
 // decorations, the fragment page's skills and training rises, the staff list's characters, the praise bar's steps, the
-// activity's row templates, the helper list's frame, the pause panel's stars, the pet panel's chat, the team toggles' wiring,
-// the renew bus's listeners, the gacha's row template, the focus effects' speed, the quest tracker's empty text and row template, the park's door,
+// helper list's frame, the pause panel's stars, the pet panel's chat, the team toggles' wiring,
+// the renew bus's listeners, the focus effects' speed, the quest tracker's empty text, the lists' row templates, the park's door,
 // the teleport panel's exit text and the explore objects' lottery.
 using System;
 using System.Collections.Generic;
@@ -114,16 +114,6 @@ namespace Player
 				stages.Page = menu.MBPage;
 				stages.StagePositionList = Scenes.Parts<Transform>(stages, "StagePosition", StagePoints);
 			}
-			if (path == BaseEventPanel.Name)
-			{
-				// the activity's chapter and stage rows are copies of templates that the editor keeps switched off
-				ActivityBattlePage activity = prefab.GetComponent<BaseEventPanel>().ActivityBattlePage;
-				activity.ABChapterUi.ChapterBarPrefab.gameObject.SetActive(false);
-				activity.ABStageUi.StageBarPrefab.gameObject.SetActive(false);
-			}
-			// so is the template of the gacha's rows
-			if (path == GashaponPanel.Name)
-				prefab.GetComponent<GashaponPanel>().GashaponPrefab.gameObject.SetActive(false);
 			if (path == PrepareFriendPanel.Name)
 			{
 				// the "no helper" frame is the helper list's first item
@@ -162,8 +152,6 @@ namespace Player
 				GameQuestHintPanel hint = prefab.GetComponent<GameQuestHintPanel>();
 				Object.DestroyImmediate(hint.TrackPage.EmptyInfoText.gameObject);
 				hint.TrackPage.EmptyInfoText = hint.EmptyInfoText;
-				// and the tracker's row template, as the activity's and the gacha's, is kept switched off
-				hint.TrackPage.QuestTrackerInfoPrefab.gameObject.SetActive(false);
 			}
 			if (path == PetInteractivePanel.Name)
 			{
@@ -226,6 +214,7 @@ namespace Player
 				Slots(praise, PraiseSteps);
 			}
 			Scenes.Listeners(prefab);
+			RowTemplatesOff(prefab);
 			// each focus effect flies at its speed (the explore count's, the victory's stars', the gifts' ...)
 			foreach (FocusEffectUI effect in prefab.GetComponentsInChildren<FocusEffectUI>(true))
 				effect.DefaultSpeed = Scenes.FocusEffectSpeed;
@@ -245,6 +234,40 @@ namespace Player
 			// the teleport panel's exit text where a door names none
 			if (path == EventTeleportPanel.Name)
 				prefab.GetComponent<EventTeleportPanel>().DefaultExitText = "EventTeleportPanel_ExitText";
+		}
+
+		/// <summary>The row templates that the game copies into its lists (GetComponentsInChildren(template, count)), each by its owner
+		/// and field, which the editor keeps switched off beside their lists. A list that holds its template as its first row (the
+		/// stage map's, the recipe tree's, the room's pets) is not among them, nor the leader's view, which shows itself.</summary>
+		static readonly HashSet<string> RowTemplates = new HashSet<string>
+		{
+			"AchievementInfoPanel.AchievementPrefab", "ActivityBattleChapterUI.ChapterBarPrefab", "ActivityBattleStageUI.StageBarPrefab",
+			"ActivityRankPanel.RankInfoPrefab", "AlbumChapterUnit.StoryUnit", "AlbumCharEnemyPage.IconTemplate", "AlbumCharPetPage.IconTemplate",
+			"AlbumComboDetail.IconPrefab", "AlbumComboDetail.IconTemplate", "AlbumComboList.ComboUnit", "AlbumComboUnit.IconTemplate",
+			"AlbumStoryPage.ChapterUnit", "AnnounceBoardPanel.AnnouncePrefab", "AnnouncePanel.AnnouncePrefab", "BaseBackpackPage.IconPrefab",
+			"BattleGiftGrid.IconPrefab", "CharacterCosplayList.IconPrefab", "CharacterFragmentListUI.IconPrefab", "CharacterListUI.IconPrefab",
+			"CosplayShopIconList.IconPrefab", "DailyInfoPanel.DailyPrefab", "DailyLoginRewardPanel.DailyRewardInfoPrefab", "DecorationPanel.ItemPrefab",
+			"DespatchMissionUnit.IconTemplate", "DespatchPanel.GeneralDespatchPrefab", "GeneralDespatchInfo.IconTemplate",
+			"DrawingGiftPage.GiftBoxObject", "RewardPage.GiftBoxObject", "EquipEvolutionFormulaListUI.PrefabIcon",
+			"EquipEvolutionMaterialListUI.PrefabIcon", "EventPanel.LeftHintInfoPrefab", "EventPanel.RightHintInfoPrefab",
+			"FriendIconListUI.IconPrefab", "FriendInteractivePanel.GeneralFriendPrefab", "FriendPetRoomPanel.PrefabButtonEvent",
+			"FriendPetRoomPanel.PrefabPlaceHolder", "GachaDetailPanel.GachaDetailPrefab", "GachaResultMulti.ResultRowPrefab",
+			"GachaResultRow.ResultIconPrefab", "GashaponPanel.GashaponPrefab", "GeneralIconListUI.IconPrefab", "GuildCreatePanel.ColorIcon",
+			"GuildCreatePanel.FlagIcon", "GuildItemPage.ItemIcon", "GuildItemPage.RewardIcon", "GuildJoinPage.MemberIcon",
+			"GuildMemberPage.MemberIcon", "GuildSearchPage.GuildIcon", "ImageBackground.ImageTarget", "InvestPanel.InvestIcon",
+			"LanguagePanel.IconPrefab", "LittleGameScreamDuck.Emoji", "MailBoxPanel.MailBoxPrefab", "MainBoardUI.PageButtonPrefab",
+			"MyFriendPage.GeneralFriendPrefab", "NoticeFriendPage.GeneralFriendPrefab", "SearchFriendPage.GeneralFriendPrefab",
+			"PetTeamUI.SlotUiPrefab", "PrepareItemGrid.ItemUnitObject", "PvpOpponentList.OpponentUnit", "PvpOpponentUnit.AvatarIcon",
+			"PvpRankIcon.Icon", "PvpRankboardPanel.RankIcon", "QuestTrackerPage.QuestTrackerInfoPrefab", "RecipeIcon.EmptyPrefab",
+			"RewardIconList.IconPrefab", "ShopGoodIconList.IconPrefab", "ShopProductIconList.IconPrefab", "SkillInfoUI.SkillIconPrefab",
+			"TeamUI.SlotPrefab", "VictoryPage.IconObject", "VsFightingOpponent.AvatarIcon"
+		};
+
+		internal static void RowTemplatesOff(GameObject root)
+		{
+			foreach (MonoBehaviour owner in root.GetComponentsInChildren<MonoBehaviour>(true))
+				foreach (FieldInfo f in owner.GetType().GetFields().Where(f => RowTemplates.Contains(f.DeclaringType.Name + "." + f.Name)))
+					((Component)f.GetValue(owner)).gameObject.SetActive(false);
 		}
 
 		/// <summary>An object that the editor placed in a prefab, that far along the map.</summary>
