@@ -213,11 +213,7 @@ namespace Player
 				praise.Steps = Enumerable.Range(1, PraiseSteps).ToList();
 				Slots(praise, PraiseSteps);
 			}
-			Scenes.Listeners(prefab);
-			RowTemplatesOff(prefab);
-			// each focus effect flies at its speed (the explore count's, the victory's stars', the gifts' ...)
-			foreach (FocusEffectUI effect in prefab.GetComponentsInChildren<FocusEffectUI>(true))
-				effect.DefaultSpeed = Scenes.FocusEffectSpeed;
+			Throughout(prefab);
 			// an event object finds the scene's parts itself: it holds only its EventObj
 			foreach (var obj in EventObjs.Where(o => path == "event/Event_" + o.map))
 				Place(obj.name, prefab, obj.x).AddComponent<EventObj>().EventIDs.Add(obj.eventId);
@@ -263,8 +259,13 @@ namespace Player
 			"TeamUI.SlotPrefab", "VictoryPage.IconObject", "VsFightingOpponent.AvatarIcon"
 		};
 
-		internal static void RowTemplatesOff(GameObject root)
+		/// <summary>What the editor set throughout a prefab or a scene's canvas: the renew bus's listeners, each focus effect's speed (the
+		/// explore count's, the victory's stars', the gifts' ...) and the lists' row templates switched off.</summary>
+		internal static void Throughout(GameObject root)
 		{
+			Scenes.Listeners(root);
+			foreach (FocusEffectUI effect in root.GetComponentsInChildren<FocusEffectUI>(true))
+				effect.DefaultSpeed = Scenes.FocusEffectSpeed;
 			foreach (MonoBehaviour owner in root.GetComponentsInChildren<MonoBehaviour>(true))
 				foreach (FieldInfo f in owner.GetType().GetFields().Where(f => RowTemplates.Contains(f.DeclaringType.Name + "." + f.Name)))
 					((Component)f.GetValue(owner)).gameObject.SetActive(false);
