@@ -51,9 +51,11 @@ namespace GameServer
 
 		/// <summary>Times go out as milliseconds since 1970, in a string.</summary>
 		public static string Ms(DateTime time) { return new DateTimeOffset(time.ToUniversalTime()).ToUnixTimeMilliseconds().ToString(); }
-		public static string Now { get { return Ms(DateTime.UtcNow); } }
-		public static string Tomorrow { get { return Ms(DateTime.UtcNow.Date.AddDays(1)); } }
+		/// <summary>The server's clock (UTC).</summary>
+		public static DateTime UtcNow { get { return DateTime.UtcNow + Server.Later; } }
+		public static string Now { get { return Ms(UtcNow); } }
+		public static string Tomorrow { get { return Ms(UtcNow.Date.AddDays(1)); } }
 		/// <summary>The day (yyyy-MM-dd, UTC).</summary>
-		public static string Today { get { return DateTime.UtcNow.ToString("yyyy-MM-dd"); } }
+		public static string Today { get { return UtcNow.ToString("yyyy-MM-dd"); } }
 	}
 }

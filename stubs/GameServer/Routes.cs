@@ -298,8 +298,9 @@ namespace GameServer
 				{
 					Kind kind = b.Int("type") == 2 ? Kind.FeedCount : Kind.AwardCount;
 					p.Change(new JsonObject(), (int)kind, 0, -1, false);
+					p.Info["player_interactive_time"] = Json.Tomorrow;
 					return Json.Obj(("amount", p.Info.Int(kind == Kind.FeedCount ? "player_interactive_feed" : "player_interactive_award")),
-						("retime", Json.Tomorrow), ("re_givetime", Json.Tomorrow), ("reward", new JsonObject()));
+						("retime", p.Info.Str("player_interactive_time")), ("re_givetime", Json.Tomorrow), ("reward", new JsonObject()));
 				},
 				// a visit's flag: 0 while its gift waits, 1 once taken
 				["Friend/Friend_WhoComing"] = (p, b) => Json.Obj(("visit", p.Visit.Copy() ?? new JsonObject())),
@@ -426,7 +427,7 @@ namespace GameServer
 				// a despatch (status 0 free, 1 out) ends after its row's Minutes (Despatch.bytes)
 				["Despatch/Despatch_Get"] = (p, b) => Json.Obj(("list", p.Save.Arr("despatch").Copy())),
 				["Despatch/Despatch_Setting"] = (p, b) => Json.Obj(("despatch", Despatch(p, b.Int("id"), 1, b["pets"].Copy(),
-					Json.Ms(DateTime.UtcNow.AddMinutes(Data.Row("Despatch", "Id", b.Int("id")).Int("Minutes")))))),
+					Json.Ms(Json.UtcNow.AddMinutes(Data.Row("Despatch", "Id", b.Int("id")).Int("Minutes")))))),
 				["Despatch/Despatch_Report"] = (p, b) => Json.Obj(("status", 1), ("despatch", Despatch(p, b.Int("id"), 0, new JsonArray(), "0")),
 					("reward", Trade(p, "Despatch/Despatch_Report").Reward), ("pets", new JsonArray())),
 				// the guild's products give each member their day's reward once a day
@@ -470,7 +471,7 @@ namespace GameServer
 					Trade(p, One(Kind.Coin, 0, row.Int("RechargeCoin")), null, 1);
 					p.Save.Arr("buff").Remove(Toy(p, index));
 					JsonObject toy = p.Add("buff", Json.Obj(("buff_kind", ToyBuffKind), ("buff_type", 2), ("buff_effect", Json.Obj(
-						("time", Json.Ms(DateTime.UtcNow.AddSeconds(row.Int("ShopTime")))), ("value", 0), ("shopitem_id", id), ("toyplace", index)))));
+						("time", Json.Ms(Json.UtcNow.AddSeconds(row.Int("ShopTime")))), ("value", 0), ("shopitem_id", id), ("toyplace", index)))));
 					return Json.Obj(("buff", toy.Copy()), ("coin", p.Info.Int("player_coin")), ("index", index));
 				},
 				// a toy earns its row's ShopValue in coins (type 1); finishing it now (flag 1) costs BuildingCost crystals for each
@@ -481,7 +482,7 @@ namespace GameServer
 					p.Save.Arr("buff").Remove(toy);
 					if (b.Int("flag") == 1)
 					{
-						double left = Math.Max(0, (double.Parse(toy["buff_effect"].Str("time")) - DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()) / 1000);
+						double left = Math.Max(0, (double.Parse(toy["buff_effect"].Str("time")) - long.Parse(Json.Now)) / 1000);
 						Trade(p, One(Kind.Crystal, 0, (int)Math.Ceiling(left / Data.Parameter("BuildingTime")) * Data.Parameter("BuildingCost")), null, 1);
 					}
 					Trade(p, null, One(Kind.Coin, 0, Data.Row("ShopItems", "ID", toy?["buff_effect"].Int("shopitem_id") ?? 0).Int("ShopValue")), 1);
@@ -608,9 +609,10 @@ namespace GameServer
 						p.Info["player_interactive_walk_cd"] = Json.Now;
 					if (kind == Kind.FeedCount)
 						Achieve(p, InteractiveFitCount);
+					p.Info["player_interactive_time"] = Json.Tomorrow;
 					JsonObject character = p.Character(b.Int("character_id")) ?? new JsonObject();
 					character["character_mood"] = character.Int("character_mood") + b.Int("score");
-					return Json.Obj(("action", action), ("amount", spent["player"][0][1].Copy()), ("time", Json.Now), ("retime", Json.Tomorrow),
+					return Json.Obj(("action", action), ("amount", spent["player"][0][1].Copy()), ("time", Json.Now), ("retime", p.Info.Str("player_interactive_time")),
 						("character_id", b.Int("character_id")), ("character_mood", character.Int("character_mood")), ("character_lv", character.Int("character_level")),
 						("character_totalexp", character.Int("character_allexp")), ("character_exp", character.Int("character_exp")),
 						("reward", Trade(p, "character/interactive/" + action).Reward));
@@ -624,14 +626,14 @@ namespace GameServer
 				// New calls: PvP
 				["pvp/teamup"] = (p, b) => Keep(p, "pvp_teams", b),
 				["pvp/getinfo"] = (p, b) => Json.Obj(("opp_list", Opponents(p)), ("opp_list_cd", p.PvpRefreshTime), ("score", p.Pvp.Copy()), ("ticket", Ticket(p, content.Int("pvp_ticket"), 0)),
-					("close_time", Json.Ms(DateTime.UtcNow.Date.AddDays(7))), ("rank", Rank(p))),
+					("close_time", Json.Ms(Json.UtcNow.Date.AddDays(7))), ("rank", Rank(p))),
 				// action 0: free once its time is up, which is then PvpRefreshOpponentTime minutes away; 1: at once, for PvpRefreshOpponentCost crystals
 				["pvp/rebattlelist"] = (p, b) =>
 				{
 					if (b.Int("action") == 1)
 						Trade(p, One(Kind.Crystal, 0, Data.Parameter("PvpRefreshOpponentCost")), null, 1);
 					else
-						p.PvpRefreshTime = Json.Ms(DateTime.UtcNow.AddMinutes(Data.Parameter("PvpRefreshOpponentTime")));
+						p.PvpRefreshTime = Json.Ms(Json.UtcNow.AddMinutes(Data.Parameter("PvpRefreshOpponentTime")));
 					return Json.Obj(("opp_list", Opponents(p)), ("opp_list_cd", p.PvpRefreshTime), ("crystal", p.Info.Int("player_crystal")), ("score", p.Pvp.Copy()));
 				},
 				// a match takes a ticket and stakes its trade's score, as lost: the client reports only a victory, which gives the score
@@ -792,17 +794,17 @@ namespace GameServer
 		}
 
 		/// <summary>The first sign-in of a day (UTC) moves the daily login on one day, back to day 1 after the last of Dailys.bytes' GiftList,
-		/// and mails that day's gift. The time kept is the day's (the client keeps it, shown, in whole seconds and shows the week again
+		/// mails that day's gift and gives the pets' counts back. The time kept is the day's (the client keeps it, shown, in whole seconds and shows the week again
 		/// only for a later one).</summary>
-		static void Daily(Player p)
+		void Daily(Player p)
 		{
 			long.TryParse(p.Info.Str("player_getdayilytime"), out long last);
-			if (DateTimeOffset.FromUnixTimeMilliseconds(last).UtcDateTime.Date >= DateTime.UtcNow.Date)
+			if (DateTimeOffset.FromUnixTimeMilliseconds(last).UtcDateTime.Date >= Json.UtcNow.Date)
 				return;
 			JsonArray gifts = Data.File("Dailys").Arr("GiftList");
 			int day = p.Info.Int("player_getdayilynum") % gifts.Count + 1;
 			p.Info["player_getdayilynum"] = day;
-			p.Info["player_getdayilytime"] = Json.Ms(DateTime.UtcNow.Date);
+			p.Info["player_getdayilytime"] = Json.Ms(Json.UtcNow.Date);
 			p.Info["player_getdayilydays"] = p.Info.Int("player_getdayilydays") + 1;
 			// the day's achievements start again
 			foreach (JsonObject flag in p.Save.Objs("flags_achievement").Where(f => Data.Row("Achievement", "ID", f.Int("id")).True("bDaily")))
@@ -810,6 +812,10 @@ namespace GameServer
 				flag["count"] = 0;
 				flag["status"] = 0;
 			}
+			// the pets' feeds, walks and awards are a new player's again, until the next day
+			foreach (string count in new[] { "player_interactive_feed", "player_interactive_walk", "player_interactive_award" })
+				p.Info[count] = content["player"]["playerinfo"].Int(count);
+			p.Info["player_interactive_time"] = Json.Tomorrow;
 			Mail(p, "Sys_Daily", "每日登入獎勵", new JsonArray(Gift(gifts[day - 1])));
 		}
 
@@ -818,7 +824,7 @@ namespace GameServer
 		{
 			int id = p.Save.Objs("mails").Select(m => m.Int("id")).DefaultIfEmpty(0).Max() + 1;
 			p.Add("mails", Json.Obj(("id", id), ("title", title), ("content", title), ("annex", gifts.Copy() ?? new JsonArray()), ("args", new JsonArray()),
-				("createtime", Json.Now), ("expiretime", Json.Ms(DateTime.UtcNow.AddYears(1))), ("sender_id", sender)));
+				("createtime", Json.Now), ("expiretime", Json.Ms(Json.UtcNow.AddYears(1))), ("sender_id", sender)));
 		}
 
 		/// <summary>Gives the "give" of trades[key].</summary>

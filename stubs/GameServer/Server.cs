@@ -21,6 +21,9 @@ namespace GameServer
 		/// <summary>The address it listens on, e.g. http://127.0.0.1:5080 (the client's server and socket address).</summary>
 		public string Address { get; private set; }
 
+		/// <summary>How far the server's clock runs ahead of this machine's: a test moves it on to a later day.</summary>
+		public static TimeSpan Later;
+
 		public Server() { routes = new Routes(); }
 
 		/// <summary>Listens on 127.0.0.1:port; port 0 picks a free one.</summary>

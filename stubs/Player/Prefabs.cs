@@ -3,8 +3,8 @@
 // battle's mini-games, the tabbed panels' page buttons, the backpack's pages, the friend list's rows, the friend room's
 // decorations, the fragment page's skills and training rises, the staff list's characters, the praise bar's steps, the
 // helper list's frame, the pause panel's stars, the pet panel's chat, the team toggles' wiring,
-// the renew bus's listeners, the focus effects' speed, the quest tracker's empty text, the lists' row templates, the park's door,
-// the teleport panel's exit text and the explore objects' lottery.
+// the renew bus's listeners, the focus effects' speed, the quest tracker's empty text, the parts kept off (the lists' row
+// templates) and the parts inside their holders, the park's door, the teleport panel's exit text and the explore objects' lottery.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -154,12 +154,7 @@ namespace Player
 				hint.TrackPage.EmptyInfoText = hint.EmptyInfoText;
 			}
 			if (path == PetInteractivePanel.Name)
-			{
-				// the chat bubble holds its text
-				PetInteractivePanel pet = prefab.GetComponent<PetInteractivePanel>();
-				pet.ShowChatSeconds = PetChatSeconds;
-				pet.TextChat.transform.SetParent(pet.ChatObject.transform, false);
-			}
+				prefab.GetComponent<PetInteractivePanel>().ShowChatSeconds = PetChatSeconds;
 			if (path == BattlePreparePanel.Name)
 				Slots(prefab.GetComponent<BattlePreparePanel>().MissionPage.TeamInfo, BattleTeamData.MemberCount);
 			// the mini-games, and their tweens of the kind the editor picked: the tap sign swings, the chick and the duck come in, the duck's scream pops
@@ -232,10 +227,12 @@ namespace Player
 				prefab.GetComponent<EventTeleportPanel>().DefaultExitText = "EventTeleportPanel_ExitText";
 		}
 
-		/// <summary>The row templates that the game copies into its lists (GetComponentsInChildren(template, count)), each by its owner
-		/// and field, which the editor keeps switched off beside their lists. A list that holds its template as its first row (the
-		/// stage map's, the recipe tree's, the room's pets) is not among them, nor the leader's view, which shows itself.</summary>
-		static readonly HashSet<string> RowTemplates = new HashSet<string>
+		/// <summary>The parts that the editor keeps switched off, each by its owner and field: the row templates that the game copies into
+		/// its lists (GetComponentsInChildren(template, count), AddComponentInChildren, Instantiate) and the templates it declares and never
+		/// shows; and the parts that the game switches on itself (the badges, the mascot's bubbles, the victory's item list). A list that
+		/// holds its template as its first row (the stage map's, the recipe trees' levels, the room's pets) is not among them, nor the
+		/// leader's view, which shows itself.</summary>
+		static readonly HashSet<string> Off = new HashSet<string>
 		{
 			"AchievementInfoPanel.AchievementPrefab", "ActivityBattleChapterUI.ChapterBarPrefab", "ActivityBattleStageUI.StageBarPrefab",
 			"ActivityRankPanel.RankInfoPrefab", "AlbumChapterUnit.StoryUnit", "AlbumCharEnemyPage.IconTemplate", "AlbumCharPetPage.IconTemplate",
@@ -256,20 +253,46 @@ namespace Player
 			"PetTeamUI.SlotUiPrefab", "PrepareItemGrid.ItemUnitObject", "PvpOpponentList.OpponentUnit", "PvpOpponentUnit.AvatarIcon",
 			"PvpRankIcon.Icon", "PvpRankboardPanel.RankIcon", "QuestTrackerPage.QuestTrackerInfoPrefab", "RecipeIcon.EmptyPrefab",
 			"RewardIconList.IconPrefab", "ShopGoodIconList.IconPrefab", "ShopProductIconList.IconPrefab", "SkillInfoUI.SkillIconPrefab",
-			"TeamUI.SlotPrefab", "VictoryPage.IconObject", "VsFightingOpponent.AvatarIcon"
+			"TeamUI.SlotPrefab", "VictoryPage.IconObject", "VsFightingOpponent.AvatarIcon",
+			"RecipesPanel.PrefabTree", "MainBattleChapterUI.ChapterBarPrefab", "PrepareItemPanel.UnitIcon", "ToyPlaceManager.PrefabPlaceHolder",
+			"TeamMembers.UIButtonPrefab", "MixItemPanel.IconPrefab", "MyFriendPage.UnitIcon", "FloatTextCache.TextPrefab",
+			"DockPanel.RightNotifyImage", "DockPanel.DespatchNotifyImage", "MainGameRemind.ChatObject", "MainGameRemind.ExpObject",
+			"BattleVictoryPanel.PlayerPackagePage"
+		};
+
+		/// <summary>The parts that the editor put inside a holder, by the holder's owner and field, where the game switches only the holder:
+		/// the badges' counts, the chat bubbles' texts, the timer reward's time, the reward page's drop count, a team slot's character's
+		/// and equip's parts, the victory's item list's sort bar.</summary>
+		static readonly Dictionary<string, string[]> Inside = new Dictionary<string, string[]>
+		{
+			["MainGameBasePanel.NewNotifyImage"] = new[] { "NewNotifyText" }, ["DockPanel.RightNotifyImage"] = new[] { "RightNotifyText" },
+			["DockPanel.DespatchNotifyImage"] = new[] { "DespatchNotifyText" }, ["MainGameRemind.ChatObject"] = new[] { "TextChat" },
+			["PetInteractivePanel.ChatObject"] = new[] { "TextChat" }, ["TimerRewardUI.ButtonTimerReward"] = new[] { "TextTime" },
+			["RewardPage.BagTran"] = new[] { "DropCountText" }, ["BattleVictoryPanel.PlayerPackagePage"] = new[] { "PlayerPackageSort" },
+			["TeamSlotUI.CharacterProperty"] = new[] { "ImageCharacter", "TextCharacterLevel", "FeatureIcon", "PropertyIcon", "MoodIcon" },
+			["TeamSlotUI.EquipProperty"] = new[] { "EquipRandomQualityIcon", "ImageEquip", "TextEquipLevel", "TextEquipEmpty" }
 		};
 
 		/// <summary>What the editor set throughout a prefab or a scene's canvas: the renew bus's listeners, each focus effect's speed (the
-		/// explore count's, the victory's stars', the gifts' ...) and the lists' row templates switched off.</summary>
+		/// explore count's, the victory's stars', the gifts' ...), the parts inside their holders and the parts kept off.</summary>
 		internal static void Throughout(GameObject root)
 		{
 			Scenes.Listeners(root);
 			foreach (FocusEffectUI effect in root.GetComponentsInChildren<FocusEffectUI>(true))
 				effect.DefaultSpeed = Scenes.FocusEffectSpeed;
 			foreach (MonoBehaviour owner in root.GetComponentsInChildren<MonoBehaviour>(true))
-				foreach (FieldInfo f in owner.GetType().GetFields().Where(f => RowTemplates.Contains(f.DeclaringType.Name + "." + f.Name)))
-					((Component)f.GetValue(owner)).gameObject.SetActive(false);
+				foreach (FieldInfo f in owner.GetType().GetFields())
+				{
+					string name = f.DeclaringType.Name + "." + f.Name;
+					if (Inside.TryGetValue(name, out string[] parts))
+						foreach (string part in parts)
+							Part(owner.GetType().GetField(part).GetValue(owner)).transform.SetParent(Part(f.GetValue(owner)).transform, false);
+					if (Off.Contains(name))
+						Part(f.GetValue(owner)).SetActive(false);
+				}
 		}
+
+		static GameObject Part(object part) { return part as GameObject ?? ((Component)part).gameObject; }
 
 		/// <summary>An object that the editor placed in a prefab, that far along the map.</summary>
 		static GameObject Place(string name, GameObject prefab, float x)

@@ -12,7 +12,7 @@ namespace Game.Tests
 	{
 		readonly GameServer.Server server = new GameServer.Server();
 		readonly List<string> errors = new List<string>();
-		readonly Host host;
+		Host host;
 
 		public MainRoomTests()
 		{
@@ -26,6 +26,7 @@ namespace Game.Tests
 		{
 			Application.logMessageReceived -= OnLog;
 			server.Stop();
+			GameServer.Server.Later = default;
 		}
 
 		void OnLog(string message, string stack, LogType type)
@@ -169,6 +170,15 @@ namespace Game.Tests
 			Assert.Contains("ProcessStepText \"1 / 1\"", Run("send RewardPanel(Clone) OnButtonConfirmClicked", "send DockPanel OnButtonDailyAchievemntClicked", "wait 2"));
 			Assert.Contains("CountCoinUi \"1070\"", Run(take, "wait 3"));
 			Assert.Contains("CountCoinUi \"1070\"", Run("send RewardPanel(Clone) OnButtonConfirmClicked", take, "wait 3"));
+			// a restart the same day keeps the count and when it comes back; the next day's first sign-in gives it back
+			host = StartTests.Start(server.Address, host.DataPath);
+			Run("wait 1", "click GuestTapStartButton", "wait 5");
+			Assert.Equal(4, ManagerSave.Player.InteractiveData.FeedCount);
+			Assert.True(ManagerSave.Player.InteractiveData.LeftSeconds > 0);
+			GameServer.Server.Later = TimeSpan.FromDays(1);
+			host = StartTests.Start(server.Address, host.DataPath);
+			Run("wait 1", "click GuestTapStartButton", "wait 5");
+			Assert.Contains("TextFeedCount \"5\"", Run("send PetInBase_11001 OnButtonPetClicked", "wait 1"));
 		}
 
 		[Fact]
@@ -274,7 +284,8 @@ namespace Game.Tests
 			string screen = Run("send TimerRewardUi OnButtonTimerRewardClicked", "wait 3");
 			Assert.Contains("TextCount \"x50\"", screen);
 			Assert.Contains("CountCoinUi \"1050\"", screen);
-			Assert.DoesNotContain("ButtonTimerReward", Run("wait 1"));
+			// the button goes with its hours
+			Assert.DoesNotContain("TextTime", Run("wait 1"));
 		}
 
 		[Fact]
@@ -318,6 +329,8 @@ namespace Game.Tests
 			string screen = Run("send MainGameBasePanel OnButtonAlbumClicked", "wait 2", "send ComboPage OnGetPrizeClick DetailPage", "wait 3");
 			Assert.Contains("CountCoinUi \"1100\"", screen);
 			Assert.True(ManagerSave.Flags.HasAlbumFlag(eAlbumType.Combo, 1));
+			// the room's album badge goes with its count
+			Assert.DoesNotContain("NewNotifyText", screen);
 			screen = Run("send RewardPanel(Clone) OnButtonConfirmClicked", Page("AlbumPanel", (int)AlbumPanel.eAlbumPage.Story), "wait 1");
 			Assert.Contains("StoryPage", screen);
 			Assert.DoesNotContain("ComboPage", screen);
