@@ -794,8 +794,8 @@ namespace GameServer
 		}
 
 		/// <summary>The first sign-in of a day (UTC) moves the daily login on one day, back to day 1 after the last of Dailys.bytes' GiftList,
-		/// mails that day's gift and gives the pets' counts back. The time kept is the day's (the client keeps it, shown, in whole seconds and shows the week again
-		/// only for a later one).</summary>
+		/// mails that day's gift and gives the pets' counts back. The time kept is the day's (the client keeps it, shown, in whole seconds
+		/// and shows the week again only for a later one).</summary>
 		void Daily(Player p)
 		{
 			long.TryParse(p.Info.Str("player_getdayilytime"), out long last);

@@ -284,8 +284,10 @@ namespace Game.Tests
 			string screen = Run("send TimerRewardUi OnButtonTimerRewardClicked", "wait 3");
 			Assert.Contains("TextCount \"x50\"", screen);
 			Assert.Contains("CountCoinUi \"1050\"", screen);
-			// the button goes with its hours
-			Assert.DoesNotContain("TextTime", Run("wait 1"));
+			// the button goes, with its hours
+			screen = Run("wait 1");
+			Assert.DoesNotContain("ButtonTimerReward", screen);
+			Assert.DoesNotContain("TextTime", screen);
 		}
 
 		[Fact]
