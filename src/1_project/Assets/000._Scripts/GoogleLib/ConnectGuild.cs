@@ -17,7 +17,7 @@ public class ConnectGuild : MonoBehaviour
         {
             var resData = JsonUtility.FromJson<ResponseMyGuild>(inResultJson.ToString());
 
-            if(inError != null)
+            if(inError != null && resData != null)
                 resData.error = inError;
 
             if (resData == null || inError.IsError)
