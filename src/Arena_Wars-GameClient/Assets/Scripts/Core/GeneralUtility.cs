@@ -113,10 +113,10 @@ public class GeneralUtility : MonoBehaviour
             dif = Mathf.Abs(dif);
             for (int i = 0; i < dif; i++)
             {
-                DelGridChild(_targetGrid, i);
+                DelGridChild(_targetGrid, 0);
             }
         }
-        else
+        else if (_childCount > 0)
         {
             _targetGrid.GetChildList()[0].gameObject.SetActive(true);
         }
