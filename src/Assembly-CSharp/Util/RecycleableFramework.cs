@@ -80,7 +80,7 @@ namespace Util
         /// <returns></returns>
         public RecycleableCache<T> GetCache<T>(Func<T> inCreateCallback) where T : new()
         {
-            var pstrName = typeof(T).Name + "_" + inCreateCallback.GetType().FullName;
+            var pstrName = typeof(T).Name + "_" + inCreateCallback.Method.DeclaringType + "." + inCreateCallback.Method.Name;
             // 有無已建立過相同名稱
             RecycleableCacheBase pcachebase;
             if (Caches.TryGetValue(pstrName, out pcachebase))
