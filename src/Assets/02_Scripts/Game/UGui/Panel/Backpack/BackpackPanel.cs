@@ -121,7 +121,7 @@ namespace UGui
 
         public void ShowAwardChoose(Action<unitShopItem> inShopItemCallback)
         {
-            SetPageButtons(new List<bool>() { true, false, false, false });
+            SetPageButtons(new List<bool>() { false, true, false, false, false });
             CurrentMode = eMode.AwardChoose;
             SetDefaultPage((int)eBackpackPage.ShopItem);
             ShopItemCallback = inShopItemCallback;
