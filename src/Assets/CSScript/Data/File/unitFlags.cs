@@ -193,6 +193,7 @@ public class unitFlags
 				BattleFlag data = new BattleFlag();
 				data.Init();
 				data.BattleID = _callback["flags_battle"][i]["flags_battle_id"].IntNum;
+				data.Difficulty = (eBattleDifficulty)_callback["flags_battle"][i].GetIntValue(0,"type");
 
 				string star = _callback["flags_battle"][i].GetStrValue("flags_battle_star");
 				if (!string.IsNullOrEmpty(star))
