@@ -60,11 +60,13 @@ namespace UGui
 			unitTicket ticket = ManagerSave.Player.FindTicket(inTicketId);
 			baseTicket ticketData = ManagerData.GameData.GetTicket(inTicketId);
 			string content = string.Empty;
+			string ticketName = ticketData.Name;
+			string priceName = ticketData.PriceName;
 			if (!ticketData.CanBuy)//不可購買
 			{
 				content = string.Format(
 						LocalizeManager.Instance.GetMessage("Message_TicketCantBuy")
-						, ticket.Name, ticket.PriceName, ticket.NowPrice);
+						, ticketName, priceName, ticket != null ? ticket.NowPrice : ticketData.FirstBuyPrice);
 				MessageBox.ShowMessage(
 					LocalizeManager.Instance.GetMessage("MessageBox_Title_Infomation"),
 					content,
@@ -86,8 +88,8 @@ namespace UGui
 			
 			int nowPrice = ticket == null ? ticketData.FirstBuyPrice : ticket.NowPrice;
 			content = string.Format(
-					LocalizeManager.Instance.GetMessage("Message_TicketNotEnougth"), ticket.Name,
-					ticket.PriceName, nowPrice);
+					LocalizeManager.Instance.GetMessage("Message_TicketNotEnougth"), ticketName,
+					priceName, nowPrice);
 			MessageBox.ShowConfirmMessage(
 				LocalizeManager.Instance.GetMessage("MessageBox_Title_Question"),
 				content,
