@@ -94,7 +94,7 @@ public struct baseSkilltree
 		ID = _json["ID"].IntNum;
         Property = (E_Property)_json["Property"].IntNum;
 		
-        for( int i = 0; i < 3; i++ ){
+        for( int i = 0; i < MaxPreSkillCount; i++ ){
 			PreSkills[i] = _json["PreSkills"][i].IntNum;
         }
         
