@@ -16,7 +16,7 @@ namespace ZalviMex
                 if (random > 0) {
                     count = Random.Range(1, random + 1);
                 } else {
-                    count = (int)LeaderData.Parameter[2];
+                    count = (int)LeaderData.Parameter[0];
                 }
                 return count;
             }
