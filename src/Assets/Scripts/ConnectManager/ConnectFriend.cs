@@ -52,7 +52,7 @@ public class ConnectFriend : MonoBehaviour {
 
     public void DisagreeFriend(List<string> friendList, System.Action<JSONObject> _callback) {
         JSONObject _json = new JSONObject();
-        if(friendList.Count > 0) {
+        if(friendList.Count == 1) {
             _json.AddField("action", 0);
             _json.AddField("id", friendList[0]);
         } else {
