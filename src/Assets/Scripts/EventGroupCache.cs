@@ -20,7 +20,8 @@ public class EventGroupCache
 	public static List<EventGroupData> LoadFromPrefab(string inEventId)
 	{
 		List<EventGroupData> list = new List<EventGroupData>();
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load<GameObject>("event/Event_" + inEventId), Vector3.zero, Quaternion.identity);
+		GameObject prefab = Resources.Load<GameObject>("event/Event_" + inEventId);
+		GameObject gameObject = (prefab == null) ? null : (GameObject)UnityEngine.Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 		if (gameObject == null)
 		{
 			return list;
