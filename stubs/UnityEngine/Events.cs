@@ -19,6 +19,7 @@ namespace UnityEngine.Events
 		internal readonly List<Delegate> m_PersistentCalls = new List<Delegate>();
 		public void RemoveAllListeners() { m_Calls.Clear(); }
 		public void SetPersistentListenerState(int index, UnityEventCallState state) { }
+		public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
 		internal void Raise(params object[] args)
 		{
 			foreach (Delegate call in m_PersistentCalls.Concat(m_Calls).ToArray())

@@ -17,7 +17,8 @@ public class TutorialNotify : MonoBehaviour
         {
             Debug.Log("TutorialNotify found button:" + button.name);
 
-            button.onClick.SetPersistentListenerState(0, UnityEventCallState.Off);
+            if (button.onClick.GetPersistentEventCount() > 0)
+                button.onClick.SetPersistentListenerState(0, UnityEventCallState.Off);
             button.onClick.RemoveAllListeners();
             button.onClick.AddListener(inCallback);
         }
