@@ -357,8 +357,9 @@ public class unitPlayer {
         List<Hashtable> lsFriends = new List<Hashtable>();
         List<Hashtable> cantUseFriends = new List<Hashtable>();
         int takeAmount = 0;
-        foreach(Hashtable ht in reinforcementFriends) {
-            if (DateTimeHelper.DateTimeNow.Subtract(DateTimeHelper.GetDateTime((string)ht["time"])).Minutes >= 30) {
+        foreach(Hashtable ht in usedReinforcementFriends) {
+            DateTime usedTime = ht["time"] is DateTime ? (DateTime)ht["time"] : DateTimeHelper.GetDateTime((string)ht["time"]);
+            if (DateTimeHelper.DateTimeNow.Subtract(usedTime).TotalMinutes >= 30) {
                 lsFriends.Add(ht);
             } else {
                 cantUseFriends.Add(ht);
@@ -368,8 +369,10 @@ public class unitPlayer {
                 break;
             }
         }
-        for(int i = 0; i < _amount; i++) {
-            lsFriends.Add(usedReinforcementFriends[i]);
+        for(int i = 0; i < _amount && i < usedReinforcementFriends.Count && lsFriends.Count < _amount; i++) {
+            if (!lsFriends.Contains(usedReinforcementFriends[i])) {
+                lsFriends.Add(usedReinforcementFriends[i]);
+            }
         }
         usedReinforcementFriends.RemoveRange(0, takeAmount);
         usedReinforcementFriends.AddRange(cantUseFriends);
@@ -545,7 +548,7 @@ public class unitPlayer {
     public bool IsSupplyCountEnough {
         get {
             DateTime sTime = SupplyItemTime;
-            sTime.AddHours(ManagerData.GameData.GetParameterValue("SupplyRefreshHour", 0f));
+            sTime = sTime.AddHours(ManagerData.GameData.GetParameterValue("SupplyRefreshHour", 0f));
             Debug.Log($"SupplyTime: {SupplyItemTime} count: {SupplyReloadCount}");
             if (sTime < DateTimeHelper.DateTimeNow) {
                 return true;
@@ -558,7 +561,7 @@ public class unitPlayer {
         get {
             int limitCount = ManagerData.GameData.GetParameterInt("SupplyTimesPerDay", 3);
             DateTime sTime = SupplyItemTime;
-            sTime.AddHours(ManagerData.GameData.GetParameterValue("SupplyRefreshHour", 0f));
+            sTime = sTime.AddHours(ManagerData.GameData.GetParameterValue("SupplyRefreshHour", 0f));
             if(sTime < DateTimeHelper.DateTimeNow) {
                 return limitCount;
             }
@@ -705,7 +708,7 @@ public class unitPlayer {
 
     public int GetBattleSweepCount() {
         int inLimit = 10;
-        ManagerData.GameData.GetParameterValue("FastClearance", inLimit);
+        inLimit = ManagerData.GameData.GetParameterInt("FastClearance", inLimit);
         long result;
         if (((DateTimeHelper.DateTimeNow - DateTimeHelper.GetDateTime(BattleSweepTime)).TotalSeconds > 0) && long.TryParse(BattleSweepTime, out result)) {
             BattleSweepTime = (result + 24 * 60 * 60 * 1000).ToString();
