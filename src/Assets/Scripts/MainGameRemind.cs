@@ -483,6 +483,9 @@ public class MainGameRemind : MonoBehaviour
                         && ManagerSave.Player.Buffs.GetToyBuff(i).ToyStatus == E_ToyStatus.Collect)
                         eventCount++;
                 }
+
+                if (eventCount >= 0)
+                    eventCount++;
                 break;
             case E_ChocoRemindKind.PetMood:
                 if (!FrameworkManager.GetFramework<TutorialManager>().IsTutorialFinished(E_TutorialFlag.MainPart2))
