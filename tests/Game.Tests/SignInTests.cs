@@ -49,6 +49,10 @@ namespace Game.Tests
 			string screen = StartTests.Run(StartTests.Start(server.Address, data), "wait 1", "click FacebookTapStartButton", "wait 5", "screen");
 			Assert.Contains("TextName \"Tester\"", screen);
 			Assert.Equal(id, ManagerMain.GameMain.PlayerID);
+			// a Facebook start left at the team-name box, then a guest start: a new guest account is asked for
+			string left = StartTests.Folder();
+			StartTests.Run(StartTests.Start(server.Address, left), "wait 1", "click FacebookTapStartButton", "wait 3");
+			Assert.Contains("InputMessage [input \"\"]", StartTests.Run(StartTests.Start(server.Address, left), "wait 1", "click GuestTapStartButton", "wait 3", "screen"));
 			server.Stop();
 		}
 	}

@@ -271,13 +271,14 @@ public class ManagerSignIn : MonoBehaviour
 
         if (sign_Type != e_SignType.None)
             yield break;
-        if (PlayerPrefs.HasKey("accountName"))
+        if (PlayerPrefs.HasKey("accountName") && PlayerPrefs.GetInt("SignInType", -1) == 0)
         {
             DoSignIn();
         }
         else
         {
             //建立帳號
+            PlayerPrefs.DeleteKey("accountName");
             ShowCreateMessageBox(0);
             CanvasControl.Instance.HidePanel<LoadingPanel>();
         }
