@@ -62,9 +62,14 @@ namespace UGui
 
         private void SwapOff()
         {
-            Image[] images = gameObject.GetComponentsInChildren<Image>(true);
+            Image[] images = AutoIncludes ? gameObject.GetComponentsInChildren<Image>(true) : Includes.ToArray();
             foreach (var image in images)
             {
+                if (AutoIncludes && Excludes.Count > 0 && Excludes.Contains(image))
+                {
+                    continue;
+                }
+
                 image.material = null;
             }
         }
