@@ -97,9 +97,10 @@ public class SourceLoader : MonoBehaviour
                 {
                     transform.position = new Vector3(transform.position.x, transform.position.y - ((!IsInited) ? 0.5f : 0f), transform.position.z);
                 }
-                if (SourcePath.Substring(SourcePath.LastIndexOf('/') + 1).Contains("(R)"))
+                bool _reverse = SourcePath.Substring(SourcePath.LastIndexOf('/') + 1).Contains("(R)");
+                if (_reverse != IsReverse)
                 {
-                    IsReverse = true;
+                    IsReverse = _reverse;
                     transform.localScale = new Vector3(transform.localScale.x * -1f, transform.localScale.y, transform.localScale.z);
                 }
                 break;
@@ -145,7 +146,7 @@ public class SourceLoader : MonoBehaviour
             case E_SourceType.SpineData:
                 if (GetComponent<SpriteRenderer>())
                 {
-                    Destroy(GetComponent<SpriteRenderer>());
+                    DestroyImmediate(GetComponent<SpriteRenderer>());
                 }
                 if (!GetComponent<SkeletonAnimation>())
                 {
