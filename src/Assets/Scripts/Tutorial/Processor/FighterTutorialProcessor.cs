@@ -29,7 +29,8 @@ namespace Tutorial
 
 		protected override void Finished()
 		{
-			_fighter.LaunchActiveSkill();
+			if ( _fighter != null )
+				_fighter.LaunchActiveSkill();
 			base.Finished();
 		}
 	}
