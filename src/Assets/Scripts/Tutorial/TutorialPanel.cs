@@ -352,6 +352,10 @@ public class TutorialPanel : BaseUiPanel
 	        ButtonNotify.UnRegisterButtonClickedEvent();
 	        ButtonNotify = null;
 		}
+		if (_data.HideSourceButton && _sourceTagObject != null)
+		{
+			_sourceTagObject.SetActive(_sourceTagObjectActive);
+		}
         if (SourceRenderer != null)
         {
             SourceRenderer.enabled = true;
@@ -600,7 +604,8 @@ public class TutorialPanel : BaseUiPanel
                         GameObject subObj = null;
                         if (obj != null)
                         {
-	                        subObj = obj.transform.FindChild(names[1]).gameObject;
+	                        var child = obj.transform.FindChild(names[1]);
+	                        subObj = child != null ? child.gameObject : null;
                         }
                         return subObj;
 					}
