@@ -99,7 +99,9 @@ namespace Game.Tests
 		[Fact]
 		public void AnInAppPurchaseFailsUnpaid()
 		{
-			string screen = Run("send InspectPanel OnButtonCrystalClicked", "wait 1", "send ShopPanel(Clone) OnProductIconClicked IconList/Container/IconPrefab_0", "wait 2");
+			// the coin packs' page, chosen before the store's menu came, shows none of its crystals
+			Assert.DoesNotContain("一袋水晶", Run("send InspectPanel OnButtonCrystalClicked", "send ShopPanel(Clone) SetDefaultPage 2", "wait 2"));
+			string screen = Run("send ShopPanel(Clone) SetDefaultPage 4", "wait 1", "send ShopPanel(Clone) OnProductIconClicked IconList/Container/IconPrefab_0", "wait 2");
 			Assert.Contains("TextName \"一袋水晶\"", screen);
 			Assert.Contains("CountCrystalUi \"100\"", screen);
 			Assert.Equal(100, ManagerSave.Player.PlayerCrystal);

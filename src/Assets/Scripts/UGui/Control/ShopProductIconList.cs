@@ -71,6 +71,8 @@ namespace UGui
             UIHelper.SetActive(ImageIapLoading, true);
             FrameworkManager.GetFramework<IapManager>().Intialize(inResult =>
             {
+                if (Page != EShopType.Crystal)
+                    return;
                 UIHelper.SetActive(TextIapNotReady, !inResult);
                 if (inResult)
                     RefreshProducts(FrameworkManager.GetFramework<IapManager>().IapProducts);
