@@ -26,7 +26,8 @@ public class DecorationManager : MonoBehaviour
         {
             int _PItemid = PlayerDecorationId(_i);
             baseDecoration _item = ManagerData.GameData.GetDecoration(_PItemid);
-            Show(_item);
+            if (_item != null)
+                Show(_item);
         }
     }
 
