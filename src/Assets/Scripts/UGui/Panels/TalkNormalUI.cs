@@ -229,7 +229,11 @@ namespace UGui
         public void OnClickSkip()
         {
             UIAudioHelper.Play(eAudioType.Enter);
-            StopCoroutine(TempCoroutine);
+            if (TempCoroutine != null)
+            {
+                StopCoroutine(TempCoroutine);
+            }
+            IsPlayStory = false;
             // handle  skip  to last talk
             if (IsPlayText)
             {
