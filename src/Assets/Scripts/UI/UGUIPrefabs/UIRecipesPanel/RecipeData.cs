@@ -36,7 +36,7 @@ public class RecipeData
 	public bool CheckCanLearn()
 	{
 		if(Learned){return false;}
-		if(Parents.Count <= 0){return true;}
+		if(Parents.Count <= 0){return Info.RequestEventID == 0 || Util.EventHelper.CheckEventHasDone(Info.RequestEventID);}
 		bool allFatherLearned = true;
 		foreach(var parent in Parents)
 		{
