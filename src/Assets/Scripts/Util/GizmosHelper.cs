@@ -44,7 +44,7 @@ namespace Util
                 {
                     Vector3 charPos = Instance.editorCamera.ScreenToWorldPoint(new Vector3(headXY.x + index, headXY.y, headXY.z));
                     Gizmos.DrawIcon(charPos, Instance.texturePathLookup[text[i]]);
-                    index -= CHAR_TEXTURE_WIDTH;
+                    index += CHAR_TEXTURE_WIDTH;
                 }
             }
         }
