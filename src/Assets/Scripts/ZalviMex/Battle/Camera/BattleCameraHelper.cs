@@ -65,8 +65,8 @@ namespace ZalviMex {
             bool _ExistCode = false;
             if (_CodeSplit.Length > 1)
             {
-                _VecShck.x = float.Parse(_CodeSplit[0]);
-                _VecShck.y = float.Parse(_CodeSplit[1]);
+                _VecShck.x = float.Parse(_CodeSplit[0], System.Globalization.CultureInfo.InvariantCulture);
+                _VecShck.y = float.Parse(_CodeSplit[1], System.Globalization.CultureInfo.InvariantCulture);
                 _ExistCode = true;
             }
 
