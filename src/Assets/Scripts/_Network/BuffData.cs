@@ -27,7 +27,7 @@ namespace ZalviMex.NetworkData
         {
             get
             {
-                return ManagerData.GameData.GetShopItem(buff_effect.shopitem_id);
+                return buff_effect == null ? default(baseShopItem) : ManagerData.GameData.GetShopItem(buff_effect.shopitem_id);
             }
         }
 
