@@ -32,7 +32,7 @@ public class CharacterCosplayPage : MonoBehaviour
     {
         if(InfoUi != null)
         {
-            InfoUi.Refresh(inIcon == null ? 0 : inIcon.Character.DataID, inIcon.Character != null ? inIcon.Character.CosplayId : 0);
+            InfoUi.Refresh(inIcon == null || inIcon.Character == null ? 0 : inIcon.Character.DataID, inIcon != null && inIcon.Character != null ? inIcon.Character.CosplayId : 0);
         }
     }
 
