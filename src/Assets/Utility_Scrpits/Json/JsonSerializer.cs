@@ -133,7 +133,7 @@ namespace Util
             }
             else if (inDataType.BaseType == typeof(Enum))
             {
-                if(inData.GetType() == typeof(int))
+                if(inData.GetType() == typeof(int) || inData.GetType() == typeof(long))
                 {
                     return Enum.Parse(inDataType, inData.ToString());
                 }
