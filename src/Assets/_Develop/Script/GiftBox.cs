@@ -195,7 +195,12 @@ namespace UGui
                 EffectUI.Play(inFrom, () =>
                 {
                     DoScale(1f, 0.5f);
+                    if (inCallback != null) { inCallback(); }
                 });
+            }
+            else if (inCallback != null)
+            {
+                inCallback();
             }
         }
     }
