@@ -159,7 +159,7 @@ namespace UGui
                         WaitExpTime
                         ).SetEase(Ease.Linear);
 
-                tweenObj = toTweener.id;
+                tweenObj = toTweener.SetId(this).id;
 
                 // 等待動畫表演完。
                 yield return new WaitForSeconds(WaitExpTime);
