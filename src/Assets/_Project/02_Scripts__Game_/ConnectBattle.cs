@@ -221,7 +221,10 @@ public class ConnectBattle : MonoBehaviour
 				}
 
 				resultData.reward.info.Add(coin);
+			}
 
+			if (resultData.reward != null)
+			{
 				ManagerSave.Player.UpdateReward(resultData.reward, new LogParam() { Event = string.Empty, Action = "BattleSweep", Label = string.Empty, Value = 0 });
 			}
 
