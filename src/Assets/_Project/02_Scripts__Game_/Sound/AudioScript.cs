@@ -12,6 +12,7 @@ namespace Obrivel
 		private bool IsAutoKill = true;
 		private bool IsDestroyMe = false;
 		private bool IsPoolObj = false;
+		private bool IsStarted = false;
 
 		private float StartVolume = 0f;
 		private float TargetVolume = 0f;
@@ -41,8 +42,23 @@ namespace Obrivel
 			}
 		}
 
+		private void OnEnable()
+		{
+			if (this.IsStarted)
+			{
+				StartCoroutine(RestartClip());
+			}
+		}
+
+		private System.Collections.IEnumerator RestartClip()
+		{
+			yield return null;
+			yield return StartCoroutine(Start());
+		}
+
 		private System.Collections.IEnumerator Start()
 		{
+			this.IsStarted = true;
 			if (0f < myDelay)
 			{
 				yield return new UnityEngine.WaitForSeconds(myDelay);
