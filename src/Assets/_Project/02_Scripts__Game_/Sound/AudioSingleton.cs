@@ -26,6 +26,10 @@ namespace Obrivel
 
 		protected AudioSingleton()
 		{
+		}
+
+		private void Awake()
+		{
 			bBgmMuted = IsBgmMuted;
 			bAudioMuted = IsAudioMuted;
 		}
