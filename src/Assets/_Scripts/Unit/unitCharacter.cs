@@ -71,7 +71,7 @@ public class unitCharacter
         }
         else
         {
-            outRankValue = MoodValue - 30;
+            outRankValue = MoodValue - MoodOrdinaryMax;
             outRankMax = 1;
         }
     }
