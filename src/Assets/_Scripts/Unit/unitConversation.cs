@@ -144,23 +144,29 @@ public struct baseTalk
             string keystr = string.Empty;
             tempStr = Text;
 
-            do
+            while (!string.IsNullOrEmpty(tempStr))
             {
-                result += valvatecCryptography.CutStrBeforeKey(ref tempStr, "[c]");
-                if (string.IsNullOrEmpty(tempStr))
+                int cIndex = tempStr.IndexOf("[c]", StringComparison.Ordinal);
+                int tIndex = tempStr.IndexOf("[t]", StringComparison.Ordinal);
+
+                if (cIndex >= 0 && (tIndex < 0 || cIndex < tIndex))
+                {
+                    result += valvatecCryptography.CutStrBeforeKey(ref tempStr, "[c]");
+                    keystr = valvatecCryptography.CutStrBeforeKey(ref tempStr, "[/c]");
+                    result += ManagerData.GameData.GetCharacter(int.Parse(keystr)).Name;
+                }
+                else if (tIndex >= 0)
+                {
+                    result += valvatecCryptography.CutStrBeforeKey(ref tempStr, "[t]");
+                    keystr = valvatecCryptography.CutStrBeforeKey(ref tempStr, "[/t]");
+                    result += ManagerData.GameData.GetSkill(int.Parse(keystr)).Name;
+                }
+                else
+                {
+                    result += tempStr;
                     break;
-
-                keystr = valvatecCryptography.CutStrBeforeKey(ref tempStr, "[/c]");
-                result += ManagerData.GameData.GetCharacter(int.Parse(keystr)).Name;
-
-                result += valvatecCryptography.CutStrBeforeKey(ref tempStr, "[t]");
-                if (string.IsNullOrEmpty(tempStr))
-                    break;
-
-                keystr = valvatecCryptography.CutStrBeforeKey(ref tempStr, "[/t]");
-                result += ManagerData.GameData.GetSkill(int.Parse(keystr)).Name;
-
-            } while (!string.IsNullOrEmpty(tempStr));
+                }
+            }
 
             result = result.Replace("[s]playname[/s]", ManagerSave.Player.PlayerName);
 
