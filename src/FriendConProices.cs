@@ -289,7 +289,7 @@ namespace UGui
         {
             UIAudioHelper.Play(eAudioType.Enter);
 
-            GameObjectExtensions.SortChilds<CharacterIcon, unitCharacter>(Container, inSortOption, inSortDir, false);
+            GameObjectExtensions.SortChilds<FriendIcon, unitCharacter>(Container, inSortOption, inSortDir, false);
 
             // Place frame last item
             if (ObjectRemove != null)
