@@ -100,7 +100,7 @@ namespace UGui
                 return;
             }
 
-            StartCoroutine(ProcessPlay());
+            _coroutine = StartCoroutine(ProcessPlay());
         }
 
         public void Refresh(JSONObject inRewardJson, GachaSourceParam inParam = null)

@@ -39,7 +39,7 @@ namespace UGui
         {
             StopPlay();
 
-            StartCoroutine(ProcessPlay(inFinished));
+            _coroutine = StartCoroutine(ProcessPlay(inFinished));
         }
 
         public void StopPlay()
