@@ -77,7 +77,7 @@ namespace UGui
                 CanvasControl.Instance.HidePanel<GameQuestHintPanel>();
 
                 // 進來先判斷是不是在現在地圖場景 , 不是的話才呼叫傳送行為
-                var currentscenery = (GameObject.Find("EventManager").GetComponent<EventManager>() == null) ? string.Empty : GameObject.Find("EventManager").GetComponent<EventManager>()._SceneryName;
+                var currentscenery = (GameObject.Find("EventManager") == null || GameObject.Find("EventManager").GetComponent<EventManager>() == null) ? string.Empty : GameObject.Find("EventManager").GetComponent<EventManager>()._SceneryName;
                 unitMission tmpMission = ManagerSave.Flags.MissionFlags.Find(x => x.ID == questtrackinfo.MissionID);
                 var tmpscenery = tmpMission.MissionCount < missiondata.MissionRequestCount ? missiondata.ProcessingSceneryID : missiondata.SceneryID;
                 if (currentscenery == tmpscenery)
