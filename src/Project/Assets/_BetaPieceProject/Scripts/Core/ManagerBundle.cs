@@ -333,6 +333,7 @@ public class ManagerBundle : MonoBehaviour
             if (request == null)
             {
                 ManagerInfo.ValvatecLog("BundleLoadDataFile", "Failed AssetBundleLoadAssetOperation on " + assetName + " from the AssetBundle " + assetBundleName + ".", ManagerInfo.LogType.Error);
+                _function(_file);
                 yield break;
             }
             yield return StartCoroutine(request);
