@@ -387,8 +387,8 @@ namespace UGui
                     {
                         for (int a = 0; a < addCount; ++a)
                         {
-                            float curValue = 1.0f * (charterGetCount + a) / charterAllCount;
-                            DOTween.To(() => StarSlider.value, x => StarSlider.value = x, curValue, StarEffectTime).SetEase(Ease.Linear);
+                            float curValue = 1.0f * (charterGetCount + a + 1) / charterAllCount;
+                            DOTween.To(() => StarSlider.value, x => StarSlider.value = x, curValue, StarEffectTime).SetEase(Ease.Linear).SetDelay(a * StarEffectTime);
                         }
                         UIHelper.SetText(CtartCount, (charterGetCount + addCount).ToString());
                     });
