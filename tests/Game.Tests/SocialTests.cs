@@ -122,6 +122,8 @@ namespace Game.Tests
 		{
 			Host host = CreateGuild();
 			Assert.Contains("GuildNameText \"Cats\"", Run(host, "screen"));
+			Assert.Contains("AnnounceText \"Hello\"", Run(host, "send InfoPage OnEditorAnnounceClicked", "wait 1", "type ItsInputField Hello",
+				"send EditorAnnouncePanel(Clone) OnButtonOkClicked", "wait 3", "screen"));
 			Assert.Equal(50, ManagerSave.Player.PlayerCrystal);
 
 			host = SignIn(bob);

@@ -35,7 +35,7 @@ namespace ZalviMex
         public void OnButtonOkClicked()
         {
             ClosePanel();
-            var iMsg = AnnounceText != null ? AnnounceText.text : mDefaultMsg;
+            var iMsg = ItsInputField != null ? ItsInputField.text : mDefaultMsg;
             if (mCallback != null)
             {
                 mCallback(true, iMsg);
