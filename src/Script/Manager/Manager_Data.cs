@@ -448,7 +448,7 @@ public class ManagerData : MonoBehaviour
     }
     public baseEvent GetMainBattleMaxStageIndexEvent(int inChapterIndex)
     {
-        var maxStageIndex = 1;
+        var maxStageIndex = 0;
         var maxStageEvent = new baseEvent();
 
         var chapter = inChapterIndex.ToString();
