@@ -163,6 +163,10 @@ namespace ZalviMex
 
 			ManagerConnect.Battle.BattleEnd(_sendEndInfo, delegate(JSONObject _callback)
 			{
+				if (_battleEndDone)
+				{
+					return;
+				}
 				_battleEndDone = true;
 
 				if (!ManagerInfo.ServerCallbackCheck("BattleEnd", _callback))
