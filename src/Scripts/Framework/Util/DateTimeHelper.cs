@@ -111,7 +111,7 @@ namespace Util
 
         public static long DateTimeToMs(DateTime inDateTime)
         {
-            return (long)(inDateTime - ZeroDate).TotalMilliseconds;
+            return (long)((inDateTime.Kind == DateTimeKind.Local ? inDateTime.ToUniversalTime() : inDateTime) - ZeroDate).TotalMilliseconds;
         }
 
         public static DayOfWeek TodayOfWeek
