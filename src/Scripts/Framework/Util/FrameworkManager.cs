@@ -169,7 +169,7 @@ namespace Util
             {
                 return;
             }
-            foreach (KeyValuePair<MonoBehaviour, EventCallback> pair in dic)
+            foreach (KeyValuePair<MonoBehaviour, EventCallback> pair in new List<KeyValuePair<MonoBehaviour, EventCallback>>(dic))
             {
                 if (pair.Key == null)
                 {
@@ -190,7 +190,7 @@ namespace Util
             while (_messageQueue.Count > 0)
             {
                 Message message = _messageQueue.Dequeue();
-                foreach (KeyValuePair<MonoBehaviour, EventCallback> pair in message.Callbacks)
+                foreach (KeyValuePair<MonoBehaviour, EventCallback> pair in new List<KeyValuePair<MonoBehaviour, EventCallback>>(message.Callbacks))
                 {
                     if (pair.Key == null)
                     {
