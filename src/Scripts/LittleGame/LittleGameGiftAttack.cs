@@ -139,7 +139,10 @@ public class LittleGameGiftAttack : LittleGameBase
         }
 
         string animationRecipe = MyResult == eLittleGameResult.Perfect ? E_Anim.Win.ToString() : E_Anim.Weak.ToString();
-        CharacterSkeletion.PlayAnim(animationRecipe, 1.0f, true);
+        if (CharacterSkeletion != null)
+        {
+            CharacterSkeletion.PlayAnim(animationRecipe, 1.0f, true);
+        }
 
         StartCoroutine(DelayGameEnd(1.0f));
     }
