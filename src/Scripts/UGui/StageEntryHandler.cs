@@ -114,7 +114,7 @@ namespace UGui
             else
                 TmpICE = NormalStageEntry.StageEvent;
 
-            if ((BattlePrepareHelper.IsReadyForBattle(TmpICE.BattleID, eBattleDifficulty.Easy)) == false)
+            if ((BattlePrepareHelper.IsReadyForBattle(TmpICE.BattleID, inType)) == false)
             {
                 return;
             }
