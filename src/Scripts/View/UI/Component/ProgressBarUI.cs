@@ -82,7 +82,8 @@ namespace UGui
             {
                 var _width = Mathf.Min(1f, (float)_value / (float)_maxValue) * _defaultWidth;
                 Mask.rectTransform.SetWidth(_width);
-                ProgressText.text = string.Format(ProgressFormat, _value, MaxValue);
+                if (ProgressText != null)
+                    ProgressText.text = string.Format(ProgressFormat, _value, MaxValue);
             }
         }
     }
