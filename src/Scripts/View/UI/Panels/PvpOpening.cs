@@ -191,6 +191,12 @@ namespace UGui
 
             //SkillAnimation
             SpineAnim.PlayAnim(strAnim);
+
+            if (mMaxAtkCount <= 0)
+            {
+                SpineAnim.SetTimeScale(0);
+                StartCoroutine(ProcessTakePicture());
+            }
         }
 
         // 스킬(베놈슬래쉬) 이팩트가 나와야하는 싯점에 애니메이션이 일시정지되면서, 사진을 찍고
