@@ -82,7 +82,7 @@ public class WanderScript : MonoBehaviour {
 
 				if (SKAnim != null)
 				{
-					SKAnim.PlayAnim("Idle");
+					SKAnim.PlayAnim(IdleAnimName);
 					SKAnim.timeScale = 1;
 
 				}
