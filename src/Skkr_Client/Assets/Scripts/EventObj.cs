@@ -626,7 +626,9 @@ public class EventObj : MonoBehaviour
 
 		if (IsMixMission)
 		{
-			bool m_flag = EManager.HasFlag(E_PrerequisitesKind.Mission, _event.MixMissionID);
+			bool m_flag = (EManager == null)
+				              ? EventHelper.HasFlag(E_PrerequisitesKind.Mission, _event.MixMissionID)
+				              : EManager.HasFlag(E_PrerequisitesKind.Mission, _event.MixMissionID);
 
 			if (m_flag)
 			{
@@ -828,6 +830,10 @@ public class EventObj : MonoBehaviour
 		if (!flag)
 		{
 			SimplySignFlag(_event);
+		}
+		else
+		{
+			FinishEventTrigger();
 		}
 	}
 
