@@ -267,6 +267,11 @@ public class MainBattleStageUI : MonoBehaviour
     private void RefreshBisuit()
     {
         //新手關卡 紀錄-> 101011
+        if (FocusStage == null)
+        {
+            UIHelper.SetActive(CostBisuit, false);
+            return;
+        }
         var info = ManagerData.GameData.GetNewBattleInfo(FocusStage.EventData.BattleID, CurrentDifficulty);
         if (info.ID != 0)
         {
@@ -334,7 +339,7 @@ public class MainBattleStageUI : MonoBehaviour
 
             if (info.ID != 0)
             {
-                if (ManagerSave.Flags.HasBattleFlag(this.FocusStage.EventData.ID, eBattleDifficulty.Easy))
+                if (ManagerSave.Flags.HasBattleFlag(this.FocusStage.EventData.BattleID, eBattleDifficulty.Easy))
                 {
                     if (info.Biscuit > ManagerSave.Player.PlayerBiscuit)
                     {
@@ -346,7 +351,7 @@ public class MainBattleStageUI : MonoBehaviour
                     {
                         UIHelper.SetEnum(BisuitCostColor, 0);
                         UIHelper.SetInteractable(LanuchMainBattleButton, true);
-                        if (inType == eBattleDifficulty.Easy || ManagerSave.Flags.HasBattleFlag(this.FocusStage.EventData.ID, CurrentDifficulty))
+                        if (inType == eBattleDifficulty.Easy || ManagerSave.Flags.HasBattleFlag(this.FocusStage.EventData.BattleID, CurrentDifficulty))
                         {
                             UIHelper.SetText(LanuchMainBattleText, LocalizeManager.Instance.GetMessage("Button_OneMore"));
                         }
@@ -411,7 +416,7 @@ public class MainBattleStageUI : MonoBehaviour
         {
             UIHelper.SetActive(ButtonSweep, false);
         }
-        else if (ManagerSave.Flags.GetBattleFlag(this.FocusStage.EventData.ID, CurrentDifficulty).IsFullStar)
+        else if (ManagerSave.Flags.GetBattleFlag(this.FocusStage.EventData.BattleID, CurrentDifficulty).IsFullStar)
         {
             UIHelper.SetActive(ButtonSweep, true);
 
