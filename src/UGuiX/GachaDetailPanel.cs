@@ -37,7 +37,7 @@ namespace UGui
 
             UIHelper.SetText(MaterialChances, string.Format(LocalizeManager.Instance.GetMessage("GachaDetailPanel_Material"), gachadata.MaterialChance));
             UIHelper.SetText(FragmentChances, string.Format(LocalizeManager.Instance.GetMessage("GachaDetailPanel_Fragment"), gachadata.FragmentChances));
-            UIHelper.SetText(ItemChances, string.Format(LocalizeManager.Instance.GetMessage("GachaDetailPanel_Fragment"), gachadata.ItemChances));
+            UIHelper.SetText(ItemChances, string.Format(LocalizeManager.Instance.GetMessage("GachaDetailPanel_Item"), gachadata.ItemChances));
 
             UIHelper.SetActive(MaterialChances, gachadata.MaterialChance > 0);
             UIHelper.SetActive(FragmentChances, gachadata.FragmentChances > 0);
