@@ -407,7 +407,6 @@ namespace UGui
                 if (tempUnit.OwnerCount < tempUnit.MaxCounts)
                 {
                     needSupplyList.Add(preparedList[idx]);
-                    break;
                 }
             }
             return needSupplyList;
