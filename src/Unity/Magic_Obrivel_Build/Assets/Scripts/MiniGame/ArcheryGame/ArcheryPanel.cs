@@ -666,7 +666,7 @@ namespace ZalviMex
 
         public void TapTweenPlay(bool bPlay)
         {
-            TapTween.enabled = bPlay;
+            if (TapTween != null) TapTween.enabled = bPlay;
             if (bPlay && TapTween != null)
             {
                 TapTween.Play(bPlay);
@@ -699,7 +699,7 @@ namespace ZalviMex
 
         public void TapScalePlay(bool bPlay, Vector3 inFrom, float inDuration)
         {
-            TapScaleTween.enabled = bPlay;
+            if (TapScaleTween != null) TapScaleTween.enabled = bPlay;
             if (bPlay && TapScaleTween != null)
             {
                 TapScaleTween.from = inFrom;
