@@ -13,7 +13,7 @@ namespace UGui
 
 		public void Refresh(int inLevel, int inMaxLevel = 0)
 		{
-			if (inLevel >= inMaxLevel)
+			if (inMaxLevel > 0 && inLevel >= inMaxLevel)
 			{
 				UIHelper.SetActive(LabelSlash, false);
 				UIHelper.SetActive(TextMaxLevel, false);
