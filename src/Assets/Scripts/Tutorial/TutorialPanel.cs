@@ -821,7 +821,7 @@ public class TutorialPanel : BaseUiPanel
 	public TutorialNotify GetTutorialNotify(GameObject inObject)
 	{
 		var notify = inObject.GetComponent<TutorialNotify>();
-		return notify ?? inObject.AddComponent<TutorialNotify>();
+		return notify != null ? notify : inObject.AddComponent<TutorialNotify>();
 	}
 
 	/// <summary>

@@ -52,7 +52,9 @@ public class EnumText : MonoBehaviour, ILocalizeListener
 			if (_text != null)
 				return _text;
 
-			_text = GetComponent<Text>() ?? gameObject.AddComponent<Text>();
+			_text = GetComponent<Text>();
+			if (_text == null)
+				_text = gameObject.AddComponent<Text>();
 
 			return _text;
 		}

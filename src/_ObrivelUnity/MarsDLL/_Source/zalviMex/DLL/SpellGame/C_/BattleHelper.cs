@@ -557,7 +557,9 @@ namespace ZalviMex
             Renderer tRenderer = inFighter.SkeletonRenderer;
             if (inVfx == null || tRenderer == null)
                 return;
-            VFXSortHelper tHelper = inVfx.GetComponent<VFXSortHelper>() ?? inVfx.AddComponent<VFXSortHelper>();
+            VFXSortHelper tHelper = inVfx.GetComponent<VFXSortHelper>();
+            if (tHelper == null)
+                tHelper = inVfx.AddComponent<VFXSortHelper>();
             tHelper.UpdateSortingLayer(tRenderer.sortingLayerName, tRenderer.sortingOrder + (bFront ? 1 : -1), tRenderer.gameObject.layer);
         }
 
