@@ -1310,8 +1310,9 @@ namespace ZalviMex
                 SetApMaxEffect(true);
             }
             CurAtkCount = 0;
+            bool bReduceAtkBuff = !bSkillAtk && !bComboAtk;
             bAttacking = bSkillAtk = bIdiot = bTalentSkill = bComboAtk = false;
-            if(!bSkillAtk && !bComboAtk)    //只有當沒有原地技能時發動
+            if(bReduceAtkBuff)    //只有當沒有原地技能時發動
             {
                 ReduceBuffAvaliableByTiming(eSkillActiveTiming.Attacking);
             }
