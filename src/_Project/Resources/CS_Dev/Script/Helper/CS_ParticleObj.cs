@@ -69,8 +69,7 @@ public class CS_ParticleObj : MonoBehaviour
 	/// <param name="_duration"></param>
 	public void Play( Vector3 _targetPos, Ease _easeType, float _duration, System.Action _onFinished = null )
 	{
-		if( _onFinished != null )
-			onFinishFunc = _onFinished;
+		onFinishFunc = _onFinished;
 
 		// 移動アニメーション
 		DOTween.To( () => transform.position, x => transform.position = x, _targetPos, _duration )
