@@ -4,7 +4,10 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public Vector2 position { get; set; }
+		public TouchPhase phase { get; set; }
 	}
+
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public enum KeyCode { Escape = 27 }
 

@@ -34,7 +34,7 @@ public class CS_ShowTouch : MonoBehaviour
 	/// <summary>
 	/// 毎フレームごとに更新される
 	/// </summary>
-	void FixedUpdate()
+	void Update()
 	{        
         if ( BaseOn == BaseSystem.NGUI )
         {
@@ -58,8 +58,18 @@ public class CS_ShowTouch : MonoBehaviour
 
 	private void UpdateInputCheck()
 	{
-		if( 0 < Input.touchCount || (Input.GetMouseButtonDown( 0 )) )
+		if( IsAnyTouchBegan() || (Input.GetMouseButtonDown( 0 )) )
 			CreatePrefab( false );
+	}
+
+	private bool IsAnyTouchBegan()
+	{
+		foreach( Touch touch in Input.touches )
+		{
+			if( touch.phase == TouchPhase.Began )
+				return true;
+		}
+		return false;
 	}
 
     /// <summary>
