@@ -117,9 +117,12 @@ namespace ZalviMex
             }
             ManagerConnect.Guild.RequestCreateGuild(PlayerEnterText.text, TempFlagType, TempFlagColor, (createRet, response) =>
             {
-                if (!createRet && response != null)
+                if (!createRet)
                 {
-                    MessageBoxHelper.ShowServerErrorCode(response.error.Code);
+                    if (response != null)
+                    {
+                        MessageBoxHelper.ShowServerErrorCode(response.error.Code);
+                    }
                     return;
                 }
                 ClosePanel();
