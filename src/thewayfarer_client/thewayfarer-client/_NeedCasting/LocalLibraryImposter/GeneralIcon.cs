@@ -1105,6 +1105,12 @@ namespace UGui
         /// </summary>
         public void RefreshKindData(OwnerKindData inKindData)
         {
+            if (inKindData == null)
+            {
+                Clear();
+                return;
+            }
+
             IsOwnerKind = true;
 
             Kind = inKindData.Kind;
@@ -1183,7 +1189,6 @@ namespace UGui
             this._atk = string.Empty;
             this._def = string.Empty;
             this._expRate = 0f;
-            Star = 0;
             this._isAttackItem = false;
             this._isMaxLevel = false;
             this._sellPrice = string.Empty;
