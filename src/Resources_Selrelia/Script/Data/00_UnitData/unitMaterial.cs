@@ -1,72 +1,70 @@
-using System;
-
 /// <summary>
-/// 素材資料Unit
+/// 使用者素材資料Unit
 /// </summary>
-[Serializable]
-public struct baseMaterial
+public class unitMaterial
 {
-    public const string LocalizeKeyName = "{0}_Name";
-    public const string LocalizeKeyDescription = "{0}_Description";
+	public string UUID;
+	public int Count = 0;										// 持有數量
+	public baseMaterial Info = default(baseMaterial);			// 素材資料
 
-    public baseLocalMessage LocalizeName;
-    public baseLocalMessage LocalizeDescription;
-    public int ID;                      // 素材ID
-    public E_MaterialType Type;         // 類型
-    public E_Property Property;          // 屬性
-    public int Star;                    // 星等
-    public string IconID;
-    public string PictureID;
-    public int Price;
-    public bool Enable;
+	public unitMaterial ()
+	{}
 
-    public string Name
-    {
-        get{ return LocalizeName.GetMessage(); }
-    }
+	public void Material_SetInfo (int _dataID)
+	{
+		Info = ManagerData.GameData.GetMaterial (_dataID);
+	}
 
-    public string KeyName
-    {
-        get{ return string.Format(LocalizeKeyName, ID); }
-    }
+	public void SetData (ZalviMex.NetworkData.MaterialData inData)
+	{
+		this.Info = ManagerData.GameData.GetMaterial (inData.material_id);
+		this.UUID = inData.material_uuid;
+		inData.CountDiff = inData.material_count - this.Count;
+		this.Count = inData.material_count;
+	}
 
-    public string Description
-    {
-        get{ return LocalizeDescription.GetMessage(); }
-    }
+	public int DataID
+	{
+		get{ return Info.ID; }
+	}
 
-    public string KeyDescription
-    {
-        get{ return string.Format(LocalizeKeyDescription, ID); }
-    }
+	public string Name
+	{
+		get{ return Info.Name; }
+	}
 
-    public void Init()
-    {
-        ID = 0;
-        Type = E_MaterialType.None;
-        Property = E_Property.Physical;
-        Star = 1;
-        IconID = string.Empty;
-        PictureID = string.Empty;
-        Price = 0;
-        Enable = false;
-        // 預設值為空字串
-        LocalizeName = new baseLocalMessage();
-        LocalizeDescription = new baseLocalMessage();
-    }
+	public string Description
+	{
+		get{ return Info.Description; }
+	}
 
-    public void Init(JSONObject _json)
-    {
-        ID = _json["ID"].IntNum;
-        Type = (E_MaterialType)_json.GetIntValue("Type");
-        Property = (E_Property)_json["Property"].IntNum;
-        Star = _json["Star"].IntNum;
-        IconID = _json["IconID"].str;
-        PictureID = _json["PictureID"].str;
-        Price = _json["Price"].IntNum;
-        Enable = _json["Enable"].b;
+	public string Picture
+	{
+		get{ return Info.PictureID; }
+	}
 
-        LocalizeName.Init(_json["LocalizeName"]);
-        LocalizeDescription.Init(_json["LocalizeDescription"]);
-    }
+	public string Icon
+	{
+		get{ return Info.IconID; }
+	}
+
+	public E_MaterialType Type
+	{
+		get{ return Info.Type; }
+	}
+
+	public E_Property Property
+	{
+		get{ return Info.Property; }
+	}
+
+	public int Star
+	{
+		get{ return Info.Star; }
+	}
+
+	public int SortMaterialType
+	{
+		get { return (int)this.Type; }
+	}
 }
