@@ -1,10 +1,10 @@
-// Stand-in for LitJson, which the game holds under two renamed namespaces: it only names them, so the namespaces are all there is.
+// Stand-in for LitJson, whose namespace the game names, in some files as ObriVel.LitJson: it only names them, so the namespaces are all there is.
 namespace ObriVel.LitJson
 {
 	static class Namespace { }
 }
 
-namespace UGuiLitJson
+namespace LitJson
 {
 	static class Namespace { }
 }

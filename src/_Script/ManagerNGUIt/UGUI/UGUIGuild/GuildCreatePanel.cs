@@ -1,7 +1,7 @@
 #region Include
 using System.Collections.Generic;
 using UGui;
-using UGuiLitJson;
+using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;
