@@ -54,87 +54,87 @@ public class ConnectInfo : UnityEngine.MonoBehaviour
     #region Legacy Connect
 
 	public void DoGetPlayerInfo(JSONObject _json, Action<JSONObject> _callback){
-		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_PlayierInfo, E_ConnectType.Get, _json, (Action<JSONObject>)((JSONObject _value) => {
+		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_PlayierInfo, E_ConnectType.Get, _json, (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Info_PlayierInfo", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void DoGetMails(JSONObject _json, Action<JSONObject> _callback){
-		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_Mails, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) => {
+		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_Mails, E_ConnectType.Post, _json, (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Info_Mails", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void DoCheckBiscuit(JSONObject _json, Action<JSONObject> _callback){
-		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_CheckBiscuit, E_ConnectType.Get, _json, (Action<JSONObject>)((JSONObject _value) => {
+		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_CheckBiscuit, E_ConnectType.Get, _json, (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Info_CheckBiscuit", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), false);
+		}, false);
 	}
 
 	public void GetEventLotteryAmount(Action<JSONObject> _callback){
-		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_CheckLotteryAmount, E_ConnectType.Get, new JSONObject(), (Action<JSONObject>)((JSONObject _value) => {
+		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_CheckLotteryAmount, E_ConnectType.Get, new JSONObject(), (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Info_CheckLotteryAmount", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void GetAllFlags(Action<JSONObject> _callback){
-		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_AllFlags, E_ConnectType.Get, new JSONObject(), (Action<JSONObject>)((JSONObject _value) => {
+		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_AllFlags, E_ConnectType.Get, new JSONObject(), (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Info_AllFlags", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void GetFlagsEvent(Action<JSONObject> _callback){
-		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_FlagEvent, E_ConnectType.Get, new JSONObject(), (Action<JSONObject>)((JSONObject _value) => {
+		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_FlagEvent, E_ConnectType.Get, new JSONObject(), (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Info_FlagEvent", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void GetFlagsBattle(Action<JSONObject> _callback){
-		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_FlagBattle, E_ConnectType.Get, new JSONObject(), (Action<JSONObject>)((JSONObject _value) => {
+		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_FlagBattle, E_ConnectType.Get, new JSONObject(), (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Info_FlagBattle", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void GetFlagsAchievement(Action<JSONObject> _callback){
-		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_Flags_Achievement, E_ConnectType.Get, new JSONObject(), (Action<JSONObject>)((JSONObject _value) => {
+		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_Flags_Achievement, E_ConnectType.Get, new JSONObject(), (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Info_Flags_Achievement", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void GetFlagsMission(Action<JSONObject> _callback){
-		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_Flags_Mission, E_ConnectType.Get, new JSONObject(), (Action<JSONObject>)((JSONObject _value) => {
+		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_Flags_Mission, E_ConnectType.Get, new JSONObject(), (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Info_Flags_Mission", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void GetFlagsAlbum(Action<JSONObject> _callback){
-		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_Flags_Album, E_ConnectType.Get, new JSONObject(), (Action<JSONObject>)((JSONObject _value) => {
+		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_Flags_Album, E_ConnectType.Get, new JSONObject(), (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Info_Flags_Album", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void GetFlagsMixTable(Action<JSONObject> _callback){
-		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_Flags_MixTable, E_ConnectType.Get, new JSONObject(), (Action<JSONObject>)((JSONObject _value) => {
+		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_Flags_MixTable, E_ConnectType.Get, new JSONObject(), (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Info_Flags_MixTable", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void DoCheckNotifyTips(Action<JSONObject> _callback){
-		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_NotifyTips, E_ConnectType.Get, new JSONObject(), (Action<JSONObject>)((JSONObject _value) => {
+		ConnectInfo.serverConnect.JsonConnect(E_ConnectKind.Info, E_ConnectChoose.Info_NotifyTips, E_ConnectType.Get, new JSONObject(), (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Info_NotifyTips", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), false);
+		}, false);
 	}
 
     #endregion // Legacy Connect

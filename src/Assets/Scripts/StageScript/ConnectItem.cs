@@ -21,59 +21,59 @@ public class ConnectItem : UnityEngine.MonoBehaviour
     #region Legacy Connect
 
     public void DoReinforce(JSONObject _json, Action<JSONObject> _callback){
-		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_Reinforce, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) => {
+		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_Reinforce, E_ConnectType.Post, _json, (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Item_Reinforce", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void DoMix(JSONObject _json, Action<JSONObject> _callback){
-		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_Mix, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) => {
+		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_Mix, E_ConnectType.Post, _json, (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Item_Mix", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void DoEvolution(JSONObject _json, Action<JSONObject> _callback){
-		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_Evolution, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) => {
+		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_Evolution, E_ConnectType.Post, _json, (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Item_Evolution", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void DoMakerMix(JSONObject _json, Action<JSONObject> _callback){
-		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_MakerMix, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) => {
+		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_MakerMix, E_ConnectType.Post, _json, (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Item_MakerMix", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void DoGetMix(JSONObject _json, Action<JSONObject> _callback){
-		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_GetMix, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) => {
+		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_GetMix, E_ConnectType.Post, _json, (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Item_GetMix", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void SellEquip(JSONObject _json, Action<JSONObject> _callback){
-		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_SellEquip, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) => {
+		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_SellEquip, E_ConnectType.Post, _json, (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Item_SellEquip", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void SellItem(JSONObject _json, Action<JSONObject> _callback){
-		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_SellItem, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) => {
+		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_SellItem, E_ConnectType.Post, _json, (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Item_SellItem", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void SellMaterial(JSONObject _json, Action<JSONObject> _callback){
-		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_SellMaterial, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) => {
+		ConnectItem.serverConnect.JsonConnect(E_ConnectKind.Item, E_ConnectChoose.Item_SellMaterial, E_ConnectType.Post, _json, (JSONObject _value) => {
 			ManagerInfo.ValvatecLog("Item_SellMaterial", _value, ManagerInfo.LogType.Normal);
 			_callback(_value);
-		}), true);
+		}, true);
 	}
 
 	public void SupplyReload(List<int> inList, Action<JSONObject> inCallback)

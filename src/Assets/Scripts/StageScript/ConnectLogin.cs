@@ -19,38 +19,38 @@ public class ConnectLogin : UnityEngine.MonoBehaviour
 
     public void DoSignIn(JSONObject _json, Action<JSONObject> _callback)
     {
-        ConnectLogin.serverConnect.JsonConnect(E_ConnectKind.Login, E_ConnectChoose.Login_Signin, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) =>
+        ConnectLogin.serverConnect.JsonConnect(E_ConnectKind.Login, E_ConnectChoose.Login_Signin, E_ConnectType.Post, _json, (JSONObject _value) =>
         {
             ManagerInfo.ValvatecLog("Login_Signin", _value, ManagerInfo.LogType.Normal);
             _callback(_value);
-        }), true);
+        }, true);
     }
 
     public void DoCreateNewPlayer(JSONObject _json, Action<JSONObject> _callback)
     {
-        ConnectLogin.serverConnect.JsonConnect(E_ConnectKind.Login, E_ConnectChoose.Login_Create, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) =>
+        ConnectLogin.serverConnect.JsonConnect(E_ConnectKind.Login, E_ConnectChoose.Login_Create, E_ConnectType.Post, _json, (JSONObject _value) =>
         {
             ManagerInfo.ValvatecLog("Login_Create", _value, ManagerInfo.LogType.Normal);
             _callback(_value);
-        }), true);
+        }, true);
     }
 
     public void DoHelloWorld(Action<JSONObject> _callback)
     {
-        ConnectLogin.serverConnect.JsonConnect(E_ConnectKind.Login, E_ConnectChoose.Login_Hello, E_ConnectType.Get, new JSONObject(), (Action<JSONObject>)((JSONObject _value) =>
+        ConnectLogin.serverConnect.JsonConnect(E_ConnectKind.Login, E_ConnectChoose.Login_Hello, E_ConnectType.Get, new JSONObject(), (JSONObject _value) =>
         {
             ManagerInfo.ValvatecLog("Hello_World", _value, ManagerInfo.LogType.Normal);
             _callback(_value);
-        }), true);
+        }, true);
     }
 
     public void DoAccountRegister(JSONObject _json, Action<JSONObject> _callback)
     {
-        ConnectLogin.serverConnect.JsonConnect(E_ConnectKind.Login, E_ConnectChoose.Login_Register, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) =>
+        ConnectLogin.serverConnect.JsonConnect(E_ConnectKind.Login, E_ConnectChoose.Login_Register, E_ConnectType.Post, _json, (JSONObject _value) =>
         {
             ManagerInfo.ValvatecLog("Login_Register", _value, ManagerInfo.LogType.Normal);
             _callback(_value);
-        }), true);
+        }, true);
     }
 
 }

@@ -16,20 +16,20 @@ public class ConnectMail : UnityEngine.MonoBehaviour
 
     public void DoGetGift(JSONObject _json, Action<JSONObject> _callback)
     {
-        ConnectMail.serverConnect.JsonConnect(E_ConnectKind.Mail, E_ConnectChoose.Mail_GetGift, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) =>
+        ConnectMail.serverConnect.JsonConnect(E_ConnectKind.Mail, E_ConnectChoose.Mail_GetGift, E_ConnectType.Post, _json, (JSONObject _value) =>
         {
             ManagerInfo.ValvatecLog("Mail_GetGift", _value, ManagerInfo.LogType.Normal);
             _callback(_value);
-        }), true);
+        }, true);
     }
 
     public void DoDelMail(JSONObject _json, Action<JSONObject> _callback)
     {
-        ConnectMail.serverConnect.JsonConnect(E_ConnectKind.Mail, E_ConnectChoose.Mail_DelMail, E_ConnectType.Post, _json, (Action<JSONObject>)((JSONObject _value) =>
+        ConnectMail.serverConnect.JsonConnect(E_ConnectKind.Mail, E_ConnectChoose.Mail_DelMail, E_ConnectType.Post, _json, (JSONObject _value) =>
         {
             ManagerInfo.ValvatecLog("Mail_DelMail", _value, ManagerInfo.LogType.Normal);
             _callback(_value);
-        }), true);
+        }, true);
     }
 
 }

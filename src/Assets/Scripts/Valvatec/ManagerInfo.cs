@@ -225,7 +225,7 @@ public class ManagerInfo
 		string message = LocalizeManager.Instance.GetMessage("Server_" + inError.Code);
 		if (!string.IsNullOrEmpty(message))
 		{
-			MessageBox.ShowMessage(MessageBox.E_MessageBoxTitle.Warning, message, (Action)null);
+			MessageBox.ShowMessage(MessageBox.E_MessageBoxTitle.Warning, message, null);
 		}
 	}
 

@@ -229,7 +229,7 @@ public class ManagerMain : MonoBehaviour
 			}
 			return;
 		}
-		Debug.Log((object)("ChangeEventScene Start SyncMapInfo inMap:" + inMap));
+		Debug.Log("ChangeEventScene Start SyncMapInfo inMap:" + inMap);
 		ManagerConnect.SyncEnterMap.SyncMapInfo(inMap, delegate(bool inResult)
 		{
 			if (inResult)
@@ -257,13 +257,13 @@ public class ManagerMain : MonoBehaviour
 
 	private IEnumerator LateChangeScene(E_Scene _scene, string inMapName = "")
 	{
-		Debug.Log((object)("LateChanageScene:" + _scene));
-		Debug.Log((object)"LoadingPanel LeaveSceneParam");
+		Debug.Log("LateChanageScene:" + _scene);
+		Debug.Log("LoadingPanel LeaveSceneParam");
 		LoadingPanel panel = CanvasControl.Instance.ShowPanel<LoadingPanel>("UGuiPrefabs/LoadingPanel");
 		panel.Refresh(LoadingParam.LeaveSceneParam);
 		yield return new WaitForEndOfFrame();
 		yield return StartCoroutine(panel.ProcessWaitAnimatorFinished());
-		Debug.Log((object)"Loading Transition done");
+		Debug.Log("Loading Transition done");
 		ManagerBundle.GameBundle.UnLoadMap(string.Empty);
 		Resources.UnloadUnusedAssets();
 		yield return new WaitForEndOfFrame();
@@ -298,7 +298,7 @@ public class ManagerMain : MonoBehaviour
 			panel.SetDescription(LocalizeManager.Instance.GetMessage("Loading_LoadScene"));
 			yield return new WaitForEndOfFrame();
 		}
-		Debug.Log((object)("Loading Scene Aysnc to MapName: " + loadMapName));
+		Debug.Log("Loading Scene Aysnc to MapName: " + loadMapName);
 		if (_scene == E_Scene.SignIn && GameMain != null)
 		{
 			IsReady = false;

@@ -15,7 +15,7 @@ namespace Tutorial
 			
 			base.Execute( inFinishedCallback );
 
-			GameObject targetGo = GameObject.Find( _data.TagName ) as GameObject;
+			GameObject targetGo = GameObject.Find( _data.TagName );
 			if ( targetGo != null )
 			{
 				UnityEngine.UI.Button buttonBase = targetGo.GetComponent<UnityEngine.UI.Button>();

@@ -18,7 +18,7 @@ namespace Tutorial
 			base.Execute( inFinishedCallback );
 
 
-			TargetObject = GameObject.Find( _data.TagName ) as GameObject;
+			TargetObject = GameObject.Find( _data.TagName );
 			if ( TargetObject == null )
 				return;
 
