@@ -463,7 +463,7 @@ public class MainGameRemind : MonoBehaviour
                 if (!FrameworkManager.GetFramework<TutorialManager>().IsTutorialFinished(E_TutorialFlag.MainPart2))
                     return false;
                 CurTween = TweenButtonName[(int)TweeningButtne.LivingRoom];
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < unitInteractiveData.PetToySlotCount; i++)
                 {
                     eventCount += ManagerSave.Player.InteractiveData.IsToSlotFree(i) ? 1 : 0;
                 }
@@ -477,7 +477,7 @@ public class MainGameRemind : MonoBehaviour
                     return false;
 
                 CurTween = TweenButtonName[(int)TweeningButtne.LivingRoom];
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < unitInteractiveData.PetToySlotCount; i++)
                 {
                     if (ManagerSave.Player.Buffs.GetToyBuff(i) != null
                         && ManagerSave.Player.Buffs.GetToyBuff(i).ToyStatus == E_ToyStatus.Collect)

@@ -774,14 +774,12 @@ public class ManagerSave : MonoBehaviour {
     }
 
     public void UpdateMaterial(string _uuid, int _count) {
-        unitMaterial material = new unitMaterial();
-        material = playerSave.FindMaterial(_uuid);
+        unitMaterial material = playerSave.FindMaterial(_uuid);
         material.Count = _count;
     }
 
     public void UpdateMaterial(int _dataID, int _count) {
-        unitMaterial material = new unitMaterial();
-        material = playerSave.FindMaterial(_dataID);
+        unitMaterial material = playerSave.FindMaterial(_dataID);
         if (_count != 0)
             material.Count = _count;
         else
@@ -844,10 +842,8 @@ public class ManagerSave : MonoBehaviour {
     }
 
     public void UnEquip(JSONObject _json) {
-        unitCharacter character =  new unitCharacter();
-		character = playerSave.FindCharacter(_json ["character"] ["character_id"].IntNum);
-        unitEquip equip = new unitEquip();
-		equip = playerSave.FindEquip(character.EquipUUID);
+        unitCharacter character = playerSave.FindCharacter(_json ["character"] ["character_id"].IntNum);
+        unitEquip equip = playerSave.FindEquip(character.EquipUUID);
 		character.EquipUUID = string.Empty;
 		equip.CharacterID = 0;
     }
