@@ -100,8 +100,9 @@ namespace Game.Tests
 		public void AnInAppPurchaseFailsUnpaid()
 		{
 			// the coin packs' page, chosen before the store's menu came, shows none of its crystals
-			Assert.DoesNotContain("一袋水晶", Run("send InspectPanel OnButtonCrystalClicked", "send ShopPanel(Clone) SetDefaultPage 2", "wait 2"));
-			string screen = Run("send ShopPanel(Clone) SetDefaultPage 4", "wait 1", "send ShopPanel(Clone) OnProductIconClicked IconList/Container/IconPrefab_0", "wait 2");
+			Assert.DoesNotContain("一袋水晶", Run("send InspectPanel OnButtonCrystalClicked",
+				"send ShopPanel(Clone) SetDefaultPage " + (int)ShopPanel.EShopPage.CoinPackage, "wait 2"));
+			string screen = Run("send ShopPanel(Clone) SetDefaultPage " + (int)ShopPanel.EShopPage.Crystal, "wait 1", "send ShopPanel(Clone) OnProductIconClicked IconList/Container/IconPrefab_0", "wait 2");
 			Assert.Contains("TextName \"一袋水晶\"", screen);
 			Assert.Contains("CountCrystalUi \"100\"", screen);
 			Assert.Equal(100, ManagerSave.Player.PlayerCrystal);
