@@ -32,7 +32,8 @@ public class CharacterCosplayPage : MonoBehaviour
     {
         if(InfoUi != null)
         {
-            InfoUi.Refresh(inIcon == null || inIcon.Character == null ? 0 : inIcon.Character.DataID, inIcon != null && inIcon.Character != null ? inIcon.Character.CosplayId : 0);
+            var character = inIcon == null ? null : inIcon.Character;
+            InfoUi.Refresh(character == null ? 0 : character.DataID, character == null ? 0 : character.CosplayId);
         }
     }
 
