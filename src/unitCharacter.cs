@@ -429,6 +429,9 @@ public class unitCharacter
         this.AppetiteValue = inOther.AppetiteValue;
 
         this.Training.SetData(inOther.Training);
+
+        this.CosplayId = inOther.CosplayId;
+        this.IsLeader = inOther.IsLeader;
     }
     #endregion
 

@@ -353,6 +353,9 @@ namespace Game.Tests
 			Assert.True(ManagerSave.Player.HaveCosplay(1));
 			Assert.Equal(1, ManagerSave.Player.FindCharacter(11001).CosplayId);
 			Assert.Contains("raincoat", PlayerPrefs.GetString(WelcomeCharacter.WelcomeCharacterKey));
+			// the equipment panel's copy of the pet keeps the skin's buff
+			screen = Run("send InspectPanel OnButtonHeadClicked", "wait 2", "send CharacterPage OnButtonEquipmentClicked", "wait 1");
+			Assert.Contains("TextHp \"" + ManagerSave.Player.FindCharacter(11001).HpPlusCosplay + "\"", screen.Substring(screen.IndexOf("EquipmentPanel(Clone)")));
 		}
 
 		[Fact]
