@@ -318,15 +318,15 @@ namespace UGui
                 {
                     dicMail.Add(recivedData[index]["id"].str, recivedData[index]["mail"].str);
                 }
+            }
 
-                if (dicMail.ContainsKey(inID))
-                {
-                    dicMail[inID] = inMail;
-                }
-                else
-                {
-                    dicMail.Add(inID, inMail);
-                }
+            if (dicMail.ContainsKey(inID))
+            {
+                dicMail[inID] = inMail;
+            }
+            else
+            {
+                dicMail.Add(inID, inMail);
             }
 
             var data = new JSONObject(JSONObject.Type.ARRAY);
