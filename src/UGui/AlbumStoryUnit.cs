@@ -70,7 +70,7 @@ namespace UGui
                 }
                 else
                 {
-                    PlayEndConversation();
+                    Invoke("PlayEndConversation", 0.2f);
                 }
             }
 
