@@ -36,9 +36,9 @@ public class BaseZalviMexPanel : BaseUiPanel
             }
 
             MainBoardUi.transform.SetParent(transform, false);
-            MainBoardUi.ButtonTutorial.onClick.AddListener(OnButtonTutorialClicked);
             UIHelper.SetActive(MainBoardUi, true);
         }
+        MainBoardUi.ButtonTutorial.onClick.AddListener(OnButtonTutorialClicked);
 
         if (PanelRoot != null)
         {
