@@ -168,9 +168,9 @@ namespace UGui
 
         private void AuthCallback(ILoginResult result)
         {
-            UIHelper.SetInteractable(FacebookConnectBtn, false);
             if (FB.IsLoggedIn)
             {
+                UIHelper.SetInteractable(FacebookConnectBtn, false);
                 AccessToken access = AccessToken.CurrentAccessToken;
 
 
