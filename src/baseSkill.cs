@@ -644,7 +644,7 @@ public struct baseSkill
         {
             string strRegist = string.Empty;
             if( !string.IsNullOrEmpty( Description ) ){
-                strRegist = string.Format( Description, SkillValue, EffectValue, EffectSuccess, EffectRound, LaunchCondition.SpecifiedValue );
+                strRegist = string.Format( Description, CurrentParam.RangeName, SkillValue, UseChance, EffectValue, EffectRound, EffectSuccess, LaunchCondition.SpecifiedValue );
             }
             
             string outStr = strRegist;
