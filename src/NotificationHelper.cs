@@ -5,7 +5,7 @@ using Util;
 using ZalviMex.NetworkData;
 
 /// <summary>
-/// 本機推播：算出票券冷卻、派遣、玩具、定時獎勵結束的時間並排定通知。這台機器沒有推播服務，只記下排程。
+/// 本機推播：算出票券冷卻、派遣、玩具結束與定時獎勵開始的時間並排定通知。這台機器沒有推播服務，只記下排程。
 /// </summary>
 public static class NotificationHelper
 {
